@@ -1,0 +1,35 @@
+/*
+ * Reads a picture embedded in this assembly under a caller-given name and returns it as a new
+ * Bitmap.
+ */
+using System.Drawing;
+using System.IO;
+using System.Reflection;
+
+namespace Background640480
+{
+    public class Background
+    {
+        public Background()
+        {
+
+        }
+
+        public Bitmap CreateBitmap(string strBitmap)
+        {
+            Assembly myAssembly;
+            Stream myStream;
+            Bitmap myBitMap;
+
+            myAssembly = Assembly.GetExecutingAssembly();
+            // Callers pass only the tail of the resource name, so "Sky.bmp" is looked up as
+            // "Background640480.Sky.bmp".
+            myStream = myAssembly.GetManifestResourceStream("Background640480."+strBitmap);
+            myBitMap = new Bitmap(myStream);
+            myStream.Close();
+
+            return myBitMap;
+        }
+
+    }
+}
