@@ -3,9 +3,9 @@ using System.Windows.Forms;
 
 namespace FenvaNix {
 	/// <summary>
-	/// Component, derived from a component
+	/// Designer half of SMILRegion, the control that shows one SMIL region's media
 	/// </summary>
-	public class AMILRegion : System.ComponentModel.Component {
+	public partial class SMILRegion : System.Windows.Forms.Panel {
 		
 		/// <summary> 
 		/// Required designer variable.
@@ -33,12 +33,12 @@ namespace FenvaNix {
 		}
 		#endregion
 		
-		public AMILRegion() {
+		public SMILRegion() {
 			//Required for Windows.Forms Class Composition Designer support
 			InitializeComponent();
 		}
 		
-		public AMILRegion(System.ComponentModel.IContainer container) {
+		public SMILRegion(System.ComponentModel.IContainer container) {
 			container.Add(this);
 			InitializeComponent();
 		}

@@ -1056,8 +1056,8 @@ namespace FenvaNix
             }
             finally
             {
-                if (imgFactory != null) { System.Runtime.InteropServices.Marshal.ReleaseComObject(imgFactory); imgFactory = null; }
-                if (pIImage != null) { System.Runtime.InteropServices.Marshal.ReleaseComObject(pIImage); pIImage = null; }
+                if (imgFactory != null) { if (System.Runtime.InteropServices.Marshal.IsComObject(imgFactory)) System.Runtime.InteropServices.Marshal.ReleaseComObject(imgFactory); imgFactory = null; }
+                if (pIImage != null) { if (System.Runtime.InteropServices.Marshal.IsComObject(pIImage)) System.Runtime.InteropServices.Marshal.ReleaseComObject(pIImage); pIImage = null; }
                 if (iStream != null) { ((IDisposable)iStream).Dispose(); iStream = null; }
             }
         }
@@ -1173,12 +1173,12 @@ namespace FenvaNix
                 // closed.
                 if (imgFactory != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(imgFactory);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(imgFactory)) System.Runtime.InteropServices.Marshal.ReleaseComObject(imgFactory);
                     imgFactory = null;
                 }
                 if (imgDecoder != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(imgDecoder);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(imgDecoder)) System.Runtime.InteropServices.Marshal.ReleaseComObject(imgDecoder);
                     imgDecoder = null;
                 }
                 if (pMem != IntPtr.Zero)
@@ -1276,7 +1276,7 @@ namespace FenvaNix
                 // here; the returned bitmap stays open for the caller.
                 if (bitMap != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(bitMap);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(bitMap)) System.Runtime.InteropServices.Marshal.ReleaseComObject(bitMap);
                     bitMap = null;
                 }
                 if (objGraphics != null) { objGraphics.Dispose(); }

@@ -86,8 +86,7 @@ namespace FenvaNix
         VideoObject m_Video;
         
         /// <summary>
-        /// DoBlink draws onto this background Graphics. Nothing in this form assigns it, so
-        /// blinking depends on it being set before start.txt appears.
+        /// DoBlink draws onto this background Graphics, the form's own, set by LaunchBlink.
         /// </summary>
         Graphics m_bkgdG;
         Bitmap m_DisplayImage;
@@ -108,8 +107,8 @@ namespace FenvaNix
             /// <param name="Name"></param>
             public Blink(string Name)
             {
-                //image filename
-                sFileName = Name.ToLower();
+                //image filename, as spelled: the file system may tell case apart
+                sFileName = Name;
             }
 
             /// <summary>
@@ -122,10 +121,10 @@ namespace FenvaNix
                     //if bitmap is not loaded then do it.
                     if (m_Bitmap == null)
                     {
-                        // The bitmap loads lazily on first access from the fixed ftproot folder.
-                        // The file name was lower-cased in the constructor. If loading fails the
-                        // result is null, and the next access tries again.
-                        m_Bitmap = FileToImageConvert(@"\USER\ftproot\" + sFileName);
+                        // The bitmap loads lazily on first access from the ftproot folder, where
+                        // the markers are. If loading fails the result is null, and the next
+                        // access tries again.
+                        m_Bitmap = FileToImageConvert(BaseForm.WzdFtpPath + sFileName);
                     }
                     //return value
                     return m_Bitmap;
@@ -533,6 +532,8 @@ namespace FenvaNix
                 // This blocks the UI thread for up to 10 s while the blink thread finishes.
                 this.StopBlinking();
                 File.Delete(BaseForm.WzdFtpPath + "stop.txt");
+                // Repaints the current upload over the last blink slide.
+                this.Invalidate();
             }
 
             // if currently blinking, leave it
@@ -738,19 +739,19 @@ namespace FenvaNix
                 //cleanup
                 if (pImgFactory != null)
                 {
-                    Marshal.ReleaseComObject(pImgFactory);
+                    if (Marshal.IsComObject(pImgFactory)) Marshal.ReleaseComObject(pImgFactory);
                     pImgFactory = null;
                 }
                 //cleanup
                 if (pBitmap != null)
                 {
-                    Marshal.ReleaseComObject(pBitmap);
+                    if (Marshal.IsComObject(pBitmap)) Marshal.ReleaseComObject(pBitmap);
                     pBitmap = null;
                 }
                 //cleanup
                 if (pImage != null)
                 {
-                    Marshal.ReleaseComObject(pImage);
+                    if (Marshal.IsComObject(pImage)) Marshal.ReleaseComObject(pImage);
                     pImage = null;
                 }
             }
@@ -1064,6 +1065,7 @@ namespace FenvaNix
         {
             //initialize the handle 
             m_Blinking = true;
+            m_bkgdG = this.CreateGraphics();
             // Auto-reset and initially unsignaled, so the blink loop waits its full 500 ms unless
             // StopBlinking signals it.
             m_BlinkHandle = NativeMethods.CreateEvent(0, false, false, "BLINK_EVENT");

@@ -246,7 +246,7 @@ namespace FenvaNix
                     Utility.Log("Failed to enable Static IP");
                 }
             }
-            else if (!checkBoxToggleStaticIp.Checked)
+            else if (checkBoxToggleStaticIp.Checked)
             {
                 // Set to "DHCP is disabled".
                 try
@@ -276,7 +276,7 @@ namespace FenvaNix
 
             try
             {
-                string ip = (string)Registry.GetValue(keyName, "IpAddress", null);
+                string ip = ((string[])Registry.GetValue(keyName, "IpAddress", new string[] { null }))[0];
                 if (ip != null && !ip.Equals(ZERO_IP))
                 {
                     ipaddress = ip;
@@ -299,7 +299,7 @@ namespace FenvaNix
             string gateway = string.Empty;
             try
             {
-                string ip = (string)Registry.GetValue(keyName, "DefaultGateway", null);
+                string ip = ((string[])Registry.GetValue(keyName, "DefaultGateway", new string[] { null }))[0];
 
                 if (ip != null && !ip.Equals(ZERO_IP))
                 {
@@ -326,7 +326,7 @@ namespace FenvaNix
             string mask = string.Empty;
             try
             {
-                string ip = (string)Registry.GetValue(keyName, "Subnetmask", null);
+                string ip = ((string[])Registry.GetValue(keyName, "Subnetmask", new string[] { null }))[0];
                 if (ip != null && !ip.Equals(ZERO_IP))
                 {
                     mask = ip;
@@ -347,10 +347,10 @@ namespace FenvaNix
         
         private void DoApply()
         {
-            // m_UsingStaticIp holds the mode read from the registry when the form opened, not the
-            // checkbox state, so this branch compares the saved mode with what the user has now
-            // chosen.
-            if (!m_UsingStaticIp)
+            // m_UsingStaticIp holds the mode last stored in the registry, not the checkbox state,
+            // so this branch compares the saved mode with what the user has now chosen; a checked
+            // box always stores the addresses shown.
+            if (!m_UsingStaticIp || checkBoxToggleStaticIp.Checked)
             {
                 if (checkBoxToggleStaticIp.Checked)
                 {
@@ -373,17 +373,18 @@ namespace FenvaNix
                 {
                     UseStaticIP = false;
                 }
+                m_UsingStaticIp = checkBoxToggleStaticIp.Checked;
                 // UpdateControls rereads the registry so the labels show what was actually stored,
                 // not what was typed.
                 this.UpdateControls();
                 return;
             }
 
-            // Reached only when the form opened in static mode; if the box is still checked
-            // nothing is written and edited addresses are not saved by this path.
+            // Reached only in static mode with the box unchecked.
             if (!checkBoxToggleStaticIp.Checked)
             {
                 UseStaticIP = false;
+                m_UsingStaticIp = false;
 
                 StatusForm oStatusForm = new StatusForm("Static Ip is disabled. " + "Turn off/on the frame for the new setting to take effect.", 3000);
                 oStatusForm.ShowDialog();
@@ -658,6 +659,20 @@ namespace FenvaNix
                     Utility.Log(ex.ToString());
                 }
             }
+        }
+
+        /// <summary>
+        /// Mono takes Return on a focused button as a click and never raises KeyDown for it, so
+        /// Return is handed to the key handler here, as the device does.
+        /// </summary>
+        protected override bool ProcessDialogKey(Keys keyData)
+        {
+            if (keyData == Keys.Return && this.ActiveControl != null)
+            {
+                this.IpAddr_KeyDown(this.ActiveControl, new KeyEventArgs(keyData));
+                return true;
+            }
+            return base.ProcessDialogKey(keyData);
         }
 
         private bool IsValid(string IpAddress)

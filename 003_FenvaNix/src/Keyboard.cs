@@ -106,8 +106,8 @@ namespace FenvaNix
             oIpAddrForm = o;
             InitializeComponent();
             
-            // This constructor does not set m_KeyBoardType, so the layout follows the previously
-            // created keyboard.
+            // No URL row and no prefilled URL for an address.
+            m_KeyBoardType = KeyBoardType.NameEntry;
             labelTitle.Text = "Enter IP:";
 
             this.password = defaultValue;
@@ -304,23 +304,24 @@ namespace FenvaNix
             InitButtons();
 
             // With empty text, focus starts on "1" at (0,0). With text already present, it starts
-            // on Enter so the value can be accepted at once.
+            // on Enter so the value can be accepted at once. Focus() does not take before the form
+            // is shown, so the key is made the active control.
             if (string.IsNullOrEmpty(this.textBoxKey.Text))
             {
                 Button2 button = FindButton(new KeyCoord(0, 0));
-                button.Focus();
+                ActiveControl = button;
             }
             else
             {
                 Button2 button = FindButton(ENTER);
                 if (button != null)
                 {
-                    button.Focus();
+                    ActiveControl = button;
                 }
                 else
                 {
                     button = FindButton(new KeyCoord(0, 0));
-                    button.Focus();
+                    ActiveControl = button;
                 }
             }
         }
@@ -816,16 +817,16 @@ namespace FenvaNix
                                     break;
                                 case ENTER:
 
-                                    // name becomes true only when one of the settings writes
-                                    // returns true. Then the home screen's RSSFeedUrl also takes
-                                    // the entered text.
+                                    // name becomes true only when the RSS URL write returns
+                                    // true. Then the home screen's RSSFeedUrl also takes the
+                                    // entered text.
                                     bool name = false;
                                     if (textBoxKey.Text.Length != 0)
                                     {
                                         // ReserveIt takes priority over the Wi-Fi and RSS targets.
                                         if (reserveiturl != null)
                                         {
-                                            name = XmlSSettings.updateSetting("AppSettings", "RESERVEITURL", (textBoxKey.Text));
+                                            XmlSSettings.updateSetting("AppSettings", "RESERVEITURL", (textBoxKey.Text));
                                             
                                         }else if (oWifiForm != null)
                                         {

@@ -41,12 +41,13 @@ namespace FenvaNix
         /// </summary>
         private bool m_Cap = true;
         /// <summary>
-        /// 1 means backed out (the default), 2 means Enter was accepted, and 0 means closed through
-        /// CloseDialog.
+        /// 1 means backed out (the default), 2 means Enter was accepted, and 0 means closed by the
+        /// power key or through CloseDialog.
         /// </summary>
         private int m_ExitValue = 1;
 
         public static KeyBoardType m_KeyBoardType;
+        public enum KeyboardType { NumericKeypad = 2 }
 
         private string m_password = string.Empty;
 
@@ -248,8 +249,9 @@ namespace FenvaNix
         }
 
         /// <summary>
-        /// Each Key reports the index its neighbour has in that direction. An index outside m_Key
-        /// leaves the selection where it is, so an edge key does not move.
+        /// Each Key reports the index its neighbour has in that direction. An index past Row4 (the
+        /// last key shown; in password mode the URL keys after it are hidden) leaves the selection
+        /// where it is, so an edge key does not move.
         /// </summary>
         private void SwitchUI(KeyAction k)
         {
@@ -265,7 +267,7 @@ namespace FenvaNix
             if (k == KeyAction.UP)
             {
                 int index = m_Key[m_Index].KeyUp();
-                if (index >= 0 && index < m_Key.Count)
+                if (index >= 0 && index <= Row4)
                 {
                     m_Key[m_Index].Deselect();
                     m_Index = index;
@@ -276,7 +278,7 @@ namespace FenvaNix
             if (k == KeyAction.DOWN)
             {
                 int index = m_Key[m_Index].KeyDown();
-                if (index >= 0 && index < m_Key.Count)
+                if (index >= 0 && index <= Row4)
                 {
                     m_Key[m_Index].Deselect();
                     m_Index = index;
@@ -333,6 +335,7 @@ namespace FenvaNix
                     MyParent.pwrdown_frm2 = true;
 
                 }
+                ExitValue = 0;
                 this.Close();
             }
 
@@ -407,7 +410,7 @@ namespace FenvaNix
                     default:
                         // The key's current sKey is appended, so the Caps state at the time of the
                         // press decides which character is added.
-                        m_TextBox.Add(key);
+                        m_TextBox.Add(key.Replace("&&", "&"));
                         RefreshTextBox();
                         break;
                 }
@@ -738,6 +741,7 @@ namespace FenvaNix
             this.lblKey.Location = new System.Drawing.Point(11, 43);
             this.lblKey.Name = "lblKey";
             this.lblKey.Size = new System.Drawing.Size(532, 30);
+            this.lblKey.UseMnemonic = false;
             // 
             // lblKey1
             // 

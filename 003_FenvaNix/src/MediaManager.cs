@@ -1988,7 +1988,7 @@ namespace FenvaNix
 					if(System.IO.Directory.Exists(album.Path))
 					{
 						// Don't delete userdisk directory, just delete all contents 
-						if(album.Path == BaseForm.WzdUserDiskPath)
+						if(album.Path == new System.IO.DirectoryInfo(BaseForm.WzdUserDiskPath).FullName)
 						{
 							System.Collections.ArrayList files = new System.Collections.ArrayList();
 							files = BaseForm.GetMediaFiles(album.Path);
@@ -2901,7 +2901,7 @@ namespace FenvaNix
 			// Any failure to load the icon is logged and leaves the box's current Image in place.
 			try
 			{			
-				pbox.Image = new Bitmap(icon);
+				pbox.Image = new Bitmap(new MemoryStream(File.ReadAllBytes(icon)));
 			}
 			catch (ObjectDisposedException objEx)
 			{

@@ -407,7 +407,7 @@ namespace FenvaNix
             if (evt == NativeMethods.NOTIFICATION_EVENT.NOTIFICATION_EVENT_NET_DISCONNECT)
             {
                 m_SysDisconnectEvt = NativeMethods.CreateEvent(0, false, false, evtName);
-                if (-1 == m_SysDisconnectEvt)
+                if (0 == m_SysDisconnectEvt)
                 {
                     Utility.Log("Unable to create disconnect event");
                     return false;
@@ -416,7 +416,7 @@ namespace FenvaNix
             else if (evt == NativeMethods.NOTIFICATION_EVENT.NOTIFICATION_EVENT_NET_CONNECT)
             {
                 m_SysConnectEvt = NativeMethods.CreateEvent(0, false, false, evtName);
-                if (-1 == m_SysConnectEvt)
+                if (0 == m_SysConnectEvt)
                 {
                     Utility.Log("Unable to create connect event");
                     return false;
@@ -440,7 +440,7 @@ namespace FenvaNix
             pcent.pArgs = "";
 
             int notificationHandle = NativeMethods.CeSetUserNotificationEx(IntPtr.Zero, pcent, null);
-            if (-1 == notificationHandle)
+            if (0 == notificationHandle)
             {
                 Utility.Log("Unable to set notification " + evtName);
                 return false;

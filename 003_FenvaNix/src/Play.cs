@@ -612,13 +612,13 @@ namespace FenvaNix
                                     else
                                     {
                                         sUrl = XmlSSettings.readSetting("AppSettings", "DSISIGNCONTROLSURL");
-                                        // LAST_STATE is set to BlankDSISmil, so the constructor
+                                        // LAST_STATE is set to SlideShowDSISignControl, so the constructor
                                         // path in the next session can relaunch sign control.
                                         // pictureBox22 is the centre slot, and focusing it
                                         // restores key handling when this menu returns.
                                         Smileform = new Smil(objSignHome, this, "signcontrol");
 
-                                        XmlSSettings.updateSetting("AppSettings", "LAST_STATE", "BlankDSISmil");
+                                        XmlSSettings.updateSetting("AppSettings", "LAST_STATE", "SlideShowDSISignControl");
 
                                         this.Focus();
                                         Show();
@@ -874,7 +874,7 @@ namespace FenvaNix
             if (mode)
                 XmlSSettings.updateSetting("AppSettings", BaseForm.WzdAppSettings_SlideShowSource, BaseForm.WzdAppSettings_SlideShowSource_RssFeed);
             else
-                XmlSSettings.updateSetting("AppSettings", BaseForm.WzdAppSettings_SlideShowSource, BaseForm.WzdAppSettings_SlideShowSource_DSISignControl);
+                XmlSSettings.updateSetting("AppSettings", BaseForm.WzdAppSettings_SlideShowSource, BaseForm.WzdAppSettings_SlideShowSource_EVRALIXSignControl);
             
             m_oControlSign = new BlankSignChannel(objSignHome);
             objSignHome.objBlankSignChan = (BlankSignChannel)m_oControlSign;

@@ -100,6 +100,7 @@ namespace FenvaNix
             if(SignHome.IsPXA())
             {
             	m_bRunning = false;
+                m_AudioStop = false;
                 Constants.Stop();
                 return;
             }
@@ -107,7 +108,7 @@ namespace FenvaNix
             // ceProcess.
             if (ceProcess != null)
             {
-                Utility.SendMessageToDSIAudiPlayer(Utility.ID_AUDIO_PLAYER_STOP);
+                Utility.SendMessageToEVRALIXAudiPlayer(Utility.ID_AUDIO_PLAYER_STOP);
                 ceProcess.Dispose();
                 m_AudioStop = false;
                 m_AudioPlaying = false;
@@ -125,7 +126,7 @@ namespace FenvaNix
                 Constants.Pause();
                 return;
             }
-            Utility.SendMessageToDSIAudiPlayer(Utility.ID_AUDIO_PLAYER_PAUSE);
+            Utility.SendMessageToEVRALIXAudiPlayer(Utility.ID_AUDIO_PLAYER_PAUSE);
         }
 
         /********************************************************************

@@ -69,8 +69,8 @@ namespace FenvaNix
     }
 	private void init()
 	{
-      RalvabexDefaultDataPath = BaseForm.RalvabexDefaultDataPath;
-      RalvabexActivePath = BaseForm.RalvabexActivePath;
+      RalvabexDefaultDataPath = BaseForm.WzdDefaultDataPath;
+      RalvabexActivePath = BaseForm.WzdActivePath;
 	  url = new string[MAXFILES];
 	  duration = new string[MAXFILES];
 	  filepath = new string[MAXFILES];
@@ -587,11 +587,9 @@ namespace FenvaNix
 
 	public void ClearDir()
 	{
-	  if(!Directory.Exists(RalvabexActivePath))
+	  if(!Directory.Exists(RalvabexDefaultDataPath))
 	    return;
 
-	  // The folder checked above is the active path, but the files listed and deleted come from
-	  // the data path.
 	  String [] files = Directory.GetFiles(RalvabexDefaultDataPath);
 	  foreach (string file in files)
 	  {

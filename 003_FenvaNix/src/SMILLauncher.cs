@@ -733,6 +733,7 @@ namespace FenvaNix
             this.TopMost = false;
             this.FormBorderStyle = FormBorderStyle.None;
             this.Location = new System.Drawing.Point(0, 0);
+            this.SetStyle(ControlStyles.SupportsTransparentBackColor, true);
             this.BackColor = Color.Transparent ;
             this.KeyDown += new KeyEventHandler (pbximage_keydown);
         }
@@ -794,15 +795,14 @@ namespace FenvaNix
             }
         }
         /// <summary>
-        /// This form's own exit code, separate from Myparent.exitcode, which is the one timer_Tick
-        /// checks.
+        /// Not used: Back sets Myparent.exitcode, the one timer_Tick checks.
         /// </summary>
         public int exitcode;
         public void Media_KeyDown(object sender, KeyEventArgs e)
         {
             if ((e.KeyCode == Keys.Back) || (e.KeyCode == Keys.F13))
             {
-                exitcode = 3;
+                Myparent.exitcode = 3;
             }
         }
 
@@ -866,6 +866,7 @@ namespace FenvaNix
             videoPlayer.Width = options.width;
             videoPlayer.Height = options.height;
             videoPlayer.Location = new System.Drawing.Point(0, 0);
+            videoPlayer.TopLevel = false;
             this.Controls.Add(videoPlayer);
         }
         /// <summary>

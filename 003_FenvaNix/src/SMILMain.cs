@@ -287,7 +287,7 @@ namespace FenvaNix
             foreach (SMILRegion sr in smilregions)
             {
                 regionoptions = sr.regionOptions;
-                regionoptions.playlist = regions.playlist[0];
+                foreach (FenvaNix.Smil.Smilregion r in layout.smilregion) if (r.id == regionoptions.mediaid) regionoptions.playlist = r.playlist[0];
                 sr.regionOptions = regionoptions;
             }
             mit2.ReleaseMutex();
@@ -319,13 +319,13 @@ namespace FenvaNix
                 {
                     foreach (SMILRegion smilregion in smilregions)
                     {
-                        // Called once per region. It closes every DSIVideoPlayer window, not only
+                        // Called once per region. It closes every EVRALIXVideoPlayer window, not only
                         // this region's.
-                        SMILNativeMethods.CloseWindow("DSIVideoPlayer", null); // For MIPS kill all DSIVideo process
+                        SMILNativeMethods.CloseWindow("EVRALIXVideoPlayer", null); // For MIPS kill all EVRALIXVideoPlayer process
 
+                        smilregion.media.timer.Enabled = false;
                         smilregion.media.Close();
                         smilregion.media.Dispose();
-                        smilregion.media.timer.Enabled = false;
                         smilregion.layoutExpired = true;
                         smilregion.hasExpired = false;
                         this.Controls.Remove(smilregion);
@@ -493,7 +493,7 @@ namespace FenvaNix
                 {
                     foreach (SMILRegion smilregion in smilregions)
                     {
-                        SMILNativeMethods.CloseWindow("DSIVideoPlayer", null); // For MIPS kill all DSIVideo process
+                        SMILNativeMethods.CloseWindow("EVRALIXVideoPlayer", null); // For MIPS kill all EVRALIXVideoPlayer process
                         smilregion.layoutExpired = true;
                         smilregion.hasExpired = false;
                         // Only image regions are removed from Controls, but every region is

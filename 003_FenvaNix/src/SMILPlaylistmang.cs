@@ -256,7 +256,7 @@ namespace FenvaNix {
                     url1 = url1 + connector + "format=JPEG,width=1024,height=768";
 				}
 				else if (FrameType == "SP2200") {
-                    sUrl = sUrl + connector + "format=JPEG,width=1366,height=768";
+                    url1 = url1 + connector + "format=JPEG,width=1366,height=768";
 				}
 				else {
                     url1 = url1 + connector + "format=JPEG,width=800,height=600";
@@ -389,7 +389,7 @@ namespace FenvaNix {
                     url1 = url1 + connector + "format=JPEG,width=1024,height=768";
 				}
 				else if (FrameType == "SP2200") {
-                    sUrl = sUrl + connector + "format=JPEG,width=1366,height=768";
+                    url1 = url1 + connector + "format=JPEG,width=1366,height=768";
 				}
 				else {
                     url1 = url1 + connector + "format=JPEG,width=800,height=600";
@@ -492,7 +492,7 @@ namespace FenvaNix {
 
 				// m_InterruptDownload is reset just above, and this class has no other code that
 				// sets it.
-				while (TotalBytesDownloaded < ContentLength && !m_InterruptDownload) {
+				while (TotalBytesDownloaded < ContentLength && !m_InterruptDownload && ByteArr.Length > 0) {
 
 					ByteArr = BReader.ReadBytes(readbytes);
 
@@ -500,9 +500,9 @@ namespace FenvaNix {
 
 					wrt.Flush();
 
-                    // Adds the requested size rather than ByteArr.Length, so a short last read
-                    // overshoots the total. The display is capped at 100% for that reason.
-                    TotalBytesDownloaded += readbytes;
+                    // Adds the bytes read; an empty read means the stream ended early and stops
+                    // the loop.
+                    TotalBytesDownloaded += ByteArr.Length;
                        
 					if (m_InterruptDownload) {
 						Utility.Log("Video Download Interrupted ");
@@ -520,8 +520,8 @@ namespace FenvaNix {
 					Application.DoEvents();
 				}//end while
 
-				if (TotalBytesDownloaded <= 0) {
-					tLog("BytesDownloaded<=0");
+				if (TotalBytesDownloaded < ContentLength && !m_InterruptDownload) {
+					tLog("BytesDownloaded<ContentLength");
 					Parent.m_Status = Smil.DownloadVideoStatus.FAIL;
 				}
 				else if (m_InterruptDownload) {

@@ -126,7 +126,7 @@ namespace FenvaNix
             const int FILE_SHARE_WRITE = 0x40000000;
 
             // On PXA no device is opened.
-            if(Constants.Platform == Platform.PXA)
+            if(Constants.Platform == Constants.PlatformBase.PXA)
             {
                 m_ScreenType = LCDTYPE.AUO1024768;
                 return;

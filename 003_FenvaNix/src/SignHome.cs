@@ -918,7 +918,7 @@ namespace FenvaNix
                     (strAutoUpdateTime.Equals("true",StringComparison.OrdinalIgnoreCase)))
             {
                 DateTime serverDateTime = new DateTime();
-                bool retSts = Utility.SyncServerTime(out serverDateTime);
+                bool retSts = Utility.SyncServerTime(ref serverDateTime);
                 if (retSts)
                 {
                     if (SlideShowSourceType.Equals("SlideShowDSISignControl"))
@@ -951,36 +951,34 @@ namespace FenvaNix
 
             StartStatusForm(message);
 
-            // The form is created here without being shown. Bringing it to front at the end of the
-            // method is the only display step.
-            m_oControlSign = new BlankSignChannel(this);
-            BlankSignChan = ((BlankSignChannel)(m_oControlSign));
-            objBlankSignChan = ((BlankSignChannel)(m_oControlSign));
-            BaseForm.set_frame_currentstate("BlankSignChannel");
-
-            // RSS feeds are saved with the SignChannel source value. LAST_STATE still records
-            // "SlideShowSignChannel", so a saved RSS launch resumes as SignChannel.
+            // The source is saved before the form is created, because its constructor reads it. An
+            // RSS feed keeps its own source and LAST_STATE, so a saved RSS launch resumes as RSS.
             if (SlideShowSourceType.Equals("SlideShowSignChannel") ||
                 SlideShowSourceType.Equals("SlideShowRssFeed"))
             {
 
-                XmlSSettings.updateSetting("AppSettings", BaseForm.WzdAppSettings_SlideShowSource,
-                    BaseForm.WzdAppSettings_SlideShowSource_SignChannel);
+                XmlSSettings.updateSetting("AppSettings", BaseForm.WzdAppSettings_SlideShowSource, SlideShowSourceType.Equals("SlideShowRssFeed") ?
+                    BaseForm.WzdAppSettings_SlideShowSource_RssFeed : BaseForm.WzdAppSettings_SlideShowSource_SignChannel);
 
 
-                XmlSSettings.updateSetting("AppSettings", "LAST_STATE", "SlideShowSignChannel");
+                XmlSSettings.updateSetting("AppSettings", "LAST_STATE", SlideShowSourceType);
 
-                SetLastState("SlideShowSignChannel");
+                SetLastState(SlideShowSourceType);
             }
             else if (SlideShowSourceType.Equals("SlideShowDSISignControl"))
             {
                 XmlSSettings.updateSetting("AppSettings", BaseForm.WzdAppSettings_SlideShowSource,
-                    BaseForm.WzdAppSettings_SlideShowSource_DSISignControl);
+                    BaseForm.WzdAppSettings_SlideShowSource_EVRALIXSignControl);
 
                 XmlSSettings.updateSetting("AppSettings", "LAST_STATE", "SlideShowDSISignControl");
 
                 SetLastState("SlideShowDSISignControl");
             }
+
+            m_oControlSign = new BlankSignChannel(this);
+            BlankSignChan = ((BlankSignChannel)(m_oControlSign));
+            objBlankSignChan = ((BlankSignChannel)(m_oControlSign));
+            BaseForm.set_frame_currentstate("BlankSignChannel");
 
             if (m_StatusForm != null)
             {
@@ -990,6 +988,7 @@ namespace FenvaNix
             // brought to front.
             System.Threading.Thread.Sleep(1000);
             m_Logging.logPrintf("Auto slideshow launch");
+            BlankSignChan.Show();
             BlankSignChan.BringToFront();
             #endregion
             return true;
@@ -1105,7 +1104,7 @@ namespace FenvaNix
                     //SignPack restart
                     if (m_LastState.Equals("SlideShowSignChannel"))
                     {
-                        LaunchBlankSignChannel(BaseForm.WzdAppSettings_SlideShowSource_SignChannel);
+                        LaunchBlankSignChannel(BaseForm.WzdAppSettings_State_SlideShowSignChannel);
                     }
                     //SignPack restart
                     else if (m_LastState.Equals("SlideShowRssFeed"))

@@ -377,8 +377,8 @@ namespace FenvaNix
 					if (!string.IsNullOrEmpty(dsiurl))
 					{
 						m_SlideShowUrl = dsiurl;
-						objSignHome.SetLastState(WzdAppSettings_State_SlideShowEVRALIXSignControl);
-						XmlSSettings.updateSetting(WzdAppSettings, WzdAppSettings_LastState, WzdAppSettings_State_SlideShowEVRALIXSignControl);
+						objSignHome.SetLastState("SlideShowDSISignControl");
+						XmlSSettings.updateSetting(WzdAppSettings, WzdAppSettings_LastState, "SlideShowDSISignControl");
 					}
 					else
 					{
@@ -751,8 +751,8 @@ namespace FenvaNix
 
 		private bool newpublish()
 		{
-			// The value is read under WzdAppSettings_DSISIGNCONTROLLURL, but a changed value is
-			// stored under WzdAppSettings_DSISIGNCONTROLURL_LAST_PUBLISH.
+			// The publish stamp is fetched from the URL in WzdAppSettings_DSISIGNCONTROLLURL and
+			// compared with the one kept under WzdAppSettings_DSISIGNCONTROLURL_LAST_PUBLISH.
 			string check_last_publish_old_string = XmlSSettings.readSetting(WzdAppSettings, WzdAppSettings_DSISIGNCONTROLLURL);
 			try
 			{
@@ -765,12 +765,12 @@ namespace FenvaNix
 				if (check_last_publish_string == null)
 					return true;
 
-				string last_publish_string = XmlSSettings.readSetting(WzdAppSettings, WzdAppSettings_DSISIGNCONTROLLURL);
+				string last_publish_string = XmlSSettings.readSetting(WzdAppSettings, WzdAppSettings_DSISIGNCONTROLURL_LAST_PUBLISH);
 
 				if (last_publish_string == null)
 				{
 					//---- this adds the new setting
-					XmlSSettings.updateSetting(WzdAppSettings, WzdAppSettings_DSISIGNCONTROLLURL, check_last_publish_string);
+					XmlSSettings.updateSetting(WzdAppSettings, WzdAppSettings_DSISIGNCONTROLURL_LAST_PUBLISH, check_last_publish_string);
 					return true ;
 				}
 				else
@@ -957,7 +957,8 @@ namespace FenvaNix
 					// get the duration from the playlist
 					string sDuration = m_PlayListManager.GetDurationUsingIndex(m_SlideIndex);
 
-					if (sDuration != null)
+					// An item with no duration arrives as -1 and keeps the default.
+					if (sDuration != null && int.Parse(sDuration) > 0)
 					{
 						duration = int.Parse(sDuration);
 					}
@@ -1269,7 +1270,7 @@ namespace FenvaNix
 			}
 		}
 
-		private Bitmap FileToImageConvert(string sPath)
+		public Bitmap FileToImageConvert(string sPath)
 		{
 			IImage Iimg = null;
 			IBitmapImage IbitImg = null;
@@ -1317,17 +1318,17 @@ namespace FenvaNix
 			{
 				if (objIFactory != null)
 				{
-					System.Runtime.InteropServices.Marshal.ReleaseComObject(objIFactory);
+					if (System.Runtime.InteropServices.Marshal.IsComObject(objIFactory)) System.Runtime.InteropServices.Marshal.ReleaseComObject(objIFactory);
 					objIFactory = null;
 				}
 				if (IbitImg != null)
 				{
-					System.Runtime.InteropServices.Marshal.ReleaseComObject(IbitImg);
+					if (System.Runtime.InteropServices.Marshal.IsComObject(IbitImg)) System.Runtime.InteropServices.Marshal.ReleaseComObject(IbitImg);
 					IbitImg = null;
 				}
 				if (Iimg != null)
 				{
-					System.Runtime.InteropServices.Marshal.ReleaseComObject(Iimg);
+					if (System.Runtime.InteropServices.Marshal.IsComObject(Iimg)) System.Runtime.InteropServices.Marshal.ReleaseComObject(Iimg);
 					Iimg = null;
 				}
 			}
@@ -1521,15 +1522,14 @@ index=objSignHome.GetSlideIndex();
 
 				m_Status = DownloadVideoStatus.DOWNLOADING;
 				m_InterruptDownload = false;
-				while (nBytesDownloaded < ContentLength && !m_InterruptDownload)
+				while (nBytesDownloaded < ContentLength && !m_InterruptDownload && buffer.Length > 0)
 				{
 					buffer = binReader.ReadBytes(limit);
 					fileWriter.Write(buffer);
 					fileWriter.Flush();
-					// The count grows by the full buffer size even when ReadBytes returns fewer
-					// bytes. At the last chunk it can pass ContentLength, which is why the
-					// percentage below is capped at 100.
-					nBytesDownloaded += limit;
+					// The count grows by the bytes read; an empty read means the stream ended
+					// early and stops the loop.
+					nBytesDownloaded += buffer.Length;
 					
 					if (m_InterruptDownload)
 					{
@@ -1546,9 +1546,9 @@ index=objSignHome.GetSlideIndex();
 					Application.DoEvents();
 				}
 
-				if (nBytesDownloaded <= 0)
+				if (nBytesDownloaded < ContentLength && !m_InterruptDownload)
 				{
-					tLog("BytesDownloaded<=0");
+					tLog("BytesDownloaded<ContentLength");
 					m_Status = DownloadVideoStatus.FAIL;
 				}
 				else if (m_InterruptDownload)
@@ -1825,12 +1825,12 @@ index=objSignHome.GetSlideIndex();
 		 
 		public int GetWidth()
 		{
-			return BaseForm.m_ScreenWidth -1;
+			return BaseForm.m_ScreenWidth;
 		}
 
 		public int GetHeight()
 		{
-			return BaseForm.m_ScreenHeight - 1;
+			return BaseForm.m_ScreenHeight;
 		}
 
 		public void CopyRect(int x, int y, int width, int height)

@@ -171,6 +171,8 @@ namespace FenvaNix
             if(timer1!=null)timer1.Dispose();
             if (listViewAP != null) listViewAP.Dispose();
             if(m_SlideShowLaunchTimer!=null)m_SlideShowLaunchTimer.Dispose();
+            // The constructor stopped the background reconnect; it starts again here.
+            objParent.m_NetworkNotify = new NetworkStatusNotify(objParent);
             objParent.Show();
             objParent.Focus();
         }

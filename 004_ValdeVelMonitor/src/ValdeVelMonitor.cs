@@ -294,7 +294,7 @@ namespace ValdeVelMonitor
                 // Gives the message window fixed window text that identifies it.
                 Text = "ValdeVelMonitor_MsgWnd";
             }
-            protected override void WndProc(ref Message m)
+            protected override void WndProc(ref Microsoft.WindowsCE.Forms.Message m)
             {
                 // The message ID travels in WParam; every message, forwarded or not, still reaches
                 // base.WndProc.

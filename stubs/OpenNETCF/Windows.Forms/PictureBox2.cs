@@ -1,0 +1,28 @@
+// Stand-in for OpenNETCF.Windows.Forms.PictureBox2: a picture box that can take the focus and
+// gets the remote's arrow keys in KeyDown, as the frame's menus move between pictures with them.
+using System.Windows.Forms;
+
+namespace OpenNETCF.Windows.Forms
+{
+    public class PictureBox2 : PictureBox
+    {
+        public PictureBox2()
+        {
+            SetStyle(ControlStyles.Selectable, true);
+            TabStop = true;
+        }
+
+        protected override bool IsInputKey(Keys keyData)
+        {
+            switch (keyData & Keys.KeyCode)
+            {
+                case Keys.Up:
+                case Keys.Down:
+                case Keys.Left:
+                case Keys.Right:
+                    return true;
+            }
+            return base.IsInputKey(keyData);
+        }
+    }
+}
