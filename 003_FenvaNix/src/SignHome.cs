@@ -2318,12 +2318,12 @@ namespace FenvaNix
             {
                 //  first slide condition.............//
                 this.m_LastState = "SlideShowSignChannel";
+                m_LaunchTimer.Enabled = false;
                 if (LaunchBlankSignChannel(m_LastState) == true)
                 {
                     this.Hide();
                     m_LaunchType = LaunchType.DONOTHING;
                 }
-                m_LaunchTimer.Enabled = false;
 
             }
             else if (m_LaunchType == LaunchType.LAUNCH_WIFI)

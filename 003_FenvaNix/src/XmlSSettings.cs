@@ -46,9 +46,9 @@ namespace FenvaNix
                 appsettings.SetAttribute("LAST_STATE", "SignHome");
                 appsettings.SetAttribute("LoggingStatus", "true");
                 appsettings.SetAttribute("LoggingFileNumber", "0");
-                appsettings.SetAttribute("PowerStatus", "true");
-                appsettings.SetAttribute("SleepTime", "3:48:13 PM");
-                appsettings.SetAttribute("WakeTime", "3:51:13 PM");
+                appsettings.SetAttribute("PowerStatus", "True");
+                appsettings.SetAttribute("SleepTime", "15:48:13");
+                appsettings.SetAttribute("WakeTime", "15:51:13");
                 appsettings.SetAttribute("SleepAMPM", "AM");
                 appsettings.SetAttribute("WakeAMPM", "AM");
                 appsettings.SetAttribute("SlideIndex", "0");

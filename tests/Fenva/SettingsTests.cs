@@ -89,7 +89,7 @@ public class SettingsTests : IDisposable
         {
             m_Ui = new Thread(() =>
             {
-                Home = new LoadedHome();
+                try { Home = new LoadedHome(); } catch (Exception ex) { Console.WriteLine("GDEBUG " + ex); throw; }
                 IntPtr handle = Home.Handle;
                 // As the home screen's Settings entry opens it.
                 Menu = new SettingsSelectForm(Home);
