@@ -38,8 +38,10 @@ public class MonitorTests : IDisposable
 
     public void Dispose()
     {
+        // Closed as the user closes it, so that its timer is gone with it.
+        m_Monitor.Show();
         m_Monitor.Close();
-        m_Monitor.Dispose();
+        Pump(200);
         Environment.SetEnvironmentVariable("FRAME_ROOT", m_OldRoot);
         Directory.Delete(m_Root, true);
     }

@@ -2901,7 +2901,7 @@ namespace FenvaNix
 			// Any failure to load the icon is logged and leaves the box's current Image in place.
 			try
 			{			
-				pbox.Image = new Bitmap(new MemoryStream(File.ReadAllBytes(icon)));
+				pbox.Image = new Bitmap(icon);
 			}
 			catch (ObjectDisposedException objEx)
 			{

@@ -14,9 +14,11 @@ namespace FenvaNix
 		[MTAThread]
 		static void Main()
 		{
-			// The splash screen is shown before SignHome is built, so it covers the startup time.
+			// SignHome is built first, so Windows Forms starts on this thread before the splash
+			// thread uses it; the splash then covers SignHome's Load.
+			SignHome home = new SignHome(3);
 			WaitForm.ShowSplashScreen();
-			Application.Run(new SignHome(3));
+			Application.Run(home);
 		}
 	}
 }

@@ -313,7 +313,7 @@ namespace FenvaNix
 			{
 				Myparent.StartStatusForm("No Content To Play");
 				Thread.Sleep(3000);
-				this.Close();
+				Leave();
 				return;
 			}
 			smilbase = new SMILBase();
@@ -447,8 +447,7 @@ namespace FenvaNix
 					}
 					else
 					{
-						m_Timer.Enabled = false;
-						this.Close();
+						Leave();
 					}
 					break;
 				case Keys.F23:
@@ -467,8 +466,17 @@ namespace FenvaNix
 			{
 				smilmedia.Close();
 			}
+			Leave();
+		}
+
+		/// <summary>
+		/// Ends the dialog, which returns to Play. It hides rather than closes: on Mono a Close
+		/// leaves the modal loop running while another thread shows a status dialog.
+		/// </summary>
+		private void Leave()
+		{
 			m_Timer.Enabled = false;
-			this.Close();
+			this.Hide();
 		}
 
 		public void PowerButton()

@@ -100,7 +100,6 @@ enum kind { H_FREE, H_PROCESS, H_EVENT, H_OTHER };
 
 struct event {
 	pthread_mutex_t mutex;
-	pthread_cond_t cond;
 	int manual;
 	int signaled;
 	unsigned pulses;
@@ -261,11 +260,16 @@ static void *reap(void *pid)
 
 /* ---- events ---- */
 
+static void lock_event(struct event *ev)
+{
+	if (pthread_mutex_lock(&ev->mutex) == EOWNERDEAD)
+		pthread_mutex_consistent(&ev->mutex);
+}
+
 static struct event *open_event(const char *name, int manual, int initial, char *shm_name)
 {
 	struct event *ev;
 	pthread_mutexattr_t ma;
-	pthread_condattr_t ca;
 	int fd, created = 1;
 	size_t i;
 
@@ -296,7 +300,7 @@ static struct event *open_event(const char *name, int manual, int initial, char 
 			/* Opening an existing event keeps its state, as on the device. */
 			while (!__atomic_load_n(&ev->ready, __ATOMIC_ACQUIRE))
 				usleep(1000);
-			pthread_mutex_lock(&ev->mutex);
+			lock_event(ev);
 			ev->refs++;
 			pthread_mutex_unlock(&ev->mutex);
 			return ev;
@@ -304,11 +308,9 @@ static struct event *open_event(const char *name, int manual, int initial, char 
 	}
 	pthread_mutexattr_init(&ma);
 	pthread_mutexattr_setpshared(&ma, PTHREAD_PROCESS_SHARED);
+	/* A process that dies holding the lock (killed) does not block the others. */
+	pthread_mutexattr_setrobust(&ma, PTHREAD_MUTEX_ROBUST);
 	pthread_mutex_init(&ev->mutex, &ma);
-	pthread_condattr_init(&ca);
-	pthread_condattr_setpshared(&ca, PTHREAD_PROCESS_SHARED);
-	pthread_condattr_setclock(&ca, CLOCK_MONOTONIC);
-	pthread_cond_init(&ev->cond, &ca);
 	ev->manual = manual;
 	ev->signaled = initial;
 	ev->refs = 1;
@@ -337,20 +339,15 @@ int EventModify(int h, int func)
 	if (!e || e->kind != H_EVENT)
 		return 0;
 	ev = e->ev;
-	pthread_mutex_lock(&ev->mutex);
+	lock_event(ev);
 	if (func == EVENT_SET) {
 		ev->signaled = 1;
-		if (ev->manual)
-			pthread_cond_broadcast(&ev->cond);
-		else
-			pthread_cond_signal(&ev->cond);
 	} else if (func == EVENT_RESET) {
 		ev->signaled = 0;
 	} else if (func == EVENT_PULSE) {
 		/* Releases the threads waiting now and leaves the event reset. */
 		ev->pulses++;
 		ev->signaled = 0;
-		pthread_cond_broadcast(&ev->cond);
 	}
 	pthread_mutex_unlock(&ev->mutex);
 	return 1;
@@ -377,31 +374,40 @@ static void deadline_after(struct timespec *t, unsigned ms)
 	}
 }
 
+static int past(const struct timespec *until)
+{
+	struct timespec now;
+	clock_gettime(CLOCK_MONOTONIC, &now);
+	return now.tv_sec > until->tv_sec || (now.tv_sec == until->tv_sec && now.tv_nsec >= until->tv_nsec);
+}
+
+/* Polls the shared state: no waiter is left registered if its process is killed. */
 static unsigned wait_event(struct event *ev, unsigned ms)
 {
 	struct timespec until;
-	unsigned pulses, r = WAIT_OBJECT_0;
+	unsigned pulses;
+	int done;
 	deadline_after(&until, ms);
-	pthread_mutex_lock(&ev->mutex);
+	lock_event(ev);
 	pulses = ev->pulses;
-	while (!ev->signaled && ev->pulses == pulses) {
-		if (ms == INFINITE)
-			pthread_cond_wait(&ev->cond, &ev->mutex);
-		else if (pthread_cond_timedwait(&ev->cond, &ev->mutex, &until) == ETIMEDOUT) {
-			r = WAIT_TIMEOUT;
-			break;
-		}
+	for (;;) {
+		done = ev->signaled || ev->pulses != pulses;
+		if (done && ev->signaled && !ev->manual)
+			ev->signaled = 0;
+		pthread_mutex_unlock(&ev->mutex);
+		if (done)
+			return WAIT_OBJECT_0;
+		if (ms != INFINITE && past(&until))
+			return WAIT_TIMEOUT;
+		usleep(5000);
+		lock_event(ev);
 	}
-	if (r == WAIT_OBJECT_0 && ev->signaled && !ev->manual)
-		ev->signaled = 0;
-	pthread_mutex_unlock(&ev->mutex);
-	return r;
 }
 
 unsigned WaitForSingleObject(int h, unsigned ms)
 {
 	struct handle *p = get_handle(h);
-	struct timespec until, now;
+	struct timespec until;
 	if (!p)
 		return WAIT_FAILED;
 	if (p->kind == H_EVENT)
@@ -415,9 +421,7 @@ unsigned WaitForSingleObject(int h, unsigned ms)
 		pthread_mutex_unlock(&table_lock);
 		if (p->exited)
 			return WAIT_OBJECT_0;
-		clock_gettime(CLOCK_MONOTONIC, &now);
-		if (ms != INFINITE && (now.tv_sec > until.tv_sec ||
-				(now.tv_sec == until.tv_sec && now.tv_nsec >= until.tv_nsec)))
+		if (ms != INFINITE && past(&until))
 			return WAIT_TIMEOUT;
 		usleep(10000);
 	}
@@ -438,7 +442,7 @@ int CloseHandle(int h)
 	} else if (p->kind == H_EVENT) {
 		if (p->shm_name[0]) {
 			int last;
-			pthread_mutex_lock(&p->ev->mutex);
+			lock_event(p->ev);
 			last = --p->ev->refs == 0;
 			pthread_mutex_unlock(&p->ev->mutex);
 			if (last)

@@ -98,11 +98,11 @@ public class FtpScanTests : IClassFixture<HomeFrame>, IDisposable
         Assert.Equal(new[] { "new.png", "notes.txt" }.Concat(Enumerable.Range(2, 9).Select(i => "old" + i + ".jpg")).OrderBy(n => n), left);
     }
 
-    // A picture of one of the feeds' colours, uploaded now: after every earlier one
+    // A screen-sized picture of one of the feeds' colours, uploaded now: after every earlier one
     void Upload(string name, string colour)
     {
         Thread.Sleep(20);
-        using (Bitmap b = new Bitmap(160, 120))
+        using (Bitmap b = new Bitmap(800, 600))
         {
             using (Graphics g = Graphics.FromImage(b))
                 g.Clear(Screens.Colours[colour]);

@@ -61,7 +61,10 @@ public class SettingsTests : IDisposable
         return true;
     }
 
-    /// <summary>The home screen once it has loaded (its Load is not part of these jobs).</summary>
+    /// <summary>
+    /// The home screen once it has loaded; its Load and its closing (which undoes what Load
+    /// started) are not part of these jobs.
+    /// </summary>
     class LoadedHome : SignHome
     {
         public LoadedHome() : base(3)
@@ -72,6 +75,10 @@ public class SettingsTests : IDisposable
         }
 
         protected override void OnLoad(EventArgs e)
+        {
+        }
+
+        protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
         {
         }
     }
@@ -89,7 +96,7 @@ public class SettingsTests : IDisposable
         {
             m_Ui = new Thread(() =>
             {
-                try { Home = new LoadedHome(); } catch (Exception ex) { Console.WriteLine("GDEBUG " + ex); throw; }
+                Home = new LoadedHome();
                 IntPtr handle = Home.Handle;
                 // As the home screen's Settings entry opens it.
                 Menu = new SettingsSelectForm(Home);
@@ -156,12 +163,15 @@ public class SettingsTests : IDisposable
 
         public void Dispose()
         {
-            Home.BeginInvoke((MethodInvoker)(() =>
+            // The screens are modal: the last opened is closed first, and its loop has ended
+            // before the next one is closed.
+            Form top;
+            while ((top = OnUi(() => Application.OpenForms.Cast<Form>().LastOrDefault(x => x != Home))) != null)
             {
-                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f != Home).ToArray())
-                    f.Close();
-                Application.ExitThread();
-            }));
+                Home.BeginInvoke((MethodInvoker)top.Close);
+                Assert.True(WaitFor(() => !OnUi(() => Application.OpenForms.Cast<Form>().Contains(top)), 10000));
+            }
+            Home.BeginInvoke((MethodInvoker)Application.ExitThread);
             m_Ui.Join(30000);
         }
     }

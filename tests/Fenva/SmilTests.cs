@@ -33,6 +33,7 @@ public class SmilTests : IDisposable
     readonly Dictionary<string, Bitmap> m_Pictures = new Dictionary<string, Bitmap>();
     readonly List<SMILMain> m_Layouts = new List<SMILMain>();
     bool m_VideoPlayed, m_Local;
+    Play m_Play;
 
     public SmilTests()
     {
@@ -80,7 +81,7 @@ public class SmilTests : IDisposable
         Assert.True(Requests("/smil/layout.smil") >= 2);
         // Back returned to the Play menu
         Assert.Empty(Application.OpenForms.OfType<SMILMain>());
-        Assert.True(Application.OpenForms.OfType<Play>().Single().Visible);
+        Assert.True(m_Play.Visible);
     }
 
     [Fact]
@@ -111,7 +112,7 @@ public class SmilTests : IDisposable
         Assert.Equal("No Content To Play", typeof(SignHome).GetField("m_message", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(home));
         Assert.Empty(m_Layouts);
         Assert.Empty(Application.OpenForms.OfType<Smil>());
-        Assert.True(Application.OpenForms.OfType<Play>().Single().Visible);
+        Assert.True(m_Play.Visible);
     }
 
     // ---- rules ----
@@ -173,7 +174,7 @@ public class SmilTests : IDisposable
     // player runs and presses Back after the given seconds.
     void PlayFromMenu(string type, int seconds)
     {
-        Play play = new Play(home, false);
+        Play play = m_Play = new Play(home, false);
         play.Show();
         Pump(200);
         DateTime end = DateTime.Now.AddSeconds(seconds);

@@ -196,16 +196,16 @@ public class WifiTests : IDisposable
         {
             f.ConnectFirstNetworkWithSavedKey();
             Assert.True(WaitFor(() => f.Shows("Success in connect to HomeNet"), 90000));
+            XElement settings = XDocument.Load(Settings).Root;
+            XElement app = settings.Element("AppSettings");
+            Assert.Equal("HomeNet", (string)app.Attribute("SSID"));
+            Assert.Equal("homenet-secret", (string)app.Attribute("SECURITY_KEY"));
+            Assert.Equal("WPA2", (string)app.Attribute("SECURITY_MODE"));
+            Assert.Equal("homenet-secret", (string)settings.Element("WifiSettings").Element("Essid").Attribute("Password"));
             Assert.Equal("127.77.1.100", f.OnUi(() => f.Wifi.lblWifiIp.Text));
             Assert.Equal("HomeNet", f.OnUi(() => f.Wifi.lblWifiConnected.Text));
             Assert.Equal("Connected", f.OnUi(() => f.Wifi.lbl_internet.Text));
         }
-        XElement settings = XDocument.Load(Settings).Root;
-        XElement app = settings.Element("AppSettings");
-        Assert.Equal("HomeNet", (string)app.Attribute("SSID"));
-        Assert.Equal("homenet-secret", (string)app.Attribute("SECURITY_KEY"));
-        Assert.Equal("WPA2", (string)app.Attribute("SECURITY_MODE"));
-        Assert.Equal("homenet-secret", (string)settings.Element("WifiSettings").Element("Essid").Attribute("Password"));
     }
 
     [Fact]
