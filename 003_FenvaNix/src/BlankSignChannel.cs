@@ -93,6 +93,7 @@ namespace FenvaNix
             this.MinimizeBox = false;
             this.Name = "BlankSignChannel";
             this.Text = "BlankSignChannel";
+            this.Shown += new System.EventHandler(this.BlankSignChannel_Shown);
             this.Paint += new System.Windows.Forms.PaintEventHandler(this.BlankSignChannel_Paint);
             this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.BlankSignChannel_KeyDown);
             this.Closed += new System.EventHandler(this.BlankSignChannel_Closed);
@@ -313,8 +314,21 @@ namespace FenvaNix
         {
             if (!objOSDform.Visible)
             {
-                this.Activate();
+                TakeKeys();
             }
+        }
+
+        // The opener (the media manager) still moves its own focus and hides itself after Show,
+        // so the keys are taken once it is done
+        private void BlankSignChannel_Shown(object sender, EventArgs e)
+        {
+            BeginInvoke(new SlideShowForm.InvokeDelegate(TakeKeys));
+        }
+
+        private void TakeKeys()
+        {
+            this.Activate();
+            this.Focus();
         }
 
         // The old slide stays under the transition, so the background is not erased
@@ -340,6 +354,12 @@ namespace FenvaNix
                 {
                     m_NewSlide = false;
                     objSlideShow.DoTransition(g, m_Bitmap);
+                    // No form has the keys when a status form closed over the show (there is no
+                    // window manager to hand them back): the next slide takes them
+                    if (Form.ActiveForm == null)
+                    {
+                        BeginInvoke(new SlideShowForm.InvokeDelegate(TakeKeys));
+                    }
                 }
                 else
                 {

@@ -19,7 +19,6 @@ namespace FenvaNix
         private const int BACK_INDEX = 4;
 
         private SignHome objSignHome;
-        private Label lblTitle;
         private Label lblClock;
         private Button[] m_Items;
         private Timer m_ClockTimer;
@@ -166,19 +165,9 @@ namespace FenvaNix
 
         private void InitializeComponent()
         {
-            this.lblTitle = new Label();
             this.lblClock = new Label();
             this.m_ClockTimer = new Timer();
             this.SuspendLayout();
-            // 
-            // lblTitle
-            // 
-            this.lblTitle.Font = new Font("Tahoma", 24F, FontStyle.Bold);
-            this.lblTitle.ForeColor = SystemColors.Desktop;
-            this.lblTitle.Location = new Point(26, 10);
-            this.lblTitle.Name = "lblTitle";
-            this.lblTitle.Size = new Size(450, 50);
-            this.lblTitle.Text = "Calendar and Time";
             // 
             // lblClock
             // 
@@ -187,6 +176,7 @@ namespace FenvaNix
             this.lblClock.Location = new Point(60, 70);
             this.lblClock.Name = "lblClock";
             this.lblClock.Size = new Size(600, 30);
+            this.Controls.Add(this.lblClock);
             // 
             // m_ClockTimer, the clock label once a second
             // 
@@ -194,29 +184,9 @@ namespace FenvaNix
             this.m_ClockTimer.Tick += new EventHandler(this.m_ClockTimer_Tick);
             this.m_ClockTimer.Enabled = true;
             m_ClockTimer_Tick(null, null);
-            // 
-            // items: the values first, then Save and Back
-            // 
-            m_Items = new Button[BACK_INDEX + 1];
-            for (int i = 0; i <= BACK_INDEX; i++)
-            {
-                m_Items[i] = SettingsSelectForm.CreateItem(this, string.Empty, 60, 120 + i * 50, 400, new KeyEventHandler(this.Item_KeyDown));
-            }
-            m_Items[SAVE_INDEX].Text = "Save";
-            m_Items[BACK_INDEX].Text = "Back";
-            this.ActiveControl = m_Items[0];
-            // 
-            // CalenderandTimer
-            // 
-            this.AutoScaleMode = AutoScaleMode.Inherit;
-            this.BackColor = Color.Black;
-            this.StartPosition = FormStartPosition.Manual;
-            this.Bounds = Screen.PrimaryScreen.Bounds;
-            this.Controls.Add(this.lblTitle);
-            this.Controls.Add(this.lblClock);
-            this.FormBorderStyle = FormBorderStyle.None;
-            this.Name = "CalenderandTimer";
-            this.Text = "CalenderandTimer";
+            // The values first, their text set by RefreshItems, then Save and Back.
+            string[] items = { "", "", "", "Save", "Back" };
+            m_Items = SettingsSelectForm.SetUpScreen(this, "Calendar and Time", items, 120, 400, new KeyEventHandler(this.Item_KeyDown));
             this.ResumeLayout(false);
         }
     }

@@ -1040,8 +1040,8 @@ namespace FenvaNix
         /// <param name="e"></param>
         private void FtpScan_Load(object sender, EventArgs e)
         {
-            // Adjust screen size
-            this.Size = new System.Drawing.Size(m_ScreenWidth, m_ScreenHeight);
+            // Adjust screen size, from the screen's corner (Mono cascades a new form's position)
+            this.Bounds = new System.Drawing.Rectangle(0, 0, m_ScreenWidth, m_ScreenHeight);
             //set a new image
             UpdateSlideBitmap(m_CurrentFile);
             //let Paint draw it.

@@ -25,8 +25,6 @@ namespace FenvaNix
         /// </summary>
         public SignHome oSignHome;
 
-        private Label lblTitle;
-        private Label lblUrl;
         private Label lblLogin;
         private Button[] m_Items;
 
@@ -113,14 +111,7 @@ namespace FenvaNix
                 CreateFtpPassWordEntry();
             }
             kbPassword.Dispose();
-            // The power key in the keyboard goes home; this screen then closes too.
-            if (oSignHome.Visible)
-            {
-                this.Close();
-                return;
-            }
-            this.Show();
-            m_Items[PASSWORD_INDEX].Focus();
+            SettingsSelectForm.ShowAgain(this, oSignHome, m_Items[PASSWORD_INDEX]);
         }
 
         private void Item_KeyDown(object sender, KeyEventArgs e)
@@ -149,57 +140,19 @@ namespace FenvaNix
 
         private void InitializeComponent()
         {
-            this.lblTitle = new Label();
-            this.lblUrl = new Label();
             this.lblLogin = new Label();
             this.SuspendLayout();
-            // 
-            // lblTitle
-            // 
-            this.lblTitle.Font = new Font("Tahoma", 24F, FontStyle.Bold);
-            this.lblTitle.ForeColor = SystemColors.Desktop;
-            this.lblTitle.Location = new Point(26, 10);
-            this.lblTitle.Name = "lblTitle";
-            this.lblTitle.Size = new Size(450, 50);
-            this.lblTitle.Text = "FTP Settings";
-            // 
-            // lblUrl
-            // 
-            this.lblUrl.Font = new Font("Tahoma", 14F, FontStyle.Bold);
-            this.lblUrl.ForeColor = Color.White;
-            this.lblUrl.Location = new Point(60, 70);
-            this.lblUrl.Name = "lblUrl";
-            this.lblUrl.Size = new Size(600, 30);
-            this.lblUrl.Text = "Folder: " + BaseForm.WzdFtpPath;
             // 
             // lblLogin
             // 
             this.lblLogin.Font = new Font("Tahoma", 14F, FontStyle.Bold);
             this.lblLogin.ForeColor = Color.White;
-            this.lblLogin.Location = new Point(60, 105);
+            this.lblLogin.Location = new Point(60, 70);
             this.lblLogin.Name = "lblLogin";
-            this.lblLogin.Size = new Size(600, 30);
-            this.lblLogin.Text = "Login: " + FTP_USER + "   Password: ******";
-            // 
-            // items
-            // 
-            m_Items = new Button[BACK_INDEX + 1];
-            m_Items[PASSWORD_INDEX] = SettingsSelectForm.CreateItem(this, "Change Password", 60, 160, 300, new KeyEventHandler(this.Item_KeyDown));
-            m_Items[BACK_INDEX] = SettingsSelectForm.CreateItem(this, "Back", 60, 210, 300, new KeyEventHandler(this.Item_KeyDown));
-            this.ActiveControl = m_Items[PASSWORD_INDEX];
-            // 
-            // FtpSettings
-            // 
-            this.AutoScaleMode = AutoScaleMode.Inherit;
-            this.BackColor = Color.Black;
-            this.StartPosition = FormStartPosition.Manual;
-            this.Bounds = Screen.PrimaryScreen.Bounds;
-            this.Controls.Add(this.lblTitle);
-            this.Controls.Add(this.lblUrl);
+            this.lblLogin.Size = new Size(700, 30);
+            this.lblLogin.Text = "Folder: " + BaseForm.WzdFtpPath + "   Login: " + FTP_USER + "   Password: ******";
             this.Controls.Add(this.lblLogin);
-            this.FormBorderStyle = FormBorderStyle.None;
-            this.Name = "FtpSettings";
-            this.Text = "FtpSettings";
+            m_Items = SettingsSelectForm.SetUpScreen(this, "FTP Settings", new string[] { "Change Password", "Back" }, 120, 300, new KeyEventHandler(this.Item_KeyDown));
             this.ResumeLayout(false);
         }
     }

@@ -368,6 +368,8 @@ namespace FenvaNix
                     StatusForm oStatusForm = new StatusForm("Static Ip is enabled. " + "Turn off/on the frame for the new setting to take effect.", 3000);
                     oStatusForm.ShowDialog();
                     oStatusForm.Close();
+                    // Under Mono the focus does not come back by itself after the message.
+                    this.buttonApply.Focus();
                 }
                 else
                 {
@@ -389,6 +391,7 @@ namespace FenvaNix
                 StatusForm oStatusForm = new StatusForm("Static Ip is disabled. " + "Turn off/on the frame for the new setting to take effect.", 3000);
                 oStatusForm.ShowDialog();
                 oStatusForm.Close();
+                this.buttonApply.Focus();
             }
             this.UpdateControls();
         }
@@ -894,7 +897,7 @@ namespace FenvaNix
             this.buttonIpAddress.Font = new System.Drawing.Font("Tahoma", 14F, System.Drawing.FontStyle.Regular);
             this.buttonIpAddress.Location = new System.Drawing.Point(57, 190);
             this.buttonIpAddress.Name = "buttonIpAddress";
-            this.buttonIpAddress.Size = new System.Drawing.Size(200, 30);
+            this.buttonIpAddress.Size = new System.Drawing.Size(250, 36);
             this.buttonIpAddress.TabIndex = 3;
             this.buttonIpAddress.Tag = "buttonIpAddr";
             this.buttonIpAddress.Text = "Enter IP address";
@@ -917,7 +920,7 @@ namespace FenvaNix
             this.buttonSubnetMask.Font = new System.Drawing.Font("Tahoma", 14F, System.Drawing.FontStyle.Regular);
             this.buttonSubnetMask.Location = new System.Drawing.Point(57, 267);
             this.buttonSubnetMask.Name = "buttonSubnetMask";
-            this.buttonSubnetMask.Size = new System.Drawing.Size(200, 28);
+            this.buttonSubnetMask.Size = new System.Drawing.Size(250, 36);
             this.buttonSubnetMask.TabIndex = 4;
             this.buttonSubnetMask.Tag = "SubnetMask";
             this.buttonSubnetMask.Text = "Enter subnet mask";
@@ -941,7 +944,7 @@ namespace FenvaNix
             this.buttonDefaultGateway.Font = new System.Drawing.Font("Tahoma", 14F, System.Drawing.FontStyle.Regular);
             this.buttonDefaultGateway.Location = new System.Drawing.Point(57, 338);
             this.buttonDefaultGateway.Name = "buttonDefaultGateway";
-            this.buttonDefaultGateway.Size = new System.Drawing.Size(200, 32);
+            this.buttonDefaultGateway.Size = new System.Drawing.Size(250, 36);
             this.buttonDefaultGateway.TabIndex = 5;
             this.buttonDefaultGateway.Tag = "DefaultGW";
             this.buttonDefaultGateway.Text = "Enter default gateway";
@@ -965,7 +968,7 @@ namespace FenvaNix
             this.buttonNetworkCardType.Font = new System.Drawing.Font("Tahoma", 14F, System.Drawing.FontStyle.Regular);
             this.buttonNetworkCardType.Location = new System.Drawing.Point(57, 113);
             this.buttonNetworkCardType.Name = "buttonNetworkCardType";
-            this.buttonNetworkCardType.Size = new System.Drawing.Size(200, 30);
+            this.buttonNetworkCardType.Size = new System.Drawing.Size(250, 36);
             this.buttonNetworkCardType.TabIndex = 2;
             this.buttonNetworkCardType.Tag = "WiFi_Ether";
             this.buttonNetworkCardType.Text = "WiFi / Ethernet";

@@ -1129,6 +1129,8 @@ namespace FenvaNix
 				break;				
 			}
 
+			// Maximized alone does not fill the screen where no window manager acts on it (Xvfb).
+			this.Bounds = Screen.PrimaryScreen.Bounds;
 			// isAlbumMediaManager is static, so it is reset here; otherwise a new form could open
 			// in file view.
 			isAlbumMediaManager = true;

@@ -132,7 +132,7 @@ namespace FenvaNix
             this.Controls.Add(this.MainMenuctrl);
             this.Controls.Add(this.UpdatePlayListctrl);
             this.Controls.Add(this.Brightnesscntrl);
-            this.ForeColor = System.Drawing.Color.Transparent;
+            this.ForeColor = System.Drawing.Color.Black; // the buttons' text; Transparent draws none under Mono
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             this.Location = new System.Drawing.Point(250, 250);
             this.MaximizeBox = false;

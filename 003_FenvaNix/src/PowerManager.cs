@@ -21,7 +21,6 @@ namespace FenvaNix
         private const int BACK_INDEX = 6;
 
         private SignHome objSignHome;
-        private Label lblTitle;
         private Button[] m_Items;
 
         private bool m_PowerStatus;
@@ -148,39 +147,10 @@ namespace FenvaNix
 
         private void InitializeComponent()
         {
-            this.lblTitle = new Label();
             this.SuspendLayout();
-            // 
-            // lblTitle
-            // 
-            this.lblTitle.Font = new Font("Tahoma", 24F, FontStyle.Bold);
-            this.lblTitle.ForeColor = SystemColors.Desktop;
-            this.lblTitle.Location = new Point(26, 10);
-            this.lblTitle.Name = "lblTitle";
-            this.lblTitle.Size = new Size(450, 50);
-            this.lblTitle.Text = "Power Schedule";
-            // 
-            // items: the values first, then Save and Back
-            // 
-            m_Items = new Button[BACK_INDEX + 1];
-            for (int i = 0; i <= BACK_INDEX; i++)
-            {
-                m_Items[i] = SettingsSelectForm.CreateItem(this, string.Empty, 60, 70 + i * 50, 350, new KeyEventHandler(this.Item_KeyDown));
-            }
-            m_Items[SAVE_INDEX].Text = "Save";
-            m_Items[BACK_INDEX].Text = "Back";
-            this.ActiveControl = m_Items[0];
-            // 
-            // PowerManager
-            // 
-            this.AutoScaleMode = AutoScaleMode.Inherit;
-            this.BackColor = Color.Black;
-            this.StartPosition = FormStartPosition.Manual;
-            this.Bounds = Screen.PrimaryScreen.Bounds;
-            this.Controls.Add(this.lblTitle);
-            this.FormBorderStyle = FormBorderStyle.None;
-            this.Name = "PowerManager";
-            this.Text = "PowerManager";
+            // The values first, their text set by RefreshItems, then Save and Back.
+            string[] items = { "", "", "", "", "", "Save", "Back" };
+            m_Items = SettingsSelectForm.SetUpScreen(this, "Power Schedule", items, 70, 350, new KeyEventHandler(this.Item_KeyDown));
             this.ResumeLayout(false);
         }
     }

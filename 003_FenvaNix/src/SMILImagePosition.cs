@@ -69,13 +69,13 @@ namespace FenvaNix
 				{
 					if (iFactory!= null)
 					{
-						System.Runtime.InteropServices.Marshal.ReleaseComObject(iFactory);
+						if (System.Runtime.InteropServices.Marshal.IsComObject(iFactory)) System.Runtime.InteropServices.Marshal.ReleaseComObject(iFactory);
 						iFactory = null;
 					}
 
 					if (iImage != null)
 					{
-						System.Runtime.InteropServices.Marshal.ReleaseComObject(iImage);
+						if (System.Runtime.InteropServices.Marshal.IsComObject(iImage)) System.Runtime.InteropServices.Marshal.ReleaseComObject(iImage);
 						iImage = null;
 					}
 					// The picture box is removed from the controls before disposal; pbximage.Image
@@ -175,7 +175,7 @@ namespace FenvaNix
 				 // Dispose.
 				 if(ibi != null)
 				 {
-					 System.Runtime.InteropServices.Marshal.ReleaseComObject(ibi);
+					 if (System.Runtime.InteropServices.Marshal.IsComObject(ibi)) System.Runtime.InteropServices.Marshal.ReleaseComObject(ibi);
 					 ibi = null;
 				 }
 			 }

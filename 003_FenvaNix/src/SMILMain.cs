@@ -86,6 +86,7 @@ namespace FenvaNix
 			this.BackColor = System.Drawing.Color.FromArgb(((System.Byte)(64)), ((System.Byte)(64)), ((System.Byte)(128)));
 			this.ClientSize = new System.Drawing.Size(638, 455);
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
+			this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
 			this.Name = "SMILMain";
 			this.Text = "SMILMedia";
 			this.WindowState = System.Windows.Forms.FormWindowState.Maximized;

@@ -82,6 +82,7 @@ namespace FenvaNix
 			this.Controls.Add(this.Header);
 			this.Controls.Add(this.DownStat);
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
+			this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
 			this.MinimizeBox = false;
 			this.Name = "SMILMessage";
 			this.Text = "SMILMessage";

@@ -27,7 +27,6 @@ namespace FenvaNix
         /// </summary>
         public SignHome objSignHome;
 
-        private Label lblTitle;
         private Button[] m_Items;
 
         // The open timed dialogs, which the home screen's power scheduler closes before sleep;
@@ -58,32 +57,74 @@ namespace FenvaNix
         }
 
         /// <summary>
-        /// Builds a settings button that takes every remote key in its KeyDown, including the
-        /// arrows and Return, which the desktop would otherwise use to move focus or click. The
-        /// focused button is marked with the focus colour. All the settings screens build their
-        /// buttons here.
+        /// Lays a settings screen out full screen, black and borderless, with its title at the
+        /// top, and builds its items one under the other, 46 pixels apart. Every item takes all
+        /// the remote's keys in its KeyDown, including the arrows and Return, which the desktop
+        /// would otherwise use to move the focus or to click; the focused item is marked with
+        /// the focus colour. The first item is made the active control, because Focus() does not
+        /// take before the form is shown.
         /// </summary>
-        public static Button CreateItem(Control parent, string text, int x, int y, int width, KeyEventHandler handler)
+        public static Button[] SetUpScreen(Form form, string title, string[] items, int top, int width, KeyEventHandler handler)
         {
-            Button button = new Button();
-            button.BackColor = Color.Silver;
-            button.Font = new Font("Tahoma", 14F, FontStyle.Regular);
-            button.Location = new Point(x, y);
-            button.Size = new Size(width, 40);
-            button.Text = text;
-            button.PreviewKeyDown += delegate(object sender, PreviewKeyDownEventArgs e) { e.IsInputKey = true; };
-            button.GotFocus += delegate(object sender, EventArgs e) { ((Button)sender).BackColor = BaseForm.FocusedButtonBackColor; };
-            button.LostFocus += delegate(object sender, EventArgs e) { ((Button)sender).BackColor = Color.Silver; };
-            button.KeyDown += handler;
-            parent.Controls.Add(button);
-            return button;
+            Label lblTitle = new Label();
+            lblTitle.Font = new Font("Tahoma", 24F, FontStyle.Bold);
+            lblTitle.ForeColor = SystemColors.Desktop;
+            lblTitle.Location = new Point(26, 10);
+            lblTitle.Size = new Size(450, 50);
+            lblTitle.Text = title;
+            form.Controls.Add(lblTitle);
+
+            Button[] buttons = new Button[items.Length];
+            for (int i = 0; i < items.Length; i++)
+            {
+                Button button = new Button();
+                button.BackColor = Color.Silver;
+                button.Font = new Font("Tahoma", 14F, FontStyle.Regular);
+                button.Location = new Point(60, top + i * 46);
+                button.Size = new Size(width, 40);
+                button.Text = items[i];
+                button.PreviewKeyDown += delegate(object sender, PreviewKeyDownEventArgs e) { e.IsInputKey = true; };
+                button.GotFocus += delegate(object sender, EventArgs e) { ((Button)sender).BackColor = BaseForm.FocusedButtonBackColor; };
+                button.LostFocus += delegate(object sender, EventArgs e) { ((Button)sender).BackColor = Color.Silver; };
+                button.KeyDown += handler;
+                form.Controls.Add(button);
+                buttons[i] = button;
+            }
+            form.ActiveControl = buttons[0];
+
+            form.AutoScaleMode = AutoScaleMode.Inherit;
+            form.BackColor = Color.Black;
+            form.StartPosition = FormStartPosition.Manual;
+            form.Bounds = Screen.PrimaryScreen.Bounds;
+            form.FormBorderStyle = FormBorderStyle.None;
+            form.Name = form.GetType().Name;
+            form.Text = form.Name;
+            return buttons;
+        }
+
+        /// <summary>
+        /// Brings a screen back after a dialog it opened has closed, with the focus on the item
+        /// that opened it; returns true. When the home screen shows again instead (the power key
+        /// in the dialog, or the power scheduler, went home), the screen closes and this returns
+        /// false.
+        /// </summary>
+        public static bool ShowAgain(Form form, SignHome home, Control item)
+        {
+            if (home.Visible)
+            {
+                form.Close();
+                return false;
+            }
+            form.Show();
+            item.Focus();
+            return true;
         }
 
         /// <summary>
         /// Moves the focus step places along the ring of items (Up -1, Down +1), wrapping at both
         /// ends.
         /// </summary>
-        public static void MoveFocus(Control[] items, Control current, int step)
+        private static void MoveFocus(Control[] items, Control current, int step)
         {
             int i = Array.IndexOf(items, current);
             items[(i + step + items.Length) % items.Length].Focus();
@@ -92,7 +133,7 @@ namespace FenvaNix
         /// <summary>
         /// Opens the volume dialog for F11/F15/F16 and returns true; false for any other key.
         /// </summary>
-        public static bool DoVolumeKey(Form form, SignHome home, Keys key)
+        private static bool DoVolumeKey(Form form, SignHome home, Keys key)
         {
             if (key != Keys.F11 && key != Keys.F15 && key != Keys.F16)
             {
@@ -262,52 +303,18 @@ namespace FenvaNix
                     }
             }
 
-            if (objSignHome.Visible)
+            if (!ShowAgain(this, objSignHome, m_Items[index]))
             {
-                this.Close();
                 objSignHome.objSettingsSelectForm = null;
                 return;
             }
             BaseForm.set_frame_currentstate("Settings");
-            this.Show();
-            m_Items[index].Focus();
         }
 
         private void InitializeComponent()
         {
-            this.lblTitle = new Label();
             this.SuspendLayout();
-            // 
-            // lblTitle
-            // 
-            this.lblTitle.Font = new Font("Tahoma", 24F, FontStyle.Bold);
-            this.lblTitle.ForeColor = SystemColors.Desktop;
-            this.lblTitle.Location = new Point(26, 10);
-            this.lblTitle.Name = "lblTitle";
-            this.lblTitle.Size = new Size(350, 50);
-            this.lblTitle.Text = "Settings Menu";
-            // 
-            // items, one row of 46 pixels each under the title
-            // 
-            m_Items = new Button[m_ItemText.Length];
-            for (int i = 0; i < m_ItemText.Length; i++)
-            {
-                m_Items[i] = CreateItem(this, m_ItemText[i], 60, 70 + i * 46, 300, new KeyEventHandler(this.Item_KeyDown));
-            }
-            // Focus() does not take before the form is shown, so the first entry is made the
-            // active control instead.
-            this.ActiveControl = m_Items[0];
-            // 
-            // SettingsSelectForm
-            // 
-            this.AutoScaleMode = AutoScaleMode.Inherit;
-            this.BackColor = Color.Black;
-            this.StartPosition = FormStartPosition.Manual;
-            this.Bounds = Screen.PrimaryScreen.Bounds;
-            this.Controls.Add(this.lblTitle);
-            this.FormBorderStyle = FormBorderStyle.None;
-            this.Name = "SettingsSelectForm";
-            this.Text = "SettingsSelectForm";
+            m_Items = SetUpScreen(this, "Settings Menu", m_ItemText, 70, 300, new KeyEventHandler(this.Item_KeyDown));
             this.ResumeLayout(false);
         }
     }

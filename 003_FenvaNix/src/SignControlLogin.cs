@@ -21,7 +21,6 @@ namespace FenvaNix
         private static readonly string[] m_FieldType = { "Username", "Signname", "Password" };
 
         private SignHome objSignHome;
-        private Label lblTitle;
         private Button[] m_Items;
 
         /// <summary>
@@ -56,14 +55,7 @@ namespace FenvaNix
                 m_Fields[index].Text = objSignHome.Kbd_string;
             }
             kbField.Dispose();
-            // The power key in the keyboard goes home; this screen then closes too.
-            if (objSignHome.Visible)
-            {
-                this.Close();
-                return;
-            }
-            this.Show();
-            m_Items[index].Focus();
+            SettingsSelectForm.ShowAgain(this, objSignHome, m_Items[index]);
         }
 
         private void Save()
@@ -120,43 +112,14 @@ namespace FenvaNix
 
         private void InitializeComponent()
         {
-            this.lblTitle = new Label();
             this.SuspendLayout();
-            // 
-            // lblTitle
-            // 
-            this.lblTitle.Font = new Font("Tahoma", 24F, FontStyle.Bold);
-            this.lblTitle.ForeColor = SystemColors.Desktop;
-            this.lblTitle.Location = new Point(26, 10);
-            this.lblTitle.Name = "lblTitle";
-            this.lblTitle.Size = new Size(450, 50);
-            this.lblTitle.Text = "SignControl Login";
-            // 
-            // items, with each field to the right of its item
-            // 
-            string[] text = { "User Name", "Sign Name", "Password", "Save", "Back" };
-            m_Items = new Button[BACK_INDEX + 1];
-            for (int i = 0; i <= BACK_INDEX; i++)
-            {
-                m_Items[i] = SettingsSelectForm.CreateItem(this, text[i], 60, 70 + i * 50, 300, new KeyEventHandler(this.Item_KeyDown));
-            }
+            m_Items = SettingsSelectForm.SetUpScreen(this, "SignControl Login", new string[] { "User Name", "Sign Name", "Password", "Save", "Back" }, 70, 300, new KeyEventHandler(this.Item_KeyDown));
+            // each field to the right of its item
             this.Username = CreateField(75);
-            this.DisplayName = CreateField(125);
-            this.Password = CreateField(175);
+            this.DisplayName = CreateField(121);
+            this.Password = CreateField(167);
             this.Password.PasswordChar = '*';
             m_Fields = new TextBox[] { Username, DisplayName, Password };
-            this.ActiveControl = m_Items[0];
-            // 
-            // SignControlLogin
-            // 
-            this.AutoScaleMode = AutoScaleMode.Inherit;
-            this.BackColor = Color.Black;
-            this.StartPosition = FormStartPosition.Manual;
-            this.Bounds = Screen.PrimaryScreen.Bounds;
-            this.Controls.Add(this.lblTitle);
-            this.FormBorderStyle = FormBorderStyle.None;
-            this.Name = "SignControlLogin";
-            this.Text = "SignControlLogin";
             this.ResumeLayout(false);
         }
     }

@@ -263,6 +263,7 @@ namespace FenvaNix
 			this.ClientSize = new System.Drawing.Size(638, 455);
 			this.Controls.Add(this.lblStatus);
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
+			this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
 			this.Name = "Smil";
 			this.Text = "Smil";
 			this.WindowState = System.Windows.Forms.FormWindowState.Maximized;
@@ -470,13 +471,13 @@ namespace FenvaNix
 		}
 
 		/// <summary>
-		/// Ends the dialog, which returns to Play. It hides rather than closes: on Mono a Close
-		/// leaves the modal loop running while another thread shows a status dialog.
+		/// Ends the dialog, which returns to Play. It sets DialogResult rather than closing: on
+		/// Mono a Close leaves the modal loop running while another thread shows a status dialog.
 		/// </summary>
 		private void Leave()
 		{
 			m_Timer.Enabled = false;
-			this.Hide();
+			this.DialogResult = DialogResult.Cancel;
 		}
 
 		public void PowerButton()

@@ -51,7 +51,7 @@ public class FeedTests : IClassFixture<HomeFrame>, IDisposable
     [Fact]
     public void Generic_RSS_shows_the_two_pictures_of_the_feed_in_turn()
     {
-        home.RSSFeedUrl = "http://rssfeed.example/sample1.xml";
+        SetRssUrl("http://rssfeed.example/sample1.xml");
         ChooseInPlay("Generic RSS");
 
         Assert.True(home.objBlankSignChan.Visible);
@@ -85,7 +85,7 @@ public class FeedTests : IClassFixture<HomeFrame>, IDisposable
     public void An_unreachable_RSS_URL_is_refused_with_the_message_and_no_show()
     {
         string url = "http://nowhere.example/feed.xml";
-        home.RSSFeedUrl = url;
+        SetRssUrl(url);
         List<string> shown = new List<string>();
         bool watching = true;
         Thread watcher = new Thread(() =>
@@ -120,12 +120,12 @@ public class FeedTests : IClassFixture<HomeFrame>, IDisposable
     [Fact]
     public void A_show_resumed_after_RSS_plays_the_RSS_feed_again()
     {
-        FrameSettings.Write("RSSURL", "http://rssfeed.example/sample1.xml");
+        SetRssUrl("http://rssfeed.example/sample1.xml");
         FrameSettings.Write("SlideShowSource", "SignChannel");
         Assert.True(home.LaunchBlankSignChannel("SlideShowRssFeed"));
 
         Assert.Equal("red", Screens.WaitForColour(c => c == "red", 10000));
-        Assert.DoesNotContain(server.Requests, r => r.StartsWith("GET rss.feedservice.example/productid"));
+        Assert.Equal("RssFeed", FrameSettings.Read("SlideShowSource"));
         Assert.Equal("SlideShowRssFeed", FrameSettings.Read("LAST_STATE"));
     }
 
@@ -153,6 +153,13 @@ public class FeedTests : IClassFixture<HomeFrame>, IDisposable
         Assert.True(playlist.UpdatePlayListFile(feed));
         int minutes;
         Assert.True(int.TryParse(playlist.TTL, out minutes), "a feed without ttl leaves no number of minutes");
+    }
+
+    // The RSS URL as the keyboard of the Settings menu stores it
+    static void SetRssUrl(string url)
+    {
+        FrameSettings.Write("RSSURL", url);
+        home.RSSFeedUrl = url;
     }
 
     // Play menu -> the named tile -> Select, as the home menu's Play does it

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.Serialization;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Linq;
@@ -91,11 +90,13 @@ public class SettingsTests : IDisposable
         public SettingsSelectForm Menu;
         readonly Thread m_Ui;
         readonly ManualResetEvent m_Ready = new ManualResetEvent(false);
+        Form m_Loop;
 
         public Frame()
         {
             m_Ui = new Thread(() =>
             {
+                m_Loop = new Form { StartPosition = FormStartPosition.Manual, Location = new System.Drawing.Point(-10, -10), Size = new System.Drawing.Size(1, 1), ShowInTaskbar = false };
                 Home = new LoadedHome();
                 IntPtr handle = Home.Handle;
                 // As the home screen's Settings entry opens it.
@@ -103,7 +104,9 @@ public class SettingsTests : IDisposable
                 Home.objSettingsSelectForm = Menu;
                 Menu.Show();
                 m_Ready.Set();
-                Application.Run();
+                // Mono ends a loop of a thread other than the first only by closing its main form:
+                // a form of one pixel, off the screen, stands for it.
+                Application.Run(m_Loop);
                 Home.Dispose();
             });
             m_Ui.SetApartmentState(ApartmentState.STA);
@@ -166,12 +169,12 @@ public class SettingsTests : IDisposable
             // The screens are modal: the last opened is closed first, and its loop has ended
             // before the next one is closed.
             Form top;
-            while ((top = OnUi(() => Application.OpenForms.Cast<Form>().LastOrDefault(x => x != Home))) != null)
+            while ((top = OnUi(() => Application.OpenForms.Cast<Form>().LastOrDefault(x => x != Home && x != m_Loop))) != null)
             {
                 Home.BeginInvoke((MethodInvoker)top.Close);
                 Assert.True(WaitFor(() => !OnUi(() => Application.OpenForms.Cast<Form>().Contains(top)), 10000));
             }
-            Home.BeginInvoke((MethodInvoker)Application.ExitThread);
+            Home.BeginInvoke((MethodInvoker)m_Loop.Close);
             m_Ui.Join(30000);
         }
     }
@@ -313,8 +316,10 @@ public class SettingsTests : IDisposable
     [InlineData("a.b.c.d", false)]
     public void IsValid_takes_four_numbers_from_0_to_255(string address, bool valid)
     {
-        IpAddr ip = (IpAddr)FormatterServices.GetUninitializedObject(typeof(IpAddr));
-        MethodInfo isValid = typeof(IpAddr).GetMethod("IsValid", BindingFlags.NonPublic | BindingFlags.Instance);
-        Assert.Equal(valid, isValid.Invoke(ip, new object[] { address }));
+        using (IpAddr ip = new IpAddr(null, null))
+        {
+            MethodInfo isValid = typeof(IpAddr).GetMethod("IsValid", BindingFlags.NonPublic | BindingFlags.Instance);
+            Assert.Equal(valid, isValid.Invoke(ip, new object[] { address }));
+        }
     }
 }

@@ -65,7 +65,7 @@ public class SmilTests : IDisposable
     [Fact]
     public void SignControl_plays_each_region_in_turn_and_runs_the_layout_again()
     {
-        PlayFromMenu("signcontrol", 10);
+        PlayFromMenu("signcontrol", 12);
 
         // left: two pictures at their own size, centred (320x240 in 400x600)
         Assert.Equal(new[] { "0.jpg", "1.jpg" }, m_Shown["left"].Take(2));
@@ -154,6 +154,16 @@ public class SmilTests : IDisposable
         Assert.True(m_Local);
         Assert.Equal("0.jpg", m_Shown["left"][0]);
         Assert.Equal("2.png", m_Shown["right"][0]);
+    }
+
+    [Fact]
+    public void An_SP2200_frame_asks_for_pictures_at_its_size()
+    {
+        File.WriteAllText(BaseForm.WzdBinPath + "SP2200.txt", "");
+        try { PlayFromMenu("signcontrol", 1); }
+        finally { File.Delete(BaseForm.WzdBinPath + "SP2200.txt"); }
+
+        Assert.Equal(1, Requests("/media/left1.jpg?format=JPEG,width=1366,height=768"));
     }
 
     // ---- the frame ----

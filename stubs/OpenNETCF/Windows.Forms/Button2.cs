@@ -1,5 +1,6 @@
 // Stand-in for OpenNETCF.Windows.Forms.Button2: a button with a border style that gets the
-// remote's arrow keys in KeyDown (the on-screen keyboard moves between keys with them).
+// remote's arrow keys and Return in KeyDown (the on-screen keyboard moves between keys with
+// them and types with Return).
 // The code checks for this exact type, so nothing derives from it.
 using System.Windows.Forms;
 
@@ -29,6 +30,7 @@ namespace OpenNETCF.Windows.Forms
                 case Keys.Down:
                 case Keys.Left:
                 case Keys.Right:
+                case Keys.Return:
                     return true;
             }
             return base.IsInputKey(keyData);
