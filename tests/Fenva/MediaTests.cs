@@ -23,6 +23,9 @@ public class MediaTests : IClassFixture<MediaTests.Frame>, IDisposable
     {
         public Frame()
         {
+            // Forms that earlier tests left open would cover the screen that the show is read from
+            foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
+                f.Close();
             home = new SignHome(3);
             SetSetting("LAST_STATE", "SignHome");
             home.Show();
