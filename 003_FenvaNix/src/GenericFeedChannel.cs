@@ -12,7 +12,10 @@ namespace FenvaNix
         public string Title;
         public string Link;
         public string Description;
-        public string ttl;
+        /// <summary>
+        /// Minutes between updates; a feed without ttl is fetched again at the 2-minute minimum.
+        /// </summary>
+        public string ttl = "0";
         public string firstname;
         public string lastname;
         public string username;

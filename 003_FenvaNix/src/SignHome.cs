@@ -353,6 +353,8 @@ namespace FenvaNix
             this.Controls.Add(this.pictureBox22);
             this.Controls.Add(this.pictureBox21);
             this.FormBorderStyle = FormBorderStyle.None;
+            // The device puts a form at (0, 0); desktop Windows Forms (Mono) would offset it.
+            this.StartPosition = FormStartPosition.Manual;
             this.Name = "SignHome";
             this.Text = "SignHome";
             this.Load += new EventHandler(this.SignHome_Load);
@@ -730,6 +732,13 @@ namespace FenvaNix
         private void handlePicturboxesEvents(Object sender, KeyEventArgs e)
         {
             
+            // While the frame is off, the icons take no key: the form-level handler acts on the
+            // power keys only.
+            if (Constants.IsPowerOn())
+            {
+                SignHome_KeyDown(sender, e);
+                return;
+            }
             // The key click sounds only while the frame is not powered off.
             if(!Constants.IsPowerOn())
             m_Sound.Play();
@@ -1244,12 +1253,14 @@ namespace FenvaNix
         //Invoke From Control Sign Channel TO Display Status
         public void StartStatusForm(string s)
         {
-            // The previous dialog is closed before the message is replaced, so the new thread sees
-            // m_StatusShowing go false, unless that thread has not finished yet.
+            // The previous dialog is closed before the message is replaced, and its thread is given
+            // up to a second to finish, so the new thread sees m_StatusShowing go false.
             if (m_StatusForm != null)
             {
                 m_StatusForm.CloseForm();
             }
+            for (int i = 0; m_StatusShowing && i < 20; i++)
+                Thread.Sleep(50);
 
             // m_message is shared with the thread. A second call before the thread reads it
             // changes which message is shown.
@@ -2081,6 +2092,10 @@ namespace FenvaNix
                 this.PlayListIntExtMemory(objList.GetCurrentPlayList());
 
             }
+            // Mono shows the form after Load even when Load hid it, which would leave a resumed
+            // activity under the menu; the menu hides again once it shows.
+            if (XmlSSettings.readSetting("AppSettings", "CURRENT_STATE") != "SignHome")
+                this.BeginInvoke(new InvokeDelegate(this.Hide));
         }
 
         private void SignHome_GotFocus(object sender, System.EventArgs e)

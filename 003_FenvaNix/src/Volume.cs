@@ -72,6 +72,8 @@ namespace FenvaNix
             base.Controls.Add(this.progressBar21);
             this.ForeColor = SystemColors.ControlLightLight;
             base.FormBorderStyle = FormBorderStyle.None;
+            // Keeps the place redraw_screen gives it; desktop Windows Forms (Mono) would move it.
+            base.StartPosition = FormStartPosition.Manual;
             base.Name = "Volume";
             this.Text = "Volume";
             base.TopMost = true;

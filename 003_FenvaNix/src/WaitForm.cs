@@ -299,6 +299,9 @@ namespace FenvaNix
             this.Paint += new System.Windows.Forms.PaintEventHandler(this.WaitForm_Paint);
             this.Closing += new System.ComponentModel.CancelEventHandler(this.WaitForm_Closing);
             this.Resize += new System.EventHandler(this.WaitForm_Resize);
+            // Maximized needs a window manager under Mono (X11): the form takes the screen itself.
+            this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
+            this.Bounds = System.Windows.Forms.Screen.PrimaryScreen.Bounds;
             this.ResumeLayout(false);
 
 		}

@@ -26,8 +26,12 @@ public class FtpScanTests : IClassFixture<HomeFrame>, IDisposable
 
     public void Dispose()
     {
+        // FtpScan is left with Back, which stops its timer; the menus are closed
         foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
-            if (f is FtpScan || f is Play)
+            if (f is FtpScan)
+                Screens.Press(f, Keys.F13);
+        foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
+            if (f is Play)
                 f.Close();
         Screens.Pump(300);
         BaseForm.WzdFtpPath = oldFtp;

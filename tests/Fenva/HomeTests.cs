@@ -10,6 +10,7 @@ using System.Windows.Forms;
 using FenvaNix;
 using OpenNETCF.Media;
 using Xunit;
+using Process = System.Diagnostics.Process;
 
 /// <summary>
 /// The home menu as Program.Main runs it: SignHome(3) under Application.Run on a UI thread of its
