@@ -25,8 +25,7 @@ public class SmilTests : IDisposable
     const string LayoutUrl = "http://signcontrol.example/smil/layout.smil";
     static SignHome home;
     readonly string m_Settings;
-    readonly Process m_Server;
-    readonly List<string> m_Requests = new List<string>();
+    readonly ContentServer m_Server;
 
     // What the watcher saw while a layout played
     readonly Dictionary<string, List<string>> m_Shown = new Dictionary<string, List<string>>();
@@ -38,7 +37,7 @@ public class SmilTests : IDisposable
     public SmilTests()
     {
         m_Settings = File.Exists(SettingsFile) ? File.ReadAllText(SettingsFile) : null;
-        m_Server = StartServer();
+        m_Server = new ContentServer();
         foreach (string type in new[] { "signcontrol", "reservit" })
             if (Directory.Exists(BaseForm.WzdDefaultDataPath + type))
                 Directory.Delete(BaseForm.WzdDefaultDataPath + type, true);
@@ -54,8 +53,7 @@ public class SmilTests : IDisposable
             if (f is Play || f is SMILMain || f is Smil)
                 f.Close();
         Pump(300);
-        m_Server.Kill();
-        m_Server.WaitForExit();
+        m_Server.Dispose();
         if (m_Settings == null) File.Delete(SettingsFile);
         else File.WriteAllText(SettingsFile, m_Settings);
     }
@@ -242,8 +240,7 @@ public class SmilTests : IDisposable
     int Requests(string path)
     {
         Thread.Sleep(200);
-        lock (m_Requests)
-            return m_Requests.Count(r => r.StartsWith("GET ") && r.Contains(path));
+        return m_Server.Requests.Count(r => r.StartsWith("GET ") && r.Contains(path));
     }
 
     static string Www(string path)
@@ -252,30 +249,6 @@ public class SmilTests : IDisposable
         while (!Directory.Exists(Path.Combine(dir, "stubs/server")))
             dir = Path.GetDirectoryName(dir.TrimEnd('/'));
         return Path.Combine(dir, "stubs/server", path.Length == 0 ? "" : "www/" + path);
-    }
-
-    // The content server stand-in on a free loopback port, named by http_proxy as on the frame
-    Process StartServer()
-    {
-        TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-        free.Start();
-        int port = ((IPEndPoint)free.LocalEndpoint).Port;
-        free.Stop();
-        ProcessStartInfo info = new ProcessStartInfo("python3", "-u \"" + Www("") + "/server.py\" " + port);
-        info.UseShellExecute = false;
-        info.RedirectStandardOutput = true;
-        Process server = Process.Start(info);
-        server.OutputDataReceived += (s, e) => { if (e.Data != null) lock (m_Requests) m_Requests.Add(e.Data); };
-        server.BeginOutputReadLine();
-        string proxy = "http://127.0.0.1:" + port + "/";
-        Environment.SetEnvironmentVariable("http_proxy", proxy);
-        WebRequest.DefaultWebProxy = new WebProxy(proxy);
-        for (int i = 0; i < 100; i++)
-        {
-            try { using (new TcpClient("127.0.0.1", port)) break; }
-            catch (SocketException) { Thread.Sleep(50); }
-        }
-        return server;
     }
 
     static void Pump(int ms)
