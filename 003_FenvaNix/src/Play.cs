@@ -1015,6 +1015,8 @@ namespace FenvaNix
             this.Controls.Add(this.pictureBox22);
             this.Controls.Add(this.pictureBox21);
             this.FormBorderStyle = FormBorderStyle.None;
+            // The device puts a form at (0, 0); desktop Windows Forms (Mono) would offset it.
+            this.StartPosition = FormStartPosition.Manual;
             this.Name = "Play";
             this.Text = "PlayForm";
             this.Load += new EventHandler(this.Play_Load);

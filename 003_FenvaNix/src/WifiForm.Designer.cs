@@ -266,6 +266,8 @@ namespace FenvaNix
             this.Controls.Add(this.lblApListStatus);
             this.Controls.Add(this.lstRouter);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
+            // The device puts a form at (0, 0); desktop Windows Forms (Mono) would offset it.
+            this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.Name = "WifiForm";
             this.Text = "WifiForm1";
             this.WindowState = System.Windows.Forms.FormWindowState.Maximized;
