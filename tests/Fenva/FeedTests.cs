@@ -26,6 +26,10 @@ public class FeedTests : IClassFixture<HomeFrame>, IDisposable
     public FeedTests(HomeFrame frame)
     {
         home = frame.Home;
+        // No show from before: only what the test starts is looked at
+        if (home.objBlankSignChan != null)
+            home.objBlankSignChan.Close();
+        Screens.Pump(300);
         Directory.CreateDirectory(data);
         BaseForm.WzdDefaultDataPathPXA = data;
         File.Delete(BaseForm.WzdActivePath + "playlist.txt");

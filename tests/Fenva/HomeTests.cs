@@ -23,6 +23,8 @@ public class HomeTests : IDisposable
 {
     [DllImport("libdevice.so")]
     static extern int SendMessage(int hWnd, int Msg, int wParam, int lParam);
+    [DllImport("libdevice.so")]
+    static extern int FindWindow(string className, string windowName);
 
     const int HIDE = 40051, START_AUTO_LAUNCH = 40054;
     const string Settings = "\\NAND_Disk\\Bin\\Active\\SettingsValdeVel.xml";
@@ -62,6 +64,12 @@ public class HomeTests : IDisposable
         File.WriteAllText(Path.Combine(bin, "ValdeVelMonitor.exe"), "#!/bin/sh\necho \"$@\" > " + Path.Combine(m_Root, "monitor") + "\n");
         Process.Start("chmod", "+x " + Path.Combine(bin, "ValdeVelMonitor.exe")).WaitForExit();
         Environment.SetEnvironmentVariable("FRAME_ROOT", m_Root);
+        // No watchdog runs yet: a real one that another test's home menu started is closed.
+        for (int i = 0, w; i < 50 && (w = FindWindow(null, "ValdeVelMonitor")) != 0; i++)
+        {
+            SendMessage(w, 0x0010, 0, 0);
+            Thread.Sleep(100);
+        }
     }
 
     public void Dispose()
