@@ -91,6 +91,8 @@ public class SettingsTests : IDisposable
         readonly Thread m_Ui;
         readonly ManualResetEvent m_Ready = new ManualResetEvent(false);
         Form m_Loop;
+        // Forms that other tests left open belong to their own threads: only this test's are closed.
+        readonly Form[] m_Before = Application.OpenForms.Cast<Form>().ToArray();
 
         public Frame()
         {
@@ -169,7 +171,7 @@ public class SettingsTests : IDisposable
             // The screens are modal: the last opened is closed first, and its loop has ended
             // before the next one is closed.
             Form top;
-            while ((top = OnUi(() => Application.OpenForms.Cast<Form>().LastOrDefault(x => x != Home && x != m_Loop))) != null)
+            while ((top = OnUi(() => Application.OpenForms.Cast<Form>().LastOrDefault(x => x != Home && x != m_Loop && !m_Before.Contains(x)))) != null)
             {
                 Home.BeginInvoke((MethodInvoker)top.Close);
                 Assert.True(WaitFor(() => !OnUi(() => Application.OpenForms.Cast<Form>().Contains(top)), 10000));
