@@ -99,6 +99,9 @@ namespace FenvaNix
             this.panel2.Controls.Add(this.label4);
             this.panel2.Controls.Add(this.label5);
             this.panel2.Controls.Add(this.label6);
+            // The device draws a panel in its own colour; desktop Windows Forms (Mono) would take
+            // the form's black, under the panel's black labels.
+            this.panel2.BackColor = System.Drawing.SystemColors.Control;
             this.panel2.Location = new System.Drawing.Point(300, 104);
             this.panel2.Name = "panel2";
             this.panel2.Size = new System.Drawing.Size(337, 305);
