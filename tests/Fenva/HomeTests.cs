@@ -155,6 +155,17 @@ public class HomeTests : IDisposable
         c.BeginInvoke((MethodInvoker)(() => KeyDown.Invoke(c, new object[] { new KeyEventArgs(key) })));
     }
 
+    /// <summary>Whether a window of that name is on the screen (the closed ones of the tests before stay unmapped).</summary>
+    static bool Shows(string name)
+    {
+        using (Process search = Process.Start(new ProcessStartInfo("xdotool", "search --onlyvisible --name ^" + name + "$") { UseShellExecute = false, RedirectStandardOutput = true }))
+        {
+            search.StandardOutput.ReadToEnd();
+            search.WaitForExit();
+            return search.ExitCode == 0;
+        }
+    }
+
     bool PlayShowsInstead()
     {
         return OnUi(() => m_Home.GetPlayForm() != null && m_Home.GetPlayForm().Visible && !m_Home.Visible);
@@ -213,6 +224,31 @@ public class HomeTests : IDisposable
         Assert.False(Constants.IsPowerOn());
         Assert.True(OnUi(() => m_Home.Visible && m_Home.GetPlayForm() == null && !Application.OpenForms.OfType<Volume>().Any()));
         Assert.Equal("Play", OnUi(() => m_Home.Controls["lblHome"].Text));
+    }
+
+    [Fact]
+    public void The_remote_power_keys_reach_FenvaNix_started_as_the_README_starts_it()
+    {
+        File.WriteAllText(Settings, "<?xml version=\"1.0\" encoding=\"utf-8\"?><Settings><AppSettings LAST_STATE=\"SignHome\" CurrentPowerState=\"Wakeboot\" /></Settings>");
+        Func<string, Func<bool>> powerState = state => () => File.ReadAllText(Settings).Contains("CurrentPowerState=\"" + state + "\"");
+        // Windows that the tests before left on the display (Mono keeps them after the close) are taken off it.
+        Process.Start("xdotool", "search --onlyvisible --name . windowunmap %@").WaitForExit();
+        using (Process fenva = Process.Start(new ProcessStartInfo("mono", "/NAND_Disk/Bin/FenvaNix.exe") { UseShellExecute = false }))
+        {
+            try
+            {
+                Assert.True(WaitFor(() => Shows("SignHome") && !Shows("Waitform1"), 60000));
+                // Keys go to the window under the pointer (build-and-test put the remote's keys on the display).
+                Process.Start("xdotool", "mousemove 400 300 key F23").WaitForExit();
+                Assert.True(WaitFor(powerState("SleepPowerbutton"), 10000));
+                Process.Start("xdotool", "key F24").WaitForExit();
+                Assert.True(WaitFor(powerState("Wakeboot"), 10000));
+            }
+            finally
+            {
+                fenva.Kill();
+            }
+        }
     }
 
     [Fact]
