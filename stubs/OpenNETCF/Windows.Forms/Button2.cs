@@ -24,16 +24,7 @@ namespace OpenNETCF.Windows.Forms
 
         protected override bool IsInputKey(Keys keyData)
         {
-            switch (keyData & Keys.KeyCode)
-            {
-                case Keys.Up:
-                case Keys.Down:
-                case Keys.Left:
-                case Keys.Right:
-                case Keys.Return:
-                    return true;
-            }
-            return base.IsInputKey(keyData);
+            return RemoteKeys.IsArrow(keyData) || (keyData & Keys.KeyCode) == Keys.Return || base.IsInputKey(keyData);
         }
     }
 }

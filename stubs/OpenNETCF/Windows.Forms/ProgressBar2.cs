@@ -57,15 +57,7 @@ namespace OpenNETCF.Windows.Forms
 
         protected override bool IsInputKey(Keys keyData)
         {
-            switch (keyData & Keys.KeyCode)
-            {
-                case Keys.Up:
-                case Keys.Down:
-                case Keys.Left:
-                case Keys.Right:
-                    return true;
-            }
-            return base.IsInputKey(keyData);
+            return RemoteKeys.IsArrow(keyData) || base.IsInputKey(keyData);
         }
 
         protected override void OnPaint(PaintEventArgs e)
