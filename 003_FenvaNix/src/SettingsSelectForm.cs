@@ -77,13 +77,12 @@ namespace FenvaNix
             Button[] buttons = new Button[items.Length];
             for (int i = 0; i < items.Length; i++)
             {
-                Button button = new Button();
+                Button button = new OpenNETCF.Windows.Forms.Button2();
                 button.BackColor = Color.Silver;
                 button.Font = new Font("Tahoma", 14F, FontStyle.Regular);
                 button.Location = new Point(60, top + i * 46);
                 button.Size = new Size(width, 40);
                 button.Text = items[i];
-                button.PreviewKeyDown += delegate(object sender, PreviewKeyDownEventArgs e) { e.IsInputKey = true; };
                 button.GotFocus += delegate(object sender, EventArgs e) { ((Button)sender).BackColor = BaseForm.FocusedButtonBackColor; };
                 button.LostFocus += delegate(object sender, EventArgs e) { ((Button)sender).BackColor = Color.Silver; };
                 button.KeyDown += handler;

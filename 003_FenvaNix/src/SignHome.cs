@@ -739,8 +739,7 @@ namespace FenvaNix
                 SignHome_KeyDown(sender, e);
                 return;
             }
-            // The key click sounds only while the frame is not powered off.
-            if(!Constants.IsPowerOn())
+            // The frame is on here, so the key clicks.
             m_Sound.Play();
 
             switch (e.KeyCode)
