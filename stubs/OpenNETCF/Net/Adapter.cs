@@ -143,7 +143,7 @@ namespace OpenNETCF.Net
         public bool SetWirelessSettingsAddEx(string SSID, bool infrastructure, byte[] key, int keyIndex,
             AuthenticationMode authMode, WEPStatus privacy, EAPParameters eap)
         {
-            string hex = key == null ? string.Empty : BitConverter.ToString(key).Replace("-", "");
+            string hex = key == null ? string.Empty : Hex(key);
             return AddProfile(SSID, infrastructure, hex, authMode, privacy);
         }
 
@@ -160,10 +160,7 @@ namespace OpenNETCF.Net
             State s = ReadState();
             int removed = s.Preferred.RemoveAll(p => p.Ssid == SSID);
             if (s.Joined == SSID)
-            {
-                s.Joined = string.Empty;
-                s.Address = string.Empty;
-            }
+                Leave(s);
             WriteState(s);
             return removed > 0;
         }
@@ -172,8 +169,7 @@ namespace OpenNETCF.Net
         public void UnbindAdapter()
         {
             State s = ReadState();
-            s.Joined = string.Empty;
-            s.Address = string.Empty;
+            Leave(s);
             WriteState(s);
         }
 
@@ -187,8 +183,7 @@ namespace OpenNETCF.Net
                 Network n = Find(nearby, p.Ssid);
                 if (n != null && Accepts(n, p))
                 {
-                    s.Joined = n.Ssid;
-                    s.Address = "127.77." + n.Number + ".100";
+                    Join(s, n);
                     break;
                 }
             }
@@ -206,13 +201,7 @@ namespace OpenNETCF.Net
         /// <summary>The SSID joined while it is in range, otherwise empty.</summary>
         public string AssociatedAccessPoint
         {
-            get
-            {
-                State s = ReadState();
-                if (s.Joined.Length == 0 || Find(ReadNetworks(), s.Joined) == null)
-                    return string.Empty;
-                return s.Joined;
-            }
+            get { return JoinedInRange(ReadState()); }
         }
 
         public string CurrentIpAddress
@@ -253,9 +242,31 @@ namespace OpenNETCF.Net
         private string Address(int host)
         {
             State s = ReadState();
-            if (s.Address.Length == 0 || AssociatedAccessPoint.Length == 0)
+            if (s.Address.Length == 0 || JoinedInRange(s).Length == 0)
                 return NONE;
             return s.Address.Substring(0, s.Address.LastIndexOf('.') + 1) + host;
+        }
+
+        /// <summary>The state's joined SSID while it is in range, otherwise empty.</summary>
+        private static string JoinedInRange(State s)
+        {
+            if (s.Joined.Length == 0 || Find(ReadNetworks(), s.Joined) == null)
+                return string.Empty;
+            return s.Joined;
+        }
+
+        /// <summary>The adapter joins the network and gets the network's address.</summary>
+        private static void Join(State s, Network n)
+        {
+            s.Joined = n.Ssid;
+            s.Address = "127.77." + n.Number + ".100";
+        }
+
+        /// <summary>The adapter leaves its network and its address.</summary>
+        private static void Leave(State s)
+        {
+            s.Joined = string.Empty;
+            s.Address = string.Empty;
         }
 
         private bool AddProfile(string ssid, bool infrastructure, string key, AuthenticationMode authMode, WEPStatus privacy)
@@ -273,10 +284,7 @@ namespace OpenNETCF.Net
             s.Preferred.RemoveAll(x => x.Ssid == ssid);
             s.Preferred.Insert(0, p);
             if (n != null)
-            {
-                s.Joined = n.Ssid;
-                s.Address = "127.77." + n.Number + ".100";
-            }
+                Join(s, n);
             WriteState(s);
             return true;
         }
@@ -300,7 +308,13 @@ namespace OpenNETCF.Net
                 return key;
             if ((key.Length == 10 || key.Length == 26) && Regex.IsMatch(key, "^[0-9A-Fa-f]+$"))
                 return key.ToUpperInvariant();
-            return BitConverter.ToString(Encoding.ASCII.GetBytes(key)).Replace("-", "");
+            return Hex(Encoding.ASCII.GetBytes(key));
+        }
+
+        /// <summary>The bytes as hex digits, such as "0AFF".</summary>
+        private static string Hex(byte[] bytes)
+        {
+            return BitConverter.ToString(bytes).Replace("-", "");
         }
 
         private static Network Find(List<Network> networks, string ssid)

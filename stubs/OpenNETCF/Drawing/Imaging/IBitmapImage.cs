@@ -22,11 +22,11 @@ namespace OpenNETCF.Drawing.Imaging
     {
         private ImageUtils() { }
 
-        /// <summary>Returns a copy of the bitmap's pixels that stays valid after the IBitmapImage is released.</summary>
+        /// <summary>Returns the bitmap itself: it is a bitmap of its own, tied to no stream, and
+        /// releasing the IBitmapImage leaves it valid.</summary>
         public static Bitmap IBitmapImageToBitmap(IBitmapImage imageBitmap)
         {
-            Bitmap source = ((BitmapImage)imageBitmap).Picture;
-            return source.Clone(new Rectangle(0, 0, source.Width, source.Height), source.PixelFormat);
+            return ((BitmapImage)imageBitmap).Picture;
         }
     }
 }

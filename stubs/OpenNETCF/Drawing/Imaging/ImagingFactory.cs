@@ -22,10 +22,10 @@ namespace OpenNETCF.Drawing.Imaging
 
     public class ImagingFactoryClass : ImagingFactory
     {
+        /// <summary>The picture of a StreamOnFile, the only stream the frame gives it, read from its file.</summary>
         public int CreateImageFromStream(IStream stream, out IImage image)
         {
-            image = new ImageOnBytes(ReadAll(stream));
-            return 0;
+            return CreateImageFromFile(((StreamOnFile)stream).FileName, out image);
         }
 
         public int CreateImageFromFile(string filename, out IImage image)
@@ -57,20 +57,6 @@ namespace OpenNETCF.Drawing.Imaging
         {
             decoder = new ImageDecoder(((StreamOnFile)stream).FileName);
             return 0;
-        }
-
-        private static byte[] ReadAll(IStream stream)
-        {
-            MemoryStream data = new MemoryStream();
-            byte[] block = new byte[65536];
-            int read;
-            stream.Read(block, block.Length, out read);
-            while (read > 0)
-            {
-                data.Write(block, 0, read);
-                stream.Read(block, block.Length, out read);
-            }
-            return data.ToArray();
         }
     }
 }
