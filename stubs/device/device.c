@@ -10,11 +10,11 @@
  * - CreateProcess starts the program: a .NET .exe through mono, a file that starts with #! or
  *   an ELF file directly. WaitForSingleObject, GetExitCodeProcess (259 while running) and
  *   CloseHandle work on it.
- * - Events (CreateEvent, SetEvent, ResetEvent, EventModify); a named event lives in shared
+ * - Events (CreateEvent, EventModify to set or reset); a named event lives in shared
  *   memory, so every process that opens the name gets the same event.
  * - FindWindow finds a top-level X11 window (Mono's forms), hidden ones too, by WM_NAME or
- *   WM_CLASS; SendMessage/PostMessage with WM_CLOSE close it (WM_DELETE_WINDOW).
- * - SendMessage/PostMessage to HWND_BROADCAST reach every MessageWindow of every process: each
+ *   WM_CLASS; SendMessage with WM_CLOSE closes it (WM_DELETE_WINDOW).
+ * - SendMessage to HWND_BROADCAST reaches every MessageWindow of every process: each
  *   MessageWindow is a datagram socket in $FRAME_ROOT/msgwnd/ (MsgWndCreate, MsgWndReceive,
  *   MsgWndDestroy are this stand-in's own calls, used by the Microsoft.WindowsCE.Forms stand-in).
  * - InternetCheckConnection is true when the content server stand-in named by http_proxy accepts
@@ -58,11 +58,13 @@ extern char **environ;
 #define INFINITE 0xFFFFFFFFu
 #define HWND_BROADCAST 0xffff
 #define WM_CLOSE 0x10
-#define EVENT_PULSE 1
 #define EVENT_RESET 2
 #define EVENT_SET 3
 
 /* ---- device paths ---- */
+
+/* devpath.c: backslashes turned to slashes */
+__attribute__((visibility("hidden"))) size_t device_path(const char *path, char *out, size_t size);
 
 static const char *frame_root(void)
 {
@@ -78,19 +80,18 @@ static const char *frame_root(void)
 static void map_path(const char *in, char *out, size_t n)
 {
 	char drive[PATH_MAX], in_root[PATH_MAX];
+	const char *root = frame_root();
 	size_t i, len;
-	for (i = 0; in[i] && i + 1 < n; i++)
-		out[i] = in[i] == '\\' ? '/' : in[i];
-	out[i] = 0;
+	i = device_path(in, out, n);
 	len = strcspn(out + 1, "/") + 1;
 	if (out[0] != '/' || len == 1 || len >= sizeof drive)
 		return;
 	memcpy(drive, out, len);
 	drive[len] = 0;
-	snprintf(in_root, sizeof in_root, "%s%s", frame_root(), drive);
-	if (access(drive, F_OK) == 0 && access(in_root, F_OK) == 0 && strlen(frame_root()) + i < n) {
-		memmove(out + strlen(frame_root()), out, i + 1);
-		memcpy(out, frame_root(), strlen(frame_root()));
+	snprintf(in_root, sizeof in_root, "%s%s", root, drive);
+	if (access(drive, F_OK) == 0 && access(in_root, F_OK) == 0 && strlen(root) + i < n) {
+		memmove(out + strlen(root), out, i + 1);
+		memcpy(out, root, strlen(root));
 	}
 }
 
@@ -102,7 +103,6 @@ struct event {
 	pthread_mutex_t mutex;
 	int manual;
 	int signaled;
-	unsigned pulses;
 	int refs;
 	int ready;
 };
@@ -169,13 +169,13 @@ static int split_args(const char *cmd, char **argv, int max, char *buf)
 }
 
 /* Reaps a child, so that WaitForSingleObject and GetExitCodeProcess see its end. */
-static void poll_process(struct handle *p, int block)
+static void poll_process(struct handle *p)
 {
 	int status;
 	pid_t r;
 	if (p->exited)
 		return;
-	r = waitpid(p->pid, &status, block ? 0 : WNOHANG);
+	r = waitpid(p->pid, &status, WNOHANG);
 	if (r == p->pid) {
 		p->exited = 1;
 		p->exit_code = WIFEXITED(status) ? WEXITSTATUS(status) : 128 + WTERMSIG(status);
@@ -246,7 +246,7 @@ int GetExitCodeProcess(int h, int *code)
 	if (!p || p->kind != H_PROCESS)
 		return 0;
 	pthread_mutex_lock(&table_lock);
-	poll_process(p, 0);
+	poll_process(p);
 	*code = p->exited ? p->exit_code : STILL_ACTIVE;
 	pthread_mutex_unlock(&table_lock);
 	return 1;
@@ -344,23 +344,9 @@ int EventModify(int h, int func)
 		ev->signaled = 1;
 	} else if (func == EVENT_RESET) {
 		ev->signaled = 0;
-	} else if (func == EVENT_PULSE) {
-		/* Releases the threads waiting now and leaves the event reset. */
-		ev->pulses++;
-		ev->signaled = 0;
 	}
 	pthread_mutex_unlock(&ev->mutex);
 	return 1;
-}
-
-int SetEvent(int h)
-{
-	return EventModify(h, EVENT_SET);
-}
-
-int ResetEvent(int h)
-{
-	return EventModify(h, EVENT_RESET);
 }
 
 static void deadline_after(struct timespec *t, unsigned ms)
@@ -385,14 +371,12 @@ static int past(const struct timespec *until)
 static unsigned wait_event(struct event *ev, unsigned ms)
 {
 	struct timespec until;
-	unsigned pulses;
 	int done;
 	deadline_after(&until, ms);
 	lock_event(ev);
-	pulses = ev->pulses;
 	for (;;) {
-		done = ev->signaled || ev->pulses != pulses;
-		if (done && ev->signaled && !ev->manual)
+		done = ev->signaled;
+		if (done && !ev->manual)
 			ev->signaled = 0;
 		pthread_mutex_unlock(&ev->mutex);
 		if (done)
@@ -417,7 +401,7 @@ unsigned WaitForSingleObject(int h, unsigned ms)
 	deadline_after(&until, ms);
 	for (;;) {
 		pthread_mutex_lock(&table_lock);
-		poll_process(p, 0);
+		poll_process(p);
 		pthread_mutex_unlock(&table_lock);
 		if (p->exited)
 			return WAIT_OBJECT_0;
@@ -435,7 +419,7 @@ int CloseHandle(int h)
 		return 0;
 	pthread_mutex_lock(&table_lock);
 	if (p->kind == H_PROCESS) {
-		poll_process(p, 0);
+		poll_process(p);
 		/* The program runs on; a thread reaps it when it ends. */
 		if (!p->exited && pthread_create(&t, NULL, reap, (void *)(intptr_t)p->pid) == 0)
 			pthread_detach(t);
@@ -505,26 +489,42 @@ static Window find_below(Display *d, Window parent, const char *cls, const char 
 }
 
 static pthread_mutex_t x_lock = PTHREAD_MUTEX_INITIALIZER;
+static XErrorHandler x_old_handler;   /* held under x_lock */
+
+/* Opens the display with X errors ignored; NULL (and no lock held) when there is none. */
+static Display *open_x(void)
+{
+	Display *d;
+	pthread_mutex_lock(&x_lock);
+	d = XOpenDisplay(NULL);
+	if (!d) {
+		pthread_mutex_unlock(&x_lock);
+		return NULL;
+	}
+	x_old_handler = XSetErrorHandler(ignore_x_error);
+	return d;
+}
+
+/* Lets the requests' errors come (ignored), then closes what open_x opened. */
+static void close_x(Display *d)
+{
+	XSync(d, False);
+	XSetErrorHandler(x_old_handler);
+	XCloseDisplay(d);
+	pthread_mutex_unlock(&x_lock);
+}
 
 int FindWindow(const char *cls, const char *name)
 {
 	Display *d;
 	Window found;
-	int (*old)(Display *, XErrorEvent *);
 	if (!cls && !name)
 		return 0;
-	pthread_mutex_lock(&x_lock);
-	d = XOpenDisplay(NULL);
-	if (!d) {
-		pthread_mutex_unlock(&x_lock);
+	d = open_x();
+	if (!d)
 		return 0;
-	}
-	old = XSetErrorHandler(ignore_x_error);
 	found = find_below(d, DefaultRootWindow(d), cls, name, 2);
-	XSync(d, False);
-	XSetErrorHandler(old);
-	XCloseDisplay(d);
-	pthread_mutex_unlock(&x_lock);
+	close_x(d);
 	return (int)found;
 }
 
@@ -532,11 +532,8 @@ static void close_window(Window w)
 {
 	Display *d;
 	XEvent ev;
-	int (*old)(Display *, XErrorEvent *);
-	pthread_mutex_lock(&x_lock);
-	d = XOpenDisplay(NULL);
+	d = open_x();
 	if (d) {
-		old = XSetErrorHandler(ignore_x_error);
 		memset(&ev, 0, sizeof ev);
 		ev.xclient.type = ClientMessage;
 		ev.xclient.window = w;
@@ -545,11 +542,8 @@ static void close_window(Window w)
 		ev.xclient.data.l[0] = XInternAtom(d, "WM_DELETE_WINDOW", False);
 		ev.xclient.data.l[1] = CurrentTime;
 		XSendEvent(d, w, False, NoEventMask, &ev);
-		XSync(d, False);
-		XSetErrorHandler(old);
-		XCloseDisplay(d);
+		close_x(d);
 	}
-	pthread_mutex_unlock(&x_lock);
 }
 
 /* ---- message windows ---- */
@@ -567,9 +561,17 @@ static struct {
 	int fd;
 } msgwnds[MAX_MSGWND];
 
+static void msgwnd_dir(char *path, size_t n)
+{
+	snprintf(path, n, "%s/msgwnd", frame_root());
+}
+
 static void msgwnd_path(int hwnd, char *path, size_t n)
 {
-	snprintf(path, n, "%s/msgwnd/%08x", frame_root(), hwnd);
+	size_t len;
+	msgwnd_dir(path, n);
+	len = strlen(path);
+	snprintf(path + len, n - len, "/%08x", hwnd);
 }
 
 static void deliver(const char *path, const struct wire_message *m)
@@ -597,7 +599,7 @@ int MsgWndCreate(void)
 
 	snprintf(dir, sizeof dir, "%s", frame_root());
 	mkdir(dir, 0777);
-	snprintf(dir, sizeof dir, "%s/msgwnd", frame_root());
+	msgwnd_dir(dir, sizeof dir);
 	mkdir(dir, 0777);
 	fd = socket(AF_UNIX, SOCK_DGRAM | SOCK_CLOEXEC, 0);
 	if (fd < 0)
@@ -621,13 +623,23 @@ int MsgWndCreate(void)
 	return hwnd;
 }
 
+/* The table index of a message window, -1 when it has none; call with table_lock held. */
+static int msgwnd_slot(int hwnd)
+{
+	int i;
+	for (i = MAX_MSGWND; i-- > 0;)
+		if (msgwnds[i].hwnd == hwnd)
+			break;
+	return i;
+}
+
 static int msgwnd_fd(int hwnd)
 {
 	int i, fd = -1;
 	pthread_mutex_lock(&table_lock);
-	for (i = 0; i < MAX_MSGWND; i++)
-		if (msgwnds[i].hwnd == hwnd)
-			fd = msgwnds[i].fd;
+	i = msgwnd_slot(hwnd);
+	if (i >= 0)
+		fd = msgwnds[i].fd;
 	pthread_mutex_unlock(&table_lock);
 	return fd;
 }
@@ -663,9 +675,9 @@ int MsgWndReceive(int hwnd, int *msg, int *wparam, int *lparam, int timeout)
 		return 1;
 	}
 	pthread_mutex_lock(&table_lock);
-	for (i = 0; i < MAX_MSGWND; i++)
-		if (msgwnds[i].hwnd == hwnd)
-			msgwnds[i].hwnd = 0;
+	i = msgwnd_slot(hwnd);
+	if (i >= 0)
+		msgwnds[i].hwnd = 0;
 	pthread_mutex_unlock(&table_lock);
 	close(fd);
 	return 0;
@@ -688,7 +700,7 @@ static int post(int hwnd, int msg, int wparam, int lparam)
 		char dir[PATH_MAX];
 		struct dirent *e;
 		DIR *d;
-		snprintf(dir, sizeof dir, "%s/msgwnd", frame_root());
+		msgwnd_dir(dir, sizeof dir);
 		d = opendir(dir);
 		if (!d)
 			return 1;
@@ -717,11 +729,6 @@ int SendMessage(int hwnd, int msg, int wparam, int lparam)
 {
 	post(hwnd, msg, wparam, lparam);
 	return 0;
-}
-
-int PostMessage(int hwnd, int msg, int wparam, int lparam)
-{
-	return post(hwnd, msg, wparam, lparam);
 }
 
 /* ---- storage ---- */
@@ -808,11 +815,6 @@ int CeSetUserNotificationEx(void *notification, void *trigger, void *user_notifi
 	return new_handle(H_OTHER);
 }
 
-int CeClearUserNotification(int h)
-{
-	return CloseHandle(h);
-}
-
 intptr_t IcmpCreateFile(void)
 {
 	return new_handle(H_OTHER);
@@ -830,11 +832,8 @@ int IcmpSendEcho(intptr_t h, int address, const char *data, short size, void *op
 	return 1;
 }
 
-static int brightness = 100;
-
 int SetBrightness(int value)
 {
-	brightness = value;
 	return 1;
 }
 

@@ -34,10 +34,7 @@ static int media_error = 0;
 static long media_duration = 0;   /* ms */
 static long media_position = 0;   /* ms played before the last start or resume */
 static long media_started = 0;    /* clock (ms) of the last start or resume */
-static int video_x, video_y, video_w, video_h, video_repeat;
-static void *video_hwnd;
 
-static int backlight_on = 1;
 static int power_off = 0;
 
 static long now_ms(void)
@@ -47,13 +44,8 @@ static long now_ms(void)
     return ts.tv_sec * 1000L + ts.tv_nsec / 1000000L;
 }
 
-static void device_path(const char *path, char *out, size_t size)
-{
-    size_t i;
-    for (i = 0; path[i] != '\0' && i + 1 < size; i++)
-        out[i] = path[i] == '\\' ? '/' : path[i];
-    out[i] = '\0';
-}
+/* devpath.c: backslashes turned to slashes */
+__attribute__((visibility("hidden"))) size_t device_path(const char *path, char *out, size_t size);
 
 static unsigned long le32(const unsigned char *p)
 {
@@ -202,18 +194,11 @@ int MediaGetCurrentPosition(void)
 
 int MediaSetVideoParam(void *hwnd, int x, int y, int width, int height, int repeat)
 {
-    video_hwnd = hwnd;
-    video_x = x;
-    video_y = y;
-    video_w = width;
-    video_h = height;
-    video_repeat = repeat;
     return 0;
 }
 
 int SetBackLight(int on)
 {
-    backlight_on = on != 0;
     return 0;
 }
 
@@ -228,11 +213,10 @@ int SetPowerOff(int off)
     return 0;
 }
 
-/* Switches the frame off or back on; the backlight follows */
+/* Switches the frame off or back on */
 int PowerOnOff(void)
 {
     power_off = !power_off;
-    backlight_on = !power_off;
     return 0;
 }
 
@@ -246,6 +230,7 @@ static const char *base_name(const char *path)
 int FindProcess(const char *name)
 {
     char wanted[4096], file[300], cmd[4096];
+    const char *wanted_base;
     DIR *proc;
     struct dirent *entry;
     FILE *f;
@@ -255,6 +240,7 @@ int FindProcess(const char *name)
     if (name == NULL)
         return -1;
     device_path(name, wanted, sizeof wanted);
+    wanted_base = base_name(wanted);
     proc = opendir("/proc");
     if (proc == NULL)
         return -1;
@@ -273,7 +259,7 @@ int FindProcess(const char *name)
             if (arg > 0 && cmd[at] == '-')
                 continue;
             device_path(cmd + at, cmd + at, strlen(cmd + at) + 1);
-            if (strcasecmp(base_name(cmd + at), base_name(wanted)) == 0)
+            if (strcasecmp(base_name(cmd + at), wanted_base) == 0)
                 found = 0;
             if (arg > 0 || strncmp(base_name(cmd + at), "mono", 4) != 0)
                 break;
