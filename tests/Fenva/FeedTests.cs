@@ -26,10 +26,6 @@ public class FeedTests : IClassFixture<HomeFrame>, IDisposable
     public FeedTests(HomeFrame frame)
     {
         home = frame.Home;
-        // No show from before: only what the test starts is looked at
-        if (home.objBlankSignChan != null)
-            home.objBlankSignChan.Close();
-        Screens.Pump(300);
         Directory.CreateDirectory(data);
         BaseForm.WzdDefaultDataPathPXA = data;
         File.Delete(BaseForm.WzdActivePath + "playlist.txt");
@@ -256,16 +252,14 @@ public sealed class ContentServer : IDisposable
 /// </summary>
 public static class FrameSettings
 {
-    static readonly Type settings = typeof(SignHome).Assembly.GetType("FenvaNix.XmlSSettings");
-
     public static string Read(string name)
     {
-        return (string)settings.GetMethod("readSetting").Invoke(null, new object[] { "AppSettings", name });
+        return XmlSSettings.readSetting("AppSettings", name);
     }
 
     public static void Write(string name, string value)
     {
-        settings.GetMethod("updateSetting").Invoke(null, new object[] { "AppSettings", name, value });
+        XmlSSettings.updateSetting("AppSettings", name, value);
     }
 }
 
@@ -282,15 +276,15 @@ public static class Screens
         { "black", Color.Black }, { "white", Color.White },
     };
 
-    // The named colour nearest to the screen's pixel at (x, y) in tenths of its width and height,
-    // or "other"; the feed pictures are of those colours, but for a shape away from this point
-    public static string Colour(int x = 1, int y = 5)
+    // The named colour nearest to the screen's pixel a tenth of its width in and half its height
+    // down, or "other"; the feed pictures are of those colours, but for a shape away from this point
+    public static string Colour()
     {
         Rectangle s = Screen.PrimaryScreen.Bounds;
         using (Bitmap b = new Bitmap(1, 1))
         {
             using (Graphics g = Graphics.FromImage(b))
-                g.CopyFromScreen(s.Width * x / 10, s.Height * y / 10, 0, 0, new Size(1, 1));
+                g.CopyFromScreen(s.Width / 10, s.Height / 2, 0, 0, new Size(1, 1));
             Color c = b.GetPixel(0, 0);
             KeyValuePair<string, Color> near = Colours.OrderBy(k => Distance(k.Value, c)).First();
             return Distance(near.Value, c) < 60 ? near.Key : "other";
@@ -304,14 +298,20 @@ public static class Screens
 
     public static string WaitForColour(Func<string, bool> ok, int ms)
     {
+        return WaitFor(Colour, ok, ms);
+    }
+
+    // What read gives once ok takes it, or at the end of ms, pumping the forms' events meanwhile
+    public static T WaitFor<T>(Func<T> read, Func<T, bool> ok, int ms)
+    {
         DateTime end = DateTime.Now.AddMilliseconds(ms);
-        string colour = Colour();
-        while (!ok(colour) && DateTime.Now < end)
+        T value = read();
+        while (!ok(value) && DateTime.Now < end)
         {
             Pump(50);
-            colour = Colour();
+            value = read();
         }
-        return colour;
+        return value;
     }
 
     // A key of the remote, to the control that has the focus

@@ -94,13 +94,19 @@ public class HomeTests : IDisposable
         Directory.Delete(m_Root, true);
     }
 
-    /// <summary>Writes the settings (none: the file is missing) and runs the home menu until it shows.</summary>
-    void Start(string appSettings)
+    /// <summary>Writes the settings (none: the file is missing).</summary>
+    static void WriteSettings(string appSettings)
     {
         if (appSettings == null)
             File.Delete(Settings);
         else
             File.WriteAllText(Settings, "<?xml version=\"1.0\" encoding=\"utf-8\"?><Settings><AppSettings " + appSettings + " /></Settings>");
+    }
+
+    /// <summary>Writes the settings and runs the home menu until it shows.</summary>
+    void Start(string appSettings)
+    {
+        WriteSettings(appSettings);
         ManualResetEvent shown = new ManualResetEvent(false);
         Exception error = null;
         m_Ui = new Thread(() =>
@@ -155,7 +161,7 @@ public class HomeTests : IDisposable
         c.BeginInvoke((MethodInvoker)(() => KeyDown.Invoke(c, new object[] { new KeyEventArgs(key) })));
     }
 
-    /// <summary>Whether a window of that name is on the screen (the closed ones of the tests before stay unmapped).</summary>
+    /// <summary>Whether a window of that name is mapped (FindWindow also finds unmapped ones).</summary>
     static bool Shows(string name)
     {
         using (Process search = Process.Start(new ProcessStartInfo("xdotool", "search --onlyvisible --name ^" + name + "$") { UseShellExecute = false, RedirectStandardOutput = true }))
@@ -229,7 +235,7 @@ public class HomeTests : IDisposable
     [Fact]
     public void The_remote_power_keys_reach_FenvaNix_started_as_the_README_starts_it()
     {
-        File.WriteAllText(Settings, "<?xml version=\"1.0\" encoding=\"utf-8\"?><Settings><AppSettings LAST_STATE=\"SignHome\" CurrentPowerState=\"Wakeboot\" /></Settings>");
+        WriteSettings("LAST_STATE=\"SignHome\" CurrentPowerState=\"Wakeboot\"");
         Func<string, Func<bool>> powerState = state => () => File.ReadAllText(Settings).Contains("CurrentPowerState=\"" + state + "\"");
         // Windows that the tests before left on the display (Mono keeps them after the close) are taken off it.
         Process.Start("xdotool", "search --onlyvisible --name . windowunmap %@").WaitForExit();

@@ -27,15 +27,15 @@ public class MediaTests : IClassFixture<MediaTests.Frame>, IDisposable
             foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
                 f.Close();
             home = new SignHome(3);
-            SetSetting("LAST_STATE", "SignHome");
+            FrameSettings.Write("LAST_STATE", "SignHome");
             home.Show();
-            Pump(500);
+            Screens.Pump(500);
         }
 
         public void Dispose()
         {
             home.Close();
-            Pump(300);
+            Screens.Pump(300);
         }
     }
 
@@ -52,7 +52,7 @@ public class MediaTests : IClassFixture<MediaTests.Frame>, IDisposable
         Directory.CreateDirectory(usbDisk);
         BaseForm.WzdUserDiskPath = userDisk;
         BaseForm.WzdThumbDrivePathPXA = usbDisk;
-        SetSetting("FRAME_LOCK", "NO");
+        FrameSettings.Write("FRAME_LOCK", "NO");
         home.m_SlideshowDuration = BaseForm.DEFAULT_SLIDESHOW_DURATION;
     }
 
@@ -64,7 +64,7 @@ public class MediaTests : IClassFixture<MediaTests.Frame>, IDisposable
         foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
             if (f is MediaManager || f is Play)
                 f.Close();
-        Pump(300);
+        Screens.Pump(300);
         BaseForm.WzdUserDiskPath = oldUserDisk;
         BaseForm.WzdThumbDrivePathPXA = oldUsb;
         Directory.Delete(Path.GetDirectoryName(userDisk.TrimEnd('\\')), true);
@@ -88,9 +88,9 @@ public class MediaTests : IClassFixture<MediaTests.Frame>, IDisposable
         Assert.Equal("1 Video", Find(mm, "lblVideo").Text);
 
         // Marked, then Edit: the folder's four files, the JPEG ones as thumbnails
-        Press(mm, Keys.Select);
+        Screens.Press(mm, Keys.Select);
         Find(mm, "pBoxEdit").Focus();
-        Press(mm, Keys.Select);
+        Screens.Press(mm, Keys.Select);
         Image[] shown = Enumerable.Range(0, 12).Select(i => ((PictureBox2)Find(mm, "pBox" + i)).Image).ToArray();
         Assert.Contains(shown.Take(4), im => im != null && Reddish(((Bitmap)im).GetPixel(im.Width / 2, im.Height / 2)));
     }
@@ -104,11 +104,11 @@ public class MediaTests : IClassFixture<MediaTests.Frame>, IDisposable
         MediaManager mm = OpenMediaManager(StorageType.INTERNAL_STORAGE);
 
         FocusAlbum(mm, "Gone");
-        Press(mm, Keys.Select);
+        Screens.Press(mm, Keys.Select);
         FocusAlbum(mm, "USER_Disk");
-        Press(mm, Keys.Select);
+        Screens.Press(mm, Keys.Select);
         Find(mm, "pBoxCDSel").Focus();
-        Press(mm, Keys.Select);
+        Screens.Press(mm, Keys.Select);
 
         Assert.False(Directory.Exists(gone));
         Assert.True(File.Exists(keep + "k.jpg"));
@@ -123,7 +123,7 @@ public class MediaTests : IClassFixture<MediaTests.Frame>, IDisposable
         MediaManager mm = OpenMediaManager(StorageType.USB_STORAGE);
 
         Find(mm, "pBoxCDAll").Focus();
-        Press(mm, Keys.Select);
+        Screens.Press(mm, Keys.Select);
 
         foreach (string name in new[] { "s1.jpg", "s2.png", "s3.wav" })
             Assert.Equal(File.ReadAllBytes(usbDisk + @"Stick\" + name), File.ReadAllBytes(userDisk + @"Stick\" + name));
@@ -136,14 +136,14 @@ public class MediaTests : IClassFixture<MediaTests.Frame>, IDisposable
         MediaManager mm = OpenMediaManager(StorageType.INTERNAL_STORAGE);
 
         Find(mm, "pBoxPlayAll").Focus();
-        Press(mm, Keys.Select);
+        Screens.Press(mm, Keys.Select);
 
         Assert.Equal(new DirectoryInfo(album).FullName + "red.png~5~~", File.ReadAllLines(@"\NAND_Disk\Bin\Active\playlistIntMem.txt").Single());
         Assert.True(home.objBlankSignChan.Visible);
         Assert.Equal(Color.Red.ToArgb(), WaitForScreen(c => c == Color.Red.ToArgb(), 8000));
-        Assert.Equal(PlayList.PlaybackStatus.PLAY_RUNNING, WaitFor(() => home.IsMusicPlaying, s => s == PlayList.PlaybackStatus.PLAY_RUNNING, 5000));
+        Assert.Equal(PlayList.PlaybackStatus.PLAY_RUNNING, Screens.WaitFor(() => home.IsMusicPlaying, s => s == PlayList.PlaybackStatus.PLAY_RUNNING, 5000));
 
-        Press(home.objBlankSignChan, Keys.F13);
+        Screens.Press(home.objBlankSignChan, Keys.F13);
         Assert.Null(home.objBlankSignChan);
         Assert.True(home.Visible);
     }
@@ -155,17 +155,17 @@ public class MediaTests : IClassFixture<MediaTests.Frame>, IDisposable
         int[] colours = { Color.Red.ToArgb(), Color.Lime.ToArgb(), Color.Blue.ToArgb() };
         int first = WaitForScreen(c => colours.Contains(c), 8000);
 
-        Press(show, Keys.Right);
+        Screens.Press(show, Keys.Right);
         int second = WaitForScreen(c => colours.Contains(c) && c != first, 1800);
         Assert.NotEqual(first, second);
-        Press(show, Keys.Left);
+        Screens.Press(show, Keys.Left);
         Assert.Equal(first, WaitForScreen(c => c == first, 1800));
 
-        Press(show, Keys.Select);
+        Screens.Press(show, Keys.Select);
         Assert.Equal(SlideShowForm.SlideShowAction.Pause, show.GetControlSlideShowForm().GetCurrentAction());
-        Pump(4500);                        // longer than a slide's 3 seconds
+        Screens.Pump(4500);                // longer than a slide's 3 seconds
         Assert.Equal(first, ScreenPoint());
-        Press(show, Keys.Pause);
+        Screens.Press(show, Keys.Pause);
         Assert.NotEqual(first, WaitForScreen(c => colours.Contains(c) && c != first, 1800));
     }
 
@@ -175,33 +175,33 @@ public class MediaTests : IClassFixture<MediaTests.Frame>, IDisposable
         BlankSignChannel show = StartShow("3", "red.png", "green.png");
         SlideShowForm slides = show.GetControlSlideShowForm();
 
-        Press(show, Keys.Menu);
+        Screens.Press(show, Keys.Menu);
         OSDform osd = Application.OpenForms.OfType<OSDform>().Single();
         Assert.True(osd.Visible);
         Assert.Equal(SlideShowForm.SlideShowAction.Pause, slides.GetCurrentAction());
         Find(osd, "FrameLockctrl").Focus();
-        Press(osd, Keys.Select);
+        Screens.Press(osd, Keys.Select);
         Assert.False(osd.Visible);
-        Assert.Equal("YES", Setting("FRAME_LOCK"));
+        Assert.Equal("YES", FrameSettings.Read("FRAME_LOCK"));
         Assert.NotEqual(SlideShowForm.SlideShowAction.Pause, slides.GetCurrentAction());
 
         // Locked: the keys do nothing until Menu unlocks the frame
-        Press(show, Keys.Pause);
-        Press(show, Keys.F13);
+        Screens.Press(show, Keys.Pause);
+        Screens.Press(show, Keys.F13);
         Assert.NotEqual(SlideShowForm.SlideShowAction.Pause, slides.GetCurrentAction());
         Assert.Same(show, home.objBlankSignChan);
-        Press(show, Keys.Menu);
+        Screens.Press(show, Keys.Menu);
         Assert.False(osd.Visible);
-        Assert.Equal("NO", Setting("FRAME_LOCK"));
+        Assert.Equal("NO", FrameSettings.Read("FRAME_LOCK"));
 
-        Press(show, Keys.Menu);
+        Screens.Press(show, Keys.Menu);
         Assert.True(osd.Visible);
         Find(osd, "MainMenuctrl").Focus();
-        Press(osd, Keys.Select);
+        Screens.Press(osd, Keys.Select);
         Assert.True(show.IsDisposed);
         Assert.Null(home.objBlankSignChan);
         Assert.True(home.Visible);
-        Assert.Equal("SignHome", Setting("LAST_STATE"));
+        Assert.Equal("SignHome", FrameSettings.Read("LAST_STATE"));
     }
 
     // ---- rules ----
@@ -258,17 +258,17 @@ public class MediaTests : IClassFixture<MediaTests.Frame>, IDisposable
         string album = Album(userDisk, "Tunes", "one.wav", "two.wav");
         ArrayList songs = new ArrayList { album + "one.wav", album + "two.wav" };
 
-        SetSetting("MUSIC_REPEAT", "NO");
-        SetSetting("MUSIC_PLAYBACK_MODE", "SEQUENTIAL");
+        FrameSettings.Write("MUSIC_REPEAT", "NO");
+        FrameSettings.Write("MUSIC_PLAYBACK_MODE", "SEQUENTIAL");
         Assert.Equal(new[] { "one.wav", "two.wav" }, Played(songs, 2));
-        Assert.False(WaitFor(() => home.m_PlayList.m_bRunning, r => !r, 5000));
+        Assert.False(Screens.WaitFor(() => home.m_PlayList.m_bRunning, r => !r, 5000));
 
-        SetSetting("MUSIC_PLAYBACK_MODE", "RANDOM");
+        FrameSettings.Write("MUSIC_PLAYBACK_MODE", "RANDOM");
         Assert.Equal(new[] { "two.wav", "one.wav" }, Played(songs, 2));
-        Assert.False(WaitFor(() => home.m_PlayList.m_bRunning, r => !r, 5000));
+        Assert.False(Screens.WaitFor(() => home.m_PlayList.m_bRunning, r => !r, 5000));
 
-        SetSetting("MUSIC_PLAYBACK_MODE", "SEQUENTIAL");
-        SetSetting("MUSIC_REPEAT", "YES");
+        FrameSettings.Write("MUSIC_PLAYBACK_MODE", "SEQUENTIAL");
+        FrameSettings.Write("MUSIC_REPEAT", "YES");
         Assert.Equal(new[] { "one.wav", "two.wav", "one.wav" }, Played(songs, 3));
         home.StopMusic();
     }
@@ -281,7 +281,7 @@ public class MediaTests : IClassFixture<MediaTests.Frame>, IDisposable
         Play play = new Play(home, false);
         MediaManager mm = new MediaManager(play, storage);
         mm.Show();
-        Pump(300);
+        Screens.Pump(300);
         return mm;
     }
 
@@ -291,17 +291,17 @@ public class MediaTests : IClassFixture<MediaTests.Frame>, IDisposable
         home.m_SlideshowDuration = duration;
         home.m_SlideshowObjectCollection = BaseForm.GetFiles(userDisk + @"Show\", MediaType.Picture);
         home.PlaySlideshowIntExtMemory();
-        Pump(300);
+        Screens.Pump(300);
         return home.objBlankSignChan;
     }
 
     // Up to Play All, down into the grid and along it with Right until the folder has the focus
     static void FocusAlbum(MediaManager mm, string name)
     {
-        Press(mm, Keys.Up);
-        Press(mm, Keys.Down);
+        Screens.Press(mm, Keys.Up);
+        Screens.Press(mm, Keys.Down);
         for (int i = 0; i < 12 && Find(mm, "lblAlbum").Text != name; i++)
-            Press(mm, Keys.Right);
+            Screens.Press(mm, Keys.Right);
         Assert.Equal(name, Find(mm, "lblAlbum").Text);
     }
 
@@ -346,15 +346,15 @@ public class MediaTests : IClassFixture<MediaTests.Frame>, IDisposable
                     b.Save(fs, ext == ".png" ? ImageFormat.Png : ImageFormat.Jpeg);
             }
             else if (ext == ".wav")
-                File.WriteAllBytes(path, Wav(f.StartsWith("song") ? 8000 : 400));
+                File.WriteAllBytes(path, Wav(f.StartsWith("song") ? 8000 : 400, 128));
             else
                 File.WriteAllBytes(path, new byte[] { 1, 2, 3, 4 });
         }
         return dir;
     }
 
-    // Silent 8 kHz 8-bit mono wave of the given length in ms
-    static byte[] Wav(int ms)
+    // 8 kHz 8-bit mono wave of the given length in ms, every sample the given fill (128 is silence)
+    internal static byte[] Wav(int ms, byte fill)
     {
         int data = 8 * ms;
         MemoryStream m = new MemoryStream();
@@ -362,7 +362,7 @@ public class MediaTests : IClassFixture<MediaTests.Frame>, IDisposable
         w.Write("RIFF".ToCharArray()); w.Write(36 + data); w.Write("WAVE".ToCharArray());
         w.Write("fmt ".ToCharArray()); w.Write(16); w.Write((short)1); w.Write((short)1);
         w.Write(8000); w.Write(8000); w.Write((short)1); w.Write((short)8);
-        w.Write("data".ToCharArray()); w.Write(data); w.Write(Enumerable.Repeat((byte)128, data).ToArray());
+        w.Write("data".ToCharArray()); w.Write(data); w.Write(Enumerable.Repeat(fill, data).ToArray());
         return m.ToArray();
     }
 
@@ -404,54 +404,11 @@ public class MediaTests : IClassFixture<MediaTests.Frame>, IDisposable
 
     static int WaitForScreen(Func<int, bool> ok, int ms)
     {
-        return WaitFor(ScreenPoint, ok, ms);
-    }
-
-    static T WaitFor<T>(Func<T> read, Func<T, bool> ok, int ms)
-    {
-        DateTime end = DateTime.Now.AddMilliseconds(ms);
-        T value = read();
-        while (!ok(value) && DateTime.Now < end)
-        {
-            Pump(50);
-            value = read();
-        }
-        return value;
-    }
-
-    // The frame's settings (XmlSSettings is internal to the program)
-    static readonly Type settings = typeof(SignHome).Assembly.GetType("FenvaNix.XmlSSettings");
-
-    static string Setting(string name)
-    {
-        return (string)settings.GetMethod("readSetting").Invoke(null, new object[] { "AppSettings", name });
-    }
-
-    static void SetSetting(string name, string value)
-    {
-        settings.GetMethod("updateSetting").Invoke(null, new object[] { "AppSettings", name, value });
+        return Screens.WaitFor(ScreenPoint, ok, ms);
     }
 
     static Control Find(Form f, string name)
     {
         return f.Controls.Find(name, true).Single();
-    }
-
-    // A key of the remote, to the control that has the focus
-    static void Press(Form f, Keys key)
-    {
-        Control c = f.ActiveControl ?? f;
-        typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { new KeyEventArgs(key) });
-        Pump(100);
-    }
-
-    static void Pump(int ms)
-    {
-        DateTime end = DateTime.Now.AddMilliseconds(ms);
-        do
-        {
-            Application.DoEvents();
-            Thread.Sleep(10);
-        } while (DateTime.Now < end);
     }
 }

@@ -24,7 +24,7 @@ public class PlatformTests : IDisposable
     {
         Directory.CreateDirectory(m_Dir);
         m_Settings = File.Exists(SettingsFile) ? File.ReadAllText(SettingsFile) : null;
-        typeof(SignHome).Assembly.GetType("FenvaNix.XmlSSettings").GetMethod("initSettings").Invoke(null, null);
+        XmlSSettings.initSettings();
     }
 
     public void Dispose()
@@ -35,18 +35,11 @@ public class PlatformTests : IDisposable
         else File.WriteAllText(SettingsFile, m_Settings);
     }
 
-    /// <summary>A silent wav clip (8000 Hz, 8 bit, mono) of the given length.</summary>
+    /// <summary>A wav clip (8000 Hz, 8 bit, mono) of the given length, every sample 0 (8-bit silence would be 128).</summary>
     string Wav(string name, int milliseconds)
     {
         string path = m_Dir + name;
-        int n = milliseconds * 8;
-        using (BinaryWriter w = new BinaryWriter(File.Create(path)))
-        {
-            w.Write("RIFF".ToCharArray()); w.Write(36 + n); w.Write("WAVE".ToCharArray());
-            w.Write("fmt ".ToCharArray()); w.Write(16); w.Write((short)1); w.Write((short)1);
-            w.Write(8000); w.Write(8000); w.Write((short)1); w.Write((short)8);
-            w.Write("data".ToCharArray()); w.Write(n); w.Write(new byte[n]);
-        }
+        File.WriteAllBytes(path, MediaTests.Wav(milliseconds, 0));
         return path;
     }
 

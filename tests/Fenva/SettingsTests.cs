@@ -205,7 +205,7 @@ public class SettingsTests : IDisposable
         WriteSettings("RSSURL=\"http://rss.example/a.xml\" RESERVEITURL=\"\"");
         using (Frame f = new Frame())
         {
-            string rss = f.OnUi(() => f.Home.RSSFeedUrl = "http://rss.example/a.xml");
+            f.OnUi(() => f.Home.RSSFeedUrl = "http://rss.example/a.xml");
             f.Select(f.Menu, "ReserveIt URL");
             f.Type("http://", "r", ".com");
             Assert.Equal("http://r.com", Setting("RESERVEITURL"));

@@ -52,7 +52,7 @@ public class SmilTests : IDisposable
         foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
             if (f is Play || f is SMILMain || f is Smil)
                 f.Close();
-        Pump(300);
+        Screens.Pump(300);
         m_Server.Dispose();
         if (m_Settings == null) File.Delete(SettingsFile);
         else File.WriteAllText(SettingsFile, m_Settings);
@@ -173,7 +173,7 @@ public class SmilTests : IDisposable
             home = new SignHome(3);
             XmlSSettings.updateSetting("AppSettings", "LAST_STATE", "SignHome");
             home.Show();
-            Pump(500);
+            Screens.Pump(500);
         }
         return home;
     }
@@ -184,7 +184,7 @@ public class SmilTests : IDisposable
     {
         Play play = m_Play = new Play(home, false);
         play.Show();
-        Pump(200);
+        Screens.Pump(200);
         DateTime end = DateTime.Now.AddSeconds(seconds);
         System.Windows.Forms.Timer watch = new System.Windows.Forms.Timer();
         watch.Interval = 50;
@@ -207,13 +207,10 @@ public class SmilTests : IDisposable
             }
         };
         watch.Start();
-        if (type == "signcontrol")
-            play.Recall_Smilform("signcontrol");
-        else
-            play.Recall_Smilform("reservit");
+        play.Recall_Smilform(type);
         watch.Stop();
         watch.Dispose();
-        Pump(300);
+        Screens.Pump(300);
     }
 
     // Records the region's media when it changes: its file name and, for a picture, what it shows
@@ -248,17 +245,7 @@ public class SmilTests : IDisposable
         string dir = AppDomain.CurrentDomain.BaseDirectory;
         while (!Directory.Exists(Path.Combine(dir, "stubs/server")))
             dir = Path.GetDirectoryName(dir.TrimEnd('/'));
-        return Path.Combine(dir, "stubs/server", path.Length == 0 ? "" : "www/" + path);
-    }
-
-    static void Pump(int ms)
-    {
-        DateTime end = DateTime.Now.AddMilliseconds(ms);
-        do
-        {
-            Application.DoEvents();
-            Thread.Sleep(10);
-        } while (DateTime.Now < end);
+        return Path.Combine(dir, "stubs/server", "www/" + path);
     }
 
     static void Press(Form f, Keys key)
