@@ -11,7 +11,8 @@
  *   an ELF file directly. WaitForSingleObject, GetExitCodeProcess (259 while running) and
  *   CloseHandle work on it.
  * - Events (CreateEvent, EventModify to set or reset); a named event lives in shared
- *   memory, so every process that opens the name gets the same event.
+ *   memory, so every process that opens the name gets the same event, until no handle to it
+ *   is left.
  * - FindWindow finds a top-level X11 window (Mono's forms), hidden ones too, by WM_NAME or
  *   WM_CLASS; SendMessage with WM_CLOSE closes it (WM_DELETE_WINDOW).
  * - SendMessage to HWND_BROADCAST reaches every MessageWindow of every process: each
@@ -103,8 +104,6 @@ struct event {
 	pthread_mutex_t mutex;
 	int manual;
 	int signaled;
-	int refs;
-	int ready;
 };
 
 struct handle {
@@ -113,7 +112,7 @@ struct handle {
 	int exited;
 	int exit_code;
 	struct event *ev;
-	char shm_name[NAME_MAX];
+	int shm_fd;
 };
 
 #define HANDLE_BASE 0x100
@@ -266,45 +265,52 @@ static void lock_event(struct event *ev)
 		pthread_mutex_consistent(&ev->mutex);
 }
 
-static struct event *open_event(const char *name, int manual, int initial, char *shm_name)
+/* Takes a lock on a named event's shared object; it ends with the descriptor, also when the
+ * process is killed. */
+static int lock_object(int fd, short type, int cmd)
+{
+	struct flock l = { .l_type = type, .l_whence = SEEK_SET };
+	return fcntl(fd, cmd, &l);
+}
+
+static struct event *open_event(const char *name, int manual, int initial, int *shm_fd)
 {
 	struct event *ev;
 	pthread_mutexattr_t ma;
+	char shm_name[NAME_MAX];
 	int fd, created = 1;
 	size_t i;
 
+	*shm_fd = -1;
 	if (!name || !*name) {
 		ev = calloc(1, sizeof *ev);
-		shm_name[0] = 0;
 	} else {
-		/* One shared object per name: "/signframe-<uid>-<name>". */
+		/* One shared object per name: "/signframe-<uid>-<name>". Each handle holds a read
+		 * lock on it. Whoever gets the write lock holds the only handle, so the event is made
+		 * anew, as on the device once every handle to it is closed. */
 		snprintf(shm_name, NAME_MAX, "/signframe-%d-%s", (int)getuid(), name);
 		for (i = 1; shm_name[i]; i++)
 			if (shm_name[i] == '/')
 				shm_name[i] = '_';
-		fd = shm_open(shm_name, O_RDWR | O_CREAT | O_EXCL, 0600);
-		if (fd < 0) {
+		fd = shm_open(shm_name, O_RDWR | O_CREAT, 0600);
+		if (fd < 0)
+			return NULL;
+		if (lock_object(fd, F_WRLCK, F_OFD_SETLK) != 0) {
 			created = 0;
-			fd = shm_open(shm_name, O_RDWR, 0600);
-			if (fd < 0)
-				return NULL;
+			/* Waits while another opener makes the event. */
+			lock_object(fd, F_RDLCK, F_OFD_SETLKW);
 		} else if (ftruncate(fd, sizeof *ev) != 0) {
 			close(fd);
 			return NULL;
 		}
 		ev = mmap(NULL, sizeof *ev, PROT_READ | PROT_WRITE, MAP_SHARED, fd, 0);
-		close(fd);
-		if (ev == MAP_FAILED)
+		if (ev == MAP_FAILED) {
+			close(fd);
 			return NULL;
-		if (!created) {
-			/* Opening an existing event keeps its state, as on the device. */
-			while (!__atomic_load_n(&ev->ready, __ATOMIC_ACQUIRE))
-				usleep(1000);
-			lock_event(ev);
-			ev->refs++;
-			pthread_mutex_unlock(&ev->mutex);
-			return ev;
 		}
+		*shm_fd = fd;
+		if (!created)
+			return ev;
 	}
 	pthread_mutexattr_init(&ma);
 	pthread_mutexattr_setpshared(&ma, PTHREAD_PROCESS_SHARED);
@@ -313,8 +319,8 @@ static struct event *open_event(const char *name, int manual, int initial, char 
 	pthread_mutex_init(&ev->mutex, &ma);
 	ev->manual = manual;
 	ev->signaled = initial;
-	ev->refs = 1;
-	__atomic_store_n(&ev->ready, 1, __ATOMIC_RELEASE);
+	if (*shm_fd >= 0)
+		lock_object(*shm_fd, F_RDLCK, F_OFD_SETLK);
 	return ev;
 }
 
@@ -324,7 +330,7 @@ int CreateEvent(void *attributes, int manual, int initial, const char *name)
 	struct handle *e = get_handle(h);
 	if (!e)
 		return 0;
-	e->ev = open_event(name, manual, initial, e->shm_name);
+	e->ev = open_event(name, manual, initial, &e->shm_fd);
 	if (!e->ev) {
 		e->kind = H_FREE;
 		return 0;
@@ -424,14 +430,9 @@ int CloseHandle(int h)
 		if (!p->exited && pthread_create(&t, NULL, reap, (void *)(intptr_t)p->pid) == 0)
 			pthread_detach(t);
 	} else if (p->kind == H_EVENT) {
-		if (p->shm_name[0]) {
-			int last;
-			lock_event(p->ev);
-			last = --p->ev->refs == 0;
-			pthread_mutex_unlock(&p->ev->mutex);
-			if (last)
-				shm_unlink(p->shm_name);
+		if (p->shm_fd >= 0) {
 			munmap(p->ev, sizeof *p->ev);
+			close(p->shm_fd);
 		} else {
 			free(p->ev);
 		}
