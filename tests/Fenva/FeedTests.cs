@@ -248,6 +248,20 @@ public sealed class ContentServer : IDisposable
 }
 
 /// <summary>
+/// Waits for the forms that run on a UI thread of their own: polls, without pumping events.
+/// </summary>
+public static class Waits
+{
+    public static bool WaitFor(Func<bool> condition, int milliseconds)
+    {
+        for (Stopwatch w = Stopwatch.StartNew(); !condition(); Thread.Sleep(100))
+            if (w.ElapsedMilliseconds > milliseconds)
+                return false;
+        return true;
+    }
+}
+
+/// <summary>
 /// The frame's settings (AppSettings in SettingsValdeVel.xml), through its XmlSSettings.
 /// </summary>
 public static class FrameSettings

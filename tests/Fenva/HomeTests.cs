@@ -11,6 +11,7 @@ using FenvaNix;
 using OpenNETCF.Media;
 using Xunit;
 using Process = System.Diagnostics.Process;
+using static Waits;
 
 /// <summary>
 /// The home menu as Program.Main runs it: SignHome(3) under Application.Run on a UI thread of its
@@ -134,14 +135,6 @@ public class HomeTests : IDisposable
     T OnUi<T>(Func<T> f)
     {
         return (T)m_Home.Invoke(f);
-    }
-
-    static bool WaitFor(Func<bool> condition, int milliseconds)
-    {
-        for (Stopwatch w = Stopwatch.StartNew(); !condition(); Thread.Sleep(100))
-            if (w.ElapsedMilliseconds > milliseconds)
-                return false;
-        return true;
     }
 
     string Setting(string name)

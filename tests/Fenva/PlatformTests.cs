@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading;
 using FenvaNix;
 using Xunit;
+using static Waits;
 
 /// <summary>
 /// The board layer FenvaNix rests on: the media endings by which BaseForm sorts files, the
@@ -41,16 +42,6 @@ public class PlatformTests : IDisposable
         string path = m_Dir + name;
         File.WriteAllBytes(path, MediaTests.Wav(milliseconds, 0));
         return path;
-    }
-
-    static bool WaitFor(Func<bool> condition, int milliseconds)
-    {
-        for (int waited = 0; !condition(); waited += 50)
-        {
-            if (waited >= milliseconds) return false;
-            Thread.Sleep(50);
-        }
-        return true;
     }
 
     [Fact]

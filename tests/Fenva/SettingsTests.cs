@@ -9,6 +9,7 @@ using System.Xml.Linq;
 using FenvaNix;
 using Microsoft.Win32;
 using Xunit;
+using static Waits;
 
 /// <summary>
 /// The settings menu as the home screen opens it, on a UI thread of its own: each entry is
@@ -48,16 +49,6 @@ public class SettingsTests : IDisposable
     static string Setting(string name)
     {
         return (string)XDocument.Load(Settings).Root.Element("AppSettings").Attribute(name);
-    }
-
-    static bool WaitFor(Func<bool> condition, int milliseconds)
-    {
-        for (int waited = 0; !condition(); waited += 100)
-        {
-            if (waited >= milliseconds) return false;
-            Thread.Sleep(100);
-        }
-        return true;
     }
 
     /// <summary>

@@ -11,6 +11,7 @@ using System.Xml.Linq;
 using FenvaNix;
 using OpenNETCF.Net;
 using Xunit;
+using static Waits;
 
 /// <summary>
 /// The WiFi screen as the home menu opens it: SignHome with its background network watcher, then
@@ -50,16 +51,6 @@ public class WifiTests : IDisposable
     static void WriteSettings(string children)
     {
         File.WriteAllText(Settings, "<?xml version=\"1.0\" encoding=\"utf-8\"?><Settings>" + children + "</Settings>");
-    }
-
-    static bool WaitFor(Func<bool> condition, int milliseconds)
-    {
-        for (int waited = 0; !condition(); waited += 100)
-        {
-            if (waited >= milliseconds) return false;
-            Thread.Sleep(100);
-        }
-        return true;
     }
 
     static string Joined()
