@@ -109,7 +109,12 @@ namespace FenvaNix
         private void StartSlideShow()
         {
             CreateHandle();
-            objSlideShow = new SlideShowForm(objSignHome, this);
+            // The show's thread may reach UpdateSlideBitmap before the constructor returns: it
+            // waits on the lock until objSlideShow is set.
+            lock (locker)
+            {
+                objSlideShow = new SlideShowForm(objSignHome, this);
+            }
         }
 
         /********************************************************************
@@ -202,7 +207,12 @@ namespace FenvaNix
         ********************************************************************/
         public bool UpdateSlideBitmap(string path)
         {
-            Bitmap oBmp = objSlideShow.FileToImageConvert(path);
+            SlideShowForm show;
+            lock (locker)
+            {
+                show = objSlideShow;
+            }
+            Bitmap oBmp = show.FileToImageConvert(path);
             if (oBmp == null)
             {
                 return false;
