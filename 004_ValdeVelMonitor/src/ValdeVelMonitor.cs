@@ -272,6 +272,9 @@ namespace ValdeVelMonitor
             this.Controls.Add(this.textBoxRestartCount);
             this.Controls.Add(this.buttonStopAutoLaunch);
             this.Controls.Add(this.buttonLaunchValdeVel);
+            // The device's system font fits the 20 px buttons; Mono's 8.25 pt default does not, and
+            // Mono draws no text on a button that it does not fit.
+            this.Font = new System.Drawing.Font("Tahoma", 8F);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             this.MaximizeBox = false;
             this.MinimizeBox = false;
