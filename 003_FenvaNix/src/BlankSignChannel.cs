@@ -364,12 +364,6 @@ namespace FenvaNix
                 {
                     m_NewSlide = false;
                     objSlideShow.DoTransition(g, m_Bitmap);
-                    // No form has the keys when a status form closed over the show (there is no
-                    // window manager to hand them back): the next slide takes them
-                    if (Form.ActiveForm == null)
-                    {
-                        BeginInvoke(new SlideShowForm.InvokeDelegate(TakeKeys));
-                    }
                 }
                 else
                 {

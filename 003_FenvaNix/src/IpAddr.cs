@@ -368,8 +368,6 @@ namespace FenvaNix
                     StatusForm oStatusForm = new StatusForm("Static Ip is enabled. " + "Turn off/on the frame for the new setting to take effect.", 3000);
                     oStatusForm.ShowDialog();
                     oStatusForm.Close();
-                    // Under Mono the focus does not come back by itself after the message.
-                    this.buttonApply.Focus();
                 }
                 else
                 {
@@ -391,7 +389,6 @@ namespace FenvaNix
                 StatusForm oStatusForm = new StatusForm("Static Ip is disabled. " + "Turn off/on the frame for the new setting to take effect.", 3000);
                 oStatusForm.ShowDialog();
                 oStatusForm.Close();
-                this.buttonApply.Focus();
             }
             this.UpdateControls();
         }

@@ -21,6 +21,11 @@ namespace FenvaNix
         /// The sizing methods measure this string, not the label's text.
         /// </summary>
         private string m_Status;
+        /// <summary>
+        /// The control that has the keys as the message opens. Under Mono, with no window manager,
+        /// no control has them once the message that took them is gone, so this one gets them back.
+        /// </summary>
+        private Control m_Front = FocusedControl();
 
         protected override void Dispose(bool disposing)
         {
@@ -73,7 +78,11 @@ namespace FenvaNix
             this.textStatus.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
             this.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
-            this.AutoScroll = true;
+            // No scroll bars: the controls stand 2 px past the client area, and Mono (X11) scrolls a
+            // form by waiting for the X server's reply event, which another UI thread's message
+            // loop (the splash, or the form the caller builds meanwhile) can take first: the
+            // status thread then waits for ever.
+            this.AutoScroll = false;
             this.BackColor = System.Drawing.Color.FromArgb(((byte)(255)), ((byte)(255)), ((byte)(225)));
             this.ClientSize = new System.Drawing.Size(513, 103);
             this.Controls.Add(this.textStatus);
@@ -283,6 +292,40 @@ namespace FenvaNix
         {
             // Disposing stops the timer so no Tick runs during or after closing.
             this.autoClose_timer.Dispose();
+        }
+
+        /// <summary>
+        /// Mono has enabled again the forms that the dialog disabled when this runs.
+        /// </summary>
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            base.OnFormClosed(e);
+            if (m_Front != null && m_Front.IsHandleCreated && this.ContainsFocus)
+                m_Front.BeginInvoke(new CloseDelegate(GiveKeysBack));
+        }
+
+        /// <summary>
+        /// Runs on the thread of the control that had the keys, which keeps them only if its form
+        /// is still shown.
+        /// </summary>
+        private void GiveKeysBack()
+        {
+            if (m_Front.Visible)
+                m_Front.Focus();
+        }
+
+        /// <summary>
+        /// Indexed, as another UI thread may open a form meanwhile.
+        /// </summary>
+        private static Control FocusedControl()
+        {
+            for (int i = 0; i < Application.OpenForms.Count; i++)
+            {
+                Form form = Application.OpenForms[i];
+                if (form.ContainsFocus)
+                    return form.ActiveControl ?? form;
+            }
+            return null;
         }
 
     }

@@ -12,10 +12,11 @@ using System.Windows.Forms;
 using FenvaNix;
 using Xunit;
 
-// The feed shows (issue 8): Play's Generic RSS and the SignChannel show, fed by the content
-// server stand-in (stubs/server) on a free loopback port, named by http_proxy as the README
-// gives it to FenvaNix; then the feed parser's rules as the playlist manager takes them. The
-// show's data folder is one of its own under /tmp; its playlist starts empty.
+// The feed shows (issue 8): Play's Generic RSS and a resumed RSS show (HomeTests starts FenvaNix
+// into the SignChannel show), fed by the content server stand-in (stubs/server) on a free
+// loopback port, named by http_proxy as the README gives it to FenvaNix; then the feed parser's
+// rules as the playlist manager takes them. The show's data folder is one of its own under /tmp;
+// its playlist starts empty.
 public class FeedTests : IClassFixture<HomeFrame>, IDisposable
 {
     static SignHome home;
@@ -64,21 +65,6 @@ public class FeedTests : IClassFixture<HomeFrame>, IDisposable
         Assert.Equal("red", Screens.WaitForColour(c => c == "red", 9000));
         Assert.InRange((DateTime.Now - greenFrom).TotalSeconds, 4, 7);
         Assert.Contains("GET rssfeed.example/pictures/green.jpg?format=JPEG,width=800,height=600", server.Requests);
-    }
-
-    [Fact]
-    public void A_start_after_a_SignChannel_show_plays_the_feed_of_the_frame_id_and_version()
-    {
-        FrameSettings.Write("LAST_STATE", "SlideShowSignChannel");
-        // what SignHome does at start with the saved LAST_STATE
-        Assert.True(home.LaunchBlankSignChannel(FrameSettings.Read("LAST_STATE")));
-
-        string id = File.ReadAllLines(BaseForm.WzdActivePath + "id.txt")[0];
-        string version = typeof(SignHome).Assembly.GetName().Version.ToString();
-        Assert.Contains("GET rss.feedservice.example/productid=IN5743/frameid=" + id + "/firmware=" + version, server.Requests);
-        Assert.True(home.objBlankSignChan.Visible);
-        Assert.Equal("blue", Screens.WaitForColour(c => c == "blue", 10000));
-        Assert.Equal("yellow", Screens.WaitForColour(c => c == "yellow", 6000));
     }
 
     [Fact]

@@ -195,6 +195,40 @@ public class HomeTests : IDisposable
     }
 
     [Fact]
+    public void The_Play_menu_takes_the_remote_keys_again_after_a_status_message()
+    {
+        // Windows that the tests before left on the display (Mono keeps them after the close) are taken off it.
+        Process.Start("xdotool", "search --onlyvisible --name . windowunmap %@").WaitForExit();
+        // The content server answers the internet check; no ReserveIt server is registered.
+        using (new ContentServer())
+        {
+            Start("LAST_STATE=\"SignHome\"");
+            RemoteKey("Return");
+            Assert.True(WaitFor(PlayShowsInstead, 10000));
+            Func<string> tile = () => OnUi(() => m_Home.GetPlayForm().Controls.Find("lblPlay", true)[0].Text);
+            for (int i = 0; i < 10 && tile() != "ReserveIt"; i++)
+            {
+                string before = tile();
+                RemoteKey("Right");
+                WaitFor(() => tile() != before, 2000);
+            }
+            RemoteKey("Return");
+            Assert.True(WaitFor(() => Shows("StatusForm"), 10000));
+            Assert.True(WaitFor(() => !Shows("StatusForm"), 10000));
+            Assert.True(WaitFor(() => OnUi(() => m_Home.GetPlayForm().ContainsFocus), 5000));
+            RemoteKey("Right");
+            Assert.True(WaitFor(() => tile() == "Internal Memory", 5000));
+        }
+    }
+
+    /// <summary>A key of the remote from the X display, to the control that has the focus.</summary>
+    static void RemoteKey(string key)
+    {
+        // Keys go to the window under the pointer (build-and-test put the remote's keys on the display).
+        Process.Start("xdotool", "mousemove 400 300 key " + key).WaitForExit();
+    }
+
+    [Fact]
     public void A_volume_step_is_set_and_saved_as_the_pop_up_closes()
     {
         Start("LAST_STATE=\"SignHome\" VOLUME_INDEX=\"2\"");
@@ -230,18 +264,42 @@ public class HomeTests : IDisposable
     {
         WriteSettings("LAST_STATE=\"SignHome\" CurrentPowerState=\"Wakeboot\"");
         Func<string, Func<bool>> powerState = state => () => File.ReadAllText(Settings).Contains("CurrentPowerState=\"" + state + "\"");
+        WhileFenvaNixRuns(() =>
+        {
+            Assert.True(WaitFor(() => Shows("SignHome") && !Shows("Waitform1"), 60000));
+            RemoteKey("F23");
+            Assert.True(WaitFor(powerState("SleepPowerbutton"), 10000));
+            RemoteKey("F24");
+            Assert.True(WaitFor(powerState("Wakeboot"), 10000));
+        });
+    }
+
+    [Fact]
+    public void A_start_after_a_SignChannel_show_plays_the_feed_of_the_frame_id_and_version()
+    {
+        // The splash's thread pumps while Load resumes the show and its status message shows.
+        WriteSettings("LAST_STATE=\"SlideShowSignChannel\" SlideIndex=\"0\" AutoUpdationTime=\"false\"");
+        using (ContentServer server = new ContentServer())
+            WhileFenvaNixRuns(() =>
+            {
+                Assert.Equal("blue", Screens.WaitForColour(c => c == "blue", 30000));
+                Assert.Equal("yellow", Screens.WaitForColour(c => c == "yellow", 10000));
+                string id = File.ReadAllLines(BaseForm.WzdActivePath + "id.txt")[0];
+                string version = typeof(SignHome).Assembly.GetName().Version.ToString();
+                Assert.Contains("GET rss.feedservice.example/productid=IN5743/frameid=" + id + "/firmware=" + version, server.Requests);
+            });
+    }
+
+    /// <summary>Runs /NAND_Disk/Bin/FenvaNix.exe, as the README starts it, while the checks run.</summary>
+    static void WhileFenvaNixRuns(Action checks)
+    {
         // Windows that the tests before left on the display (Mono keeps them after the close) are taken off it.
         Process.Start("xdotool", "search --onlyvisible --name . windowunmap %@").WaitForExit();
         using (Process fenva = Process.Start(new ProcessStartInfo("mono", "/NAND_Disk/Bin/FenvaNix.exe") { UseShellExecute = false }))
         {
             try
             {
-                Assert.True(WaitFor(() => Shows("SignHome") && !Shows("Waitform1"), 60000));
-                // Keys go to the window under the pointer (build-and-test put the remote's keys on the display).
-                Process.Start("xdotool", "mousemove 400 300 key F23").WaitForExit();
-                Assert.True(WaitFor(powerState("SleepPowerbutton"), 10000));
-                Process.Start("xdotool", "key F24").WaitForExit();
-                Assert.True(WaitFor(powerState("Wakeboot"), 10000));
+                checks();
             }
             finally
             {
