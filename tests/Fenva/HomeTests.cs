@@ -197,8 +197,7 @@ public class HomeTests : IDisposable
     [Fact]
     public void The_Play_menu_takes_the_remote_keys_again_after_a_status_message()
     {
-        // Windows that the tests before left on the display (Mono keeps them after the close) are taken off it.
-        Process.Start("xdotool", "search --onlyvisible --name . windowunmap %@").WaitForExit();
+        UnmapLeftWindows();
         // The content server answers the internet check; no ReserveIt server is registered.
         using (new ContentServer())
         {
@@ -219,6 +218,12 @@ public class HomeTests : IDisposable
             RemoteKey("Right");
             Assert.True(WaitFor(() => tile() == "Internal Memory", 5000));
         }
+    }
+
+    /// <summary>Windows that the tests before left on the display (Mono keeps them after the close) are taken off it.</summary>
+    static void UnmapLeftWindows()
+    {
+        Process.Start("xdotool", "search --onlyvisible --name . windowunmap %@").WaitForExit();
     }
 
     /// <summary>A key of the remote from the X display, to the control that has the focus.</summary>
@@ -293,8 +298,7 @@ public class HomeTests : IDisposable
     /// <summary>Runs /NAND_Disk/Bin/FenvaNix.exe, as the README starts it, while the checks run.</summary>
     static void WhileFenvaNixRuns(Action checks)
     {
-        // Windows that the tests before left on the display (Mono keeps them after the close) are taken off it.
-        Process.Start("xdotool", "search --onlyvisible --name . windowunmap %@").WaitForExit();
+        UnmapLeftWindows();
         using (Process fenva = Process.Start(new ProcessStartInfo("mono", "/NAND_Disk/Bin/FenvaNix.exe") { UseShellExecute = false }))
         {
             try
