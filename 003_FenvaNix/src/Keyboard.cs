@@ -51,6 +51,11 @@ namespace FenvaNix
             NameEntry
         }
         public bool mode = true;
+        /// <summary>
+        /// The control that has the keys as the keyboard opens; it gets them back when the
+        /// keyboard closes, as after a status message.
+        /// </summary>
+        private Control m_Front = StatusForm.FocusedControl();
 
         // ******* form type 1 ********
         public Keyboard(WifiForm o, string routerName, string password)
@@ -976,6 +981,12 @@ namespace FenvaNix
 
         private void KeyboardTemp_Closing(object sender, CancelEventArgs e)
         {
+        }
+
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            base.OnFormClosed(e);
+            StatusForm.GiveKeysBack(m_Front, this);
         }
 
         private void KeyboardTemp_Load(object sender, EventArgs e)

@@ -15,6 +15,11 @@ namespace FenvaNix
         private SignHome oSignHome = null;
         private SettingsSelectForm oSettingsSelectForm = null;
         private Play oPlayForm = null;
+        /// <summary>
+        /// The control that has the keys as the keyboard opens; it gets them back when the
+        /// keyboard closes, as after a status message.
+        /// </summary>
+        private Control m_Front = StatusForm.FocusedControl();
                
 
         List<Key> m_Key = new List<Key>();
@@ -646,6 +651,12 @@ namespace FenvaNix
             m_Key.Clear();
 
 
+        }
+
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            base.OnFormClosed(e);
+            StatusForm.GiveKeysBack(m_Front, this);
         }
 
         private void WifiForm2_LostFocus(object sender, EventArgs e)

@@ -300,24 +300,28 @@ namespace FenvaNix
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
             base.OnFormClosed(e);
-            if (m_Front != null && m_Front.IsHandleCreated && this.ContainsFocus)
-                m_Front.BeginInvoke(new CloseDelegate(GiveKeysBack));
+            GiveKeysBack(m_Front, this);
         }
 
         /// <summary>
-        /// Runs on the thread of the control that had the keys, which keeps them only if its form
-        /// is still shown.
+        /// Called from a closed dialog's OnFormClosed, after its base, with the control that had the
+        /// keys as the dialog opened. The focus runs on that control's thread and only if its
+        /// form is still shown.
         /// </summary>
-        private void GiveKeysBack()
+        internal static void GiveKeysBack(Control front, Form dialog)
         {
-            if (m_Front.Visible)
-                m_Front.Focus();
+            if (front != null && front.IsHandleCreated && dialog.ContainsFocus)
+                front.BeginInvoke(new CloseDelegate(delegate
+                {
+                    if (front.Visible)
+                        front.Focus();
+                }));
         }
 
         /// <summary>
         /// Indexed, as another UI thread may open a form meanwhile.
         /// </summary>
-        private static Control FocusedControl()
+        internal static Control FocusedControl()
         {
             for (int i = 0; i < Application.OpenForms.Count; i++)
             {

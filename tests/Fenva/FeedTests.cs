@@ -296,6 +296,21 @@ public static class Screens
         return Math.Abs(a.R - b.R) + Math.Abs(a.G - b.G) + Math.Abs(a.B - b.B);
     }
 
+    // Whether white is drawn in r of the screen, as a message's text is
+    public static bool ShowsWhite(Rectangle r)
+    {
+        using (Bitmap b = new Bitmap(r.Width, r.Height))
+        {
+            using (Graphics g = Graphics.FromImage(b))
+                g.CopyFromScreen(r.Location, Point.Empty, r.Size);
+            for (int x = 0; x < r.Width; x++)
+                for (int y = 0; y < r.Height; y++)
+                    if (b.GetPixel(x, y).ToArgb() == Color.White.ToArgb())
+                        return true;
+            return false;
+        }
+    }
+
     public static string WaitForColour(Func<string, bool> ok, int ms)
     {
         return WaitFor(Colour, ok, ms);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -195,29 +196,52 @@ public class HomeTests : IDisposable
     }
 
     [Fact]
-    public void The_Play_menu_takes_the_remote_keys_again_after_a_status_message()
+    public void A_status_message_in_the_Play_menu_shows_its_text_and_gives_the_remote_keys_back()
     {
         UnmapLeftWindows();
         // The content server answers the internet check; no ReserveIt server is registered.
         using (new ContentServer())
         {
             Start("LAST_STATE=\"SignHome\"");
-            RemoteKey("Return");
-            Assert.True(WaitFor(PlayShowsInstead, 10000));
-            Func<string> tile = () => OnUi(() => m_Home.GetPlayForm().Controls.Find("lblPlay", true)[0].Text);
-            for (int i = 0; i < 10 && tile() != "ReserveIt"; i++)
-            {
-                string before = tile();
-                RemoteKey("Right");
-                WaitFor(() => tile() != before, 2000);
-            }
+            Func<string> tile = PlayMenuAt("ReserveIt");
             RemoteKey("Return");
             Assert.True(WaitFor(() => Shows("StatusForm"), 10000));
+            // The message's black box at the screen's bottom right has its white text.
+            Assert.True(WaitFor(() => Screens.ShowsWhite(new Rectangle(287, 497, 513, 103)), 2000));
             Assert.True(WaitFor(() => !Shows("StatusForm"), 10000));
             Assert.True(WaitFor(() => OnUi(() => m_Home.GetPlayForm().ContainsFocus), 5000));
             RemoteKey("Right");
             Assert.True(WaitFor(() => tile() == "Internal Memory", 5000));
         }
+    }
+
+    [Fact]
+    public void The_Play_menu_takes_the_remote_keys_again_after_its_URL_keyboard_is_left()
+    {
+        UnmapLeftWindows();
+        Start("LAST_STATE=\"SignHome\" RSSURL=\"\"");
+        Func<string> tile = PlayMenuAt("Generic RSS");
+        RemoteKey("Return");
+        Assert.True(WaitFor(() => Shows("Keyboard"), 10000));
+        RemoteKey("F13");
+        Assert.True(WaitFor(() => !Shows("Keyboard"), 10000));
+        RemoteKey("Right");
+        Assert.True(WaitFor(() => tile() == "ReserveIt", 5000));
+    }
+
+    /// <summary>Opens the Play menu with the remote and steps it to the tile named; gives the tile shown.</summary>
+    Func<string> PlayMenuAt(string name)
+    {
+        RemoteKey("Return");
+        Assert.True(WaitFor(PlayShowsInstead, 10000));
+        Func<string> tile = () => OnUi(() => m_Home.GetPlayForm().Controls.Find("lblPlay", true)[0].Text);
+        for (int i = 0; i < 10 && tile() != name; i++)
+        {
+            string before = tile();
+            RemoteKey("Right");
+            WaitFor(() => tile() != before, 2000);
+        }
+        return tile;
     }
 
     /// <summary>Windows that the tests before left on the display (Mono keeps them after the close) are taken off it.</summary>
