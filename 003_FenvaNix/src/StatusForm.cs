@@ -311,7 +311,7 @@ namespace FenvaNix
         internal static void GiveKeysBack(Control front, Form dialog)
         {
             if (front != null && front.IsHandleCreated && dialog.ContainsFocus)
-                front.BeginInvoke(new CloseDelegate(delegate
+                front.BeginInvoke(new MethodInvoker(delegate
                 {
                     if (front.Visible)
                         front.Focus();
