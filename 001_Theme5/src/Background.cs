@@ -14,7 +14,10 @@ public class Background:MyInterface.IBackground
 		// The theme's namespace is put before the given name, so "logo.bmp" looks up
 		// "Theme5.logo.bmp".
 		System.IO.Stream strm = asm.GetManifestResourceStream("Theme5." + strBitmap);
-		System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(strm);
+		System.Drawing.Bitmap bmp;
+		// A bitmap reads its stream as long as it lives; the copy needs it no more.
+		using (System.Drawing.Bitmap img = new System.Drawing.Bitmap(strm))
+			bmp = new System.Drawing.Bitmap(img);
 		strm.Close();
 		return bmp;
 	 }

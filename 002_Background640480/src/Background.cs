@@ -25,7 +25,9 @@ namespace Background640480
             // Callers pass only the tail of the resource name, so "Sky.bmp" is looked up as
             // "Background640480.Sky.bmp".
             myStream = myAssembly.GetManifestResourceStream("Background640480."+strBitmap);
-            myBitMap = new Bitmap(myStream);
+            // A bitmap reads its stream as long as it lives; the copy needs it no more.
+            using (Bitmap img = new Bitmap(myStream))
+                myBitMap = new Bitmap(img);
             myStream.Close();
 
             return myBitMap;

@@ -1010,12 +1010,11 @@ namespace FenvaNix
 
             try
             {
-            // Sleep only applies when the current time is between sleep and wake on the same day.
-            // That requires the sleep time to be earlier than the wake time. With the defaults,
-            // 12:00 and 06:00, this window is always empty.
-            if (DateTime.Now.TimeOfDay >= m_PowerManage.GetSleepTime())
+            // Sleep applies when the current time is between sleep and wake; a sleep time later
+            // than the wake time spans midnight, as the defaults, 12:00 and 06:00, do.
+            if (DateTime.Now.TimeOfDay >= m_PowerManage.GetSleepTime() || (m_PowerManage.GetSleepTime() > m_PowerManage.GetWakeTime() && DateTime.Now.TimeOfDay <= m_PowerManage.GetWakeTime()))
             {
-                if (DateTime.Now.TimeOfDay <= m_PowerManage.GetWakeTime())
+                if (DateTime.Now.TimeOfDay <= m_PowerManage.GetWakeTime() || m_PowerManage.GetSleepTime() > m_PowerManage.GetWakeTime())
                 {
                     // Only an awake state moves into scheduled sleep. ForcedSleep is just
                     // relabelled SleepScheduler, because the screen is already off.
@@ -1098,9 +1097,10 @@ namespace FenvaNix
 
             }   // DateTime.Now.TimeOfDay
 
-            // Wake happens only after the wake time has passed. Each wake relaunches whatever
-            // LAST_STATE was saved, and the tick repeats every minute.
-            if (DateTime.Now.TimeOfDay > m_PowerManage.GetWakeTime())
+            // Wake happens only after the wake time has passed, and before a sleep time that
+            // spans midnight. Each wake relaunches whatever LAST_STATE was saved, and the tick
+            // repeats every minute.
+            if (DateTime.Now.TimeOfDay > m_PowerManage.GetWakeTime() && (m_PowerManage.GetSleepTime() <= m_PowerManage.GetWakeTime() || DateTime.Now.TimeOfDay < m_PowerManage.GetSleepTime()))
             {
                 if (CurrentPowerState == PowerState.SleepPowerbutton ||
                         CurrentPowerState == PowerState.SleepScheduler)

@@ -164,6 +164,10 @@ namespace ValdeVelMonitor
 
         private void SignPackMonitor_Load(object sender, System.EventArgs e)
         {
+            if (m_messageWindow != null)
+            {
+                m_messageWindow.Dispose();
+            }
             m_messageWindow = new MsgWnd(this);
             this.Hide();
         }

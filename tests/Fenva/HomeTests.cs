@@ -399,6 +399,22 @@ public class HomeTests : IDisposable
         Assert.Equal(SignHome.PowerState.WakeScheduler, OnUi(() => m_Home.CurrentPowerState));
         Assert.False(Constants.IsPowerOn());
         Assert.True(OnUi(() => m_Home.Visible));
+
+        // An evening sleep and a morning wake: the window spans midnight.
+        Schedule(now - ten, now - TimeSpan.FromMinutes(20));
+        PowerTick();
+        PowerTick();
+        Assert.Equal(SignHome.PowerState.SleepScheduler, OnUi(() => m_Home.CurrentPowerState));
+        Schedule(now + ten, now - TimeSpan.FromMinutes(5));
+        PowerTick();
+        Assert.Equal(SignHome.PowerState.WakeScheduler, OnUi(() => m_Home.CurrentPowerState));
+    }
+
+    void Schedule(TimeSpan sleep, TimeSpan wake)
+    {
+        OnUi(() => XmlSSettings.updateSetting("AppSettings", "SleepTime", Time(sleep)));
+        OnUi(() => XmlSSettings.updateSetting("AppSettings", "WakeTime", Time(wake)));
+        OnUi(() => { m_Home.ReadFromSettingsValdeVel(); return 0; });
     }
 
     [Fact]
