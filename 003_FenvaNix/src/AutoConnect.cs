@@ -737,9 +737,9 @@ namespace FenvaNix
                 {
                     if (m_AuthMode == AuthMode.WEP)
                     {
-                        // A WEP key must be all hex digits, so ASCII WEP keys of 5 or 13
-                        // characters are rejected here before SetWirelessKey ever sees them.
-                        if (!IsHexKey(m_Key)) return ConnectStatus.INVALID_KEY;
+                        // A WEP key of 5 or 13 characters is ASCII; any other must be all hex
+                        // digits.
+                        if (m_Key.Length != 5 && m_Key.Length != 13 && !IsHexKey(m_Key)) return ConnectStatus.INVALID_KEY;
                         Utility.Log("Connecting...using WEP");
                         m_SecurityMode = "WEP";
                         bOK = SetWirelessKey(m_Key, m_currentAP, m_currentAdapter);

@@ -212,6 +212,19 @@ public class WifiTests : IDisposable
         Assert.Null((string)XDocument.Load(Settings).Root.Element("AppSettings").Attribute("SSID"));
     }
 
+    /// <summary>A WEP key of 5 or 13 characters is a text key: it is set up and joins.</summary>
+    [Fact]
+    public void A_wep_network_takes_a_text_key()
+    {
+        File.WriteAllText(Networks, "TextWep|Open|WEPEnabled|-60|Infrastructure|frame\n");
+        WriteSettings("<AppSettings LAST_STATE=\"SignHome\" /><WifiSettings><Essid Name=\"TextWep\" Password=\"frame\" /></WifiSettings>");
+        using (Frame f = new Frame())
+        {
+            f.ConnectFirstNetworkWithSavedKey();
+            Assert.True(WaitFor(() => Joined() == "TextWep", 20000));
+        }
+    }
+
     /// <summary>
     /// The saved network is in the preferred list but the link has dropped. Leaving the WiFi
     /// screen starts the background reconnect again, which rejoins it with the saved key: the
