@@ -532,6 +532,7 @@ namespace FenvaNix
 
         private AuthMode GetAuthenticationMode(AccessPoint ap)
         {
+            if (ap == null) return AuthMode.UNSECURE;
             switch (ap.AuthMode)
             {
                 case AuthenticationMode.Ndis802_11AuthModeAutoSwitch:
@@ -606,6 +607,7 @@ namespace FenvaNix
         {
             set
             {
+                m_currentAP = null;
                 foreach (AccessPoint ap in m_AccessPointList)
                 {
                     if (ap.Name.ToLower().Trim() == value.ToLower().Trim())
@@ -620,8 +622,8 @@ namespace FenvaNix
                 CheckNetwork check = new CheckNetwork();
                 check.ClearCachedSSID();
                 Utility.Log("ClearCachedSSID done!");
-                // If no scanned name matches, m_currentAP keeps its previous value, which may be
-                // null.
+                // If no scanned name matches, m_currentAP is null: no profile can be set and the
+                // connect ends with INVALID_KEY.
                 m_AuthMode = GetAuthenticationMode(m_currentAP);
                 // Setting the SSID restarts the retry budget and moves the state machine to
                 // Connecting.
