@@ -60,15 +60,9 @@ namespace FenvaNix
 
             if (objParent.m_NetworkNotify != null)
                 objParent.m_NetworkNotify.Dispose();
-            // Connection state is refreshed before the panel is shown. The current access point
-            // and the internet test are only queried when the network is up.
-            objParent.m_NetworkNotify.m_IsConnected = objParent.m_NetworkNotify.m_Network.IsNetworkOK();
-            if (objParent.m_NetworkNotify.m_IsConnected)
-            {
-                objParent.m_NetworkNotify.set_current_AP(objParent.m_NetworkNotify.m_Network.m_Notify.Associated_ap);
-                objParent.m_NetworkNotify.m_IsInternetConnected = objParent.m_NetworkNotify.TestInternetConnection();
-            }
-            if (objParent.m_NetworkNotify.IsConnected == true)
+            // The stopped notifier (or none, before the home screen has loaded) is not asked: the
+            // form's own AutoConnect tells whether the network is up before the panel is shown.
+            if (m_AutoConnect.IsNetworkOK())
             {
                 lbl_con_stat.Visible = true;
                 NetworkInfo form = new NetworkInfo(this);

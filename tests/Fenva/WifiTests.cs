@@ -86,7 +86,8 @@ public class WifiTests : IDisposable
         readonly ManualResetEvent m_Ready = new ManualResetEvent(false);
         readonly ManualResetEvent m_Done = new ManualResetEvent(false);
 
-        public Frame()
+        /// <param name="notify">Whether the home screen's network watcher runs.</param>
+        public Frame(bool notify = true)
         {
             Exception error = null;
             m_Ui = new Thread(() =>
@@ -94,7 +95,8 @@ public class WifiTests : IDisposable
                 try
                 {
                     Home = new LoadedHome();
-                    Home.m_NetworkNotify = new NetworkStatusNotify(Home);
+                    if (notify)
+                        Home.m_NetworkNotify = new NetworkStatusNotify(Home);
                     Wifi = new WifiForm(Home);
                     IntPtr handle = Wifi.Handle;
                 }
@@ -177,6 +179,16 @@ public class WifiTests : IDisposable
             Assert.Equal(new[] { "HomeNet|WPA2|Excellent", "Cafe||Good", "OldWep|WEP|Low",
                 "PassWep64|WEP|Excellent", "PassWep128|WEP|Excellent" }, rows);
         }
+    }
+
+    /// <summary>The home screen's network watcher has not started yet: the screen still opens and shows the joined network.</summary>
+    [Fact]
+    public void The_screen_opens_before_the_network_watcher_runs()
+    {
+        WriteSettings("<AppSettings LAST_STATE=\"SignHome\" />");
+        File.WriteAllText(Wireless, "joined=Cafe\naddress=127.77.2.100\n");
+        using (Frame f = new Frame(false))
+            Assert.Equal("Cafe", f.OnUi(() => f.Wifi.lblWifiConnected.Text));
     }
 
     [Fact]
