@@ -614,7 +614,10 @@ namespace FenvaNix
                 UpdateGui(false);
                 if (retV == 0)
                 {
+                    // The form is closed: only the power key's handling below may follow.
                     Close();
+                    if (!pwrdown_frm2)
+                        return true;
                 }
                 else if (retV == 1)
                 {
@@ -663,7 +666,10 @@ namespace FenvaNix
                 UpdateGui(false);
                 if (retV == 0)
                 {
+                    // The form is closed: only the power key's handling below may follow.
                     Close();
+                    if (!pwrdown_frm2)
+                        return true;
                 }
                 else if (retV == 1)
                 {
@@ -714,7 +720,10 @@ namespace FenvaNix
                 listViewAP.Enabled = true;
                 if (retV == 0)
                 {
+                    // The form is closed: only the power key's handling below may follow.
                     Close();
+                    if (!pwrdown_frm2)
+                        return true;
                 }
                 else if (retV == 1)
                 {
@@ -1148,7 +1157,10 @@ namespace FenvaNix
                 UpdateGui(false);
                 if (retV == 0)
                 {
+                    // The form is closed: only the power key's handling below may follow.
                     Close();
+                    if (!pwrdown_frm2)
+                        return true;
                 }
                 else if (retV == 1)
                 {
@@ -1191,7 +1203,10 @@ namespace FenvaNix
                 UpdateGui(false);
                 if (retV == 0)
                 {
+                    // The form is closed: only the power key's handling below may follow.
                     Close();
+                    if (!pwrdown_frm2)
+                        return true;
                 }
                 else if (retV == 1)
                 {
