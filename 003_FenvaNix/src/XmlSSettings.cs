@@ -287,9 +287,11 @@ namespace FenvaNix
                 if (entered == false)
                 {
                     
-                    // The default file creates no WifiSettings element. Until something adds one,
-                    // enode is null, AppendChild throws, and new names return false.
+                    // The default file creates no WifiSettings element; the first name saved
+                    // adds it.
                     XmlElement enode = setXMLDoc.SelectSingleNode("Settings".ToString()+"/"+"WifiSettings".ToString()) as XmlElement;
+                    if (enode == null)
+                        enode = setXMLDoc.SelectSingleNode("Settings").AppendChild(setXMLDoc.CreateElement("WifiSettings")) as XmlElement;
                     XmlElement cnode = setXMLDoc.CreateElement(ESSID.ToString());
                     cnode.SetAttribute(ESSID_NAME.ToString(), essidName.ToString());
                     cnode.SetAttribute(ESSID_PASSWORD.ToString(), essidPassword.ToString());
