@@ -354,9 +354,10 @@ namespace FenvaNix
             {
                 if (checkBoxToggleStaticIp.Checked)
                 {
-                    // The label texts are copied as shown, so a label holding an "Invalid ...
-                    // format" message is written to the registry as is; IsValid runs only when a
-                    // value is typed in, not here.
+                    // A label holding an "Invalid ... format" message is not stored: nothing is
+                    // written and the message stays shown.
+                    if (!IsValid(this.labelIpAddress.Text) || !IsValid(this.labelSubnetMask.Text) || !IsValid(this.labelDefaultGateway.Text))
+                        return;
                     m_Static_Ip = this.labelIpAddress.Text.ToString();
                     m_Subnet_Mask = this.labelSubnetMask.Text.ToString();
                     m_Default_Gateway = this.labelDefaultGateway.Text.ToString();

@@ -208,7 +208,7 @@ public class SettingsTests : IDisposable
     /// <summary>
     /// After a URL keyboard, static IP on, then address, mask and gateway typed, then Apply: the adapter's registry
     /// values hold them, the screen reads them back, and the next visit (now in static mode)
-    /// offers the stored address and stores an edited one.
+    /// stores no address typed wrong, offers the stored address and stores an edited one.
     /// </summary>
     [Fact]
     public void A_static_IP_applied_is_written_to_the_registry_and_read_back()
@@ -244,6 +244,11 @@ public class SettingsTests : IDisposable
 
             f.Select(f.Menu, "IP Address");
             ip = f.Screen<IpAddr>();
+            // An address typed wrong shows its message and is not stored.
+            f.Select(ip, "Enter IP address");
+            f.Type("1", "9", "2");
+            f.Select(ip, "Apply");
+            Assert.Equal(new[] { "192.168.1.50" }, f.OnUi(() => Registry.GetValue(TcpIpKey, "IpAddress", null)));
             f.Select(ip, "Enter IP address");
             Keyboard keyboard = f.Screen<Keyboard>();
             Assert.Equal("192.168.1.50", f.OnUi(() => keyboard.GetPassword()));
