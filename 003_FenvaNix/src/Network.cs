@@ -328,6 +328,8 @@ namespace FenvaNix
             // Cleanup signals the system events too. Each watcher thread then resets its handle to
             // -1 on exit, and the loops below wait up to 5 seconds per thread for that.
             m_Network.Cleanup();
+            NativeMethods.CloseHandle(m_ReConnectEvent);
+            NativeMethods.CloseHandle(m_TimeOutEvent);
 
             // Clean up wifi threads and event handles
             for (int i = 0; (i < 5) && (-1 != m_SysDisconnectEvt); ++i)
