@@ -248,11 +248,9 @@ namespace FenvaNix
                 if (pbinfolist.Remove(pbinfos[VOD_INDEX]))
                     pbinfolist.Add(pbinfos[VOD_INDEX]);
 
-                // This puts the newly added entry in the centre slot. It counts positions as if
-                // the list held every pbinfos entry in slot order. Example: USB_INDEX 6 and
-                // iCurIndex 1 give 5, which, with the four base entries plus USB, wraps to the USB
-                // icon in load_picsboxes.
-                iItemIndex = USB_INDEX - iCurIndex;
+                // This puts the newly added entry in the centre slot: its place in the list, less
+                // the slots before the centre.
+                iItemIndex = pbinfolist.IndexOf(pbinfos[USB_INDEX]) - iCurIndex;
                 load_picsboxes();
             }
         }
@@ -285,10 +283,8 @@ namespace FenvaNix
                 if (pbinfolist.Remove(pbinfos[VOD_INDEX]))
                     pbinfolist.Add(pbinfos[VOD_INDEX]);
 
-                // Each disabled flag contributes -1. This shifts the target back by one for every
-                // entry that precedes it in slot order but is absent. Example: with USB absent, 7
-                // - 1 + (0 - 1) = 5.
-                iItemIndex = SD_INDEX - iCurIndex + (iUsbEnable - 1);
+                // The same centring as in usb_inserted.
+                iItemIndex = pbinfolist.IndexOf(pbinfos[SD_INDEX]) - iCurIndex;
                 load_picsboxes();
             }
         }
@@ -335,8 +331,8 @@ namespace FenvaNix
                 if (pbinfolist.Remove(pbinfos[VOD_INDEX]))
                     pbinfolist.Add(pbinfos[VOD_INDEX]);
 
-                // The same shift as in sd_inserted, applied for both USB and SD.
-                iItemIndex = FTP_INDEX - iCurIndex + (iUsbEnable - 1) + (iSDEnable - 1);
+                // The same centring as in usb_inserted.
+                iItemIndex = pbinfolist.IndexOf(pbinfos[FTP_INDEX]) - iCurIndex;
                 load_picsboxes();
             }
         }
@@ -361,8 +357,8 @@ namespace FenvaNix
                 pbinfolist.Remove(pbinfos[VOD_INDEX]);
                 pbinfolist.Add(pbinfos[VOD_INDEX]);
 
-                // The base here is FTP_INDEX, not VOD_INDEX, while the shift terms also count FTP.
-                iItemIndex = FTP_INDEX - iCurIndex + (iUsbEnable - 1) + (iSDEnable - 1) + (iFtpEnable - 1);
+                // The same centring as in usb_inserted.
+                iItemIndex = pbinfolist.IndexOf(pbinfos[VOD_INDEX]) - iCurIndex;
                 load_picsboxes();
             }
         }
@@ -430,6 +426,7 @@ namespace FenvaNix
                         {
                             string imgLoc = ((PicboxInfo)pbEnumerator.Current).strLImage;
                             Bitmap img = new Bitmap(imgLoc);
+                            if (pictureBoxes[i].Image != null) pictureBoxes[i].Image.Dispose();
                             pictureBoxes[i].Image = img;
                             lblPlay.Text = ((PicboxInfo)pbEnumerator.Current).strText;
 
@@ -462,6 +459,7 @@ namespace FenvaNix
                     {
                         string imgLoc = ((PicboxInfo)pbEnumerator.Current).strSImage;
                         Bitmap img = new Bitmap(imgLoc);
+                        if (pictureBoxes[i].Image != null) pictureBoxes[i].Image.Dispose();
                         pictureBoxes[i].Image = img;
                     }
                     if (!pbEnumerator.MoveNext())
@@ -817,6 +815,7 @@ namespace FenvaNix
             Keyboard keyboard = new Keyboard(this, mode);
             keyboard.ShowDialog();
             int exitValue = keyboard.ExitValue;
+            keyboard.Dispose();
             if (exitValue == 0)
             {
                 this.Close();

@@ -434,14 +434,13 @@ namespace FenvaNix
             }
         }
         /// <summary>
-        /// Assigning any value, including false, marks the app as updating. Nothing here clears it,
-        /// and while it is set Closing does not start explorer.
+        /// Marks the app as updating or not; while it is set Closing does not start explorer.
         /// </summary>
         public bool Updating
         {
             set
             {
-                bUpdating = true;
+                bUpdating = value;
             }
         }
         public bool Restart
@@ -544,7 +543,7 @@ namespace FenvaNix
                 BlankSignChan.Show();
                 // The last state is set after the form is shown. The power scheduler and start-up
                 // read this value to decide what to close or relaunch.
-                this.SetLastState("MediaManager");
+                this.SetLastState(BaseForm.WzdAppSettings_State_SlideShowIntExtMemory);
                 BlankSignChan.BringToFront();
                 #endregion
            }
@@ -676,7 +675,9 @@ namespace FenvaNix
 
                         iconname = ((PicboxInfo)pbEnumerator.Current).strLImage;
 
+                        Image old = pictureBoxes[i].Image;
                         pictureBoxes[i].Image = new Bitmap(iconname);
+                        if (old != null) old.Dispose();
                         lblHome.Text = ((PicboxInfo)pbEnumerator.Current).strText;
 
                         iSubmenuIndex = ((PicboxInfo)pbEnumerator.Current).iIndex;
@@ -691,7 +692,9 @@ namespace FenvaNix
                 }
                 else
                 {
+                    Image old = pictureBoxes[i].Image;
                     pictureBoxes[i].Image = new Bitmap(((PicboxInfo)pbEnumerator.Current).strSImage);
+                    if (old != null) old.Dispose();
                 }
 
                 // This wraps around to the first item, so with 3 items and 3 slots every item

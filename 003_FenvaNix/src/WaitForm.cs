@@ -90,6 +90,7 @@ namespace FenvaNix
             y = (Size.Height - bitmap.Height) / 2;
             pictureBox1.Location = new Point(x,y);
             pictureBox1.Size = new Size(bitmap.Width, bitmap.Height);
+            if (pictureBox1.Image != null) pictureBox1.Image.Dispose();
             pictureBox1.Image = bitmap;
            
         }
@@ -97,6 +98,7 @@ namespace FenvaNix
         private void WaitForm_Paint(object sender, PaintEventArgs e)
         {
             Font font = new Font("Tahoma", 12, FontStyle.Bold);
+            SolidBrush brush = new SolidBrush(Color.AliceBlue);
             string displayText = "Firmware: " + FirmwareVersion() + " Software: " + SoftwareVersion();
             SizeF size = e.Graphics.MeasureString(displayText, font);
             
@@ -110,12 +112,13 @@ namespace FenvaNix
 
             e.Graphics.DrawString(displayText,
                                   font,
-                                  new SolidBrush(Color.AliceBlue),
+                                  brush,
                                   new RectangleF(
                                         x, y, size.Width, size.Height));
             
             font.Dispose();
             font =null;
+            brush.Dispose();
 		}
         private void WaitForm_Closing(object sender, CancelEventArgs e)
         {

@@ -340,9 +340,15 @@ public class HomeTests : IDisposable
     public void The_saved_memory_slide_show_is_resumed_in_front_of_the_menu()
     {
         File.WriteAllText(MemoryList, "\\NAND_Disk\\Bin\\Icons\\0_A_1.png~5~0~png\n");
-        Start("LAST_STATE=\"SlideShowIntExtMemory\"");
+        Start("LAST_STATE=\"SlideShowIntExtMemory\" CurrentPowerState=\"Wakeboot\"");
         Assert.True(WaitFor(() => OnUi(() => m_Home.objBlankSignChan != null && m_Home.objBlankSignChan.Visible && !m_Home.Visible), 10000));
         Assert.Equal("BlankSignChannel", Setting("CURRENT_STATE"));
+
+        // The schedule's sleep closes the show.
+        TimeSpan now = DateTime.Now.TimeOfDay, ten = TimeSpan.FromMinutes(10);
+        OnUi(() => { m_Home.GetPowerManage().SetSleepTime(now - ten); m_Home.GetPowerManage().SetWakeTime(now + ten); return 0; });
+        PowerTick();
+        Assert.True(WaitFor(() => OnUi(() => m_Home.objBlankSignChan == null && m_Home.Visible), 5000));
     }
 
     [Fact]
@@ -358,6 +364,8 @@ public class HomeTests : IDisposable
         SendMessage(0xffff, 0x0219, 0x8000, 0);
         Assert.True(WaitFor(PlayShowsInstead, 15000));
         Assert.Equal("Play", Setting("CURRENT_STATE"));
+        // The stick's tile is the one in the middle.
+        Assert.True(WaitFor(() => OnUi(() => m_Home.GetPlayForm().Controls.Find("lblPlay", true)[0].Text) == "USB Disk", 5000));
     }
 
     [Fact]
