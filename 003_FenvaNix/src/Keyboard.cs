@@ -277,7 +277,9 @@ namespace FenvaNix
             if (m_KeyBoardType == KeyBoardType.URLEntry || m_KeyBoardType == KeyBoardType.NameEntry)
             {
                 string url = null;
-                if (m_KeyBoardType == KeyBoardType.URLEntry)
+                // A name typed for the login control is prefilled from its field too; an address
+                // (name entry of the IP screen) is not.
+                if (m_KeyBoardType == KeyBoardType.URLEntry || signageurl)
                 {
                     if (reserveiturl != null)
                     {

@@ -298,6 +298,20 @@ public class SettingsTests : IDisposable
         }
     }
 
+    [Fact]
+    public void A_name_keyboard_of_the_login_screen_starts_with_the_field_text()
+    {
+        WriteSettings("");
+        using (Frame f = new Frame())
+        {
+            SignControlLogin login = f.OnUi(() => new SignControlLogin(f.Home));
+            f.OnUi(() => login.DisplayName.Text = "Lobby");
+            Keyboard keyboard = f.OnUi(() => new Keyboard(f.Home, "name", "Signname", login));
+            Assert.True(f.Shows(keyboard, "Lobby"));
+            f.OnUi(() => { keyboard.Dispose(); login.Dispose(); return 0; });
+        }
+    }
+
     [Theory]
     [InlineData("192.168.1.50", true)]
     [InlineData("0.0.0.0", true)]
