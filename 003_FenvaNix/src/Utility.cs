@@ -172,7 +172,7 @@ namespace FenvaNix
             int LogCount = 0;
             for (int i = 0; i < files.Length; i++)
             {
-                if (files[i].StartsWith("log_"))
+                if (System.IO.Path.GetFileName(files[i]).StartsWith("log_"))
                 {
                     LogCount++;
                 }
@@ -183,7 +183,10 @@ namespace FenvaNix
                 {
                     for (int i = 0; i < files.Length; i++)
                     {
-                        System.IO.File.Delete(files[i]);
+                        if (System.IO.Path.GetFileName(files[i]).StartsWith("log_"))
+                        {
+                            System.IO.File.Delete(files[i]);
+                        }
                     }
                 }
                 catch
@@ -592,13 +595,15 @@ namespace FenvaNix
                 {
                     String sLine;
 
-                    // Reading stops at the first empty line, so settings after a blank line are
-                    // not carried over when the file is rewritten.
-                    while ((sLine = sr.ReadLine()) != null && sLine.Length > 0)
+                    while ((sLine = sr.ReadLine()) != null)
                     {
                         int iIndex = sLine.IndexOf('=');
-                        // A line without '=' makes Substring throw here. The exception is
-                        // swallowed before the writer opens, so the file is left unchanged.
+                        // Lines without '=', blank ones among them, are skipped as GetAppSettings
+                        // skips them, so the settings after them are carried over.
+                        if (iIndex == -1)
+                        {
+                            continue;
+                        }
                         dStr[0] = sLine.Substring(0, iIndex);
                         dStr[1] = sLine.Substring(iIndex + 1);
 

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using FenvaNix;
 using Xunit;
@@ -181,5 +182,44 @@ public class PlatformTests : IDisposable
         NativeMethods.CloseHandle(info.hThread.ToInt32());
         NativeMethods.CloseHandle(info.hProcess.ToInt32());
         Assert.False(FenvaNix.Process.AsyncCall(m_Dir + "nothing.exe", ""));
+    }
+
+    [Fact]
+    public void A_setting_saved_keeps_the_settings_after_a_blank_line()
+    {
+        string file = Constants.WzdActivePath + Constants.WzdSettingsFile;
+        string saved = File.Exists(file) ? File.ReadAllText(file) : null;
+        try
+        {
+            File.WriteAllText(file, "MUSIC_REPEAT=YES\n\nONLINE_STATUS=NO\n");
+            Utility.SetAppSettings("FRAME_LOCK", "NO");
+            Assert.Equal("YES", Utility.GetAppSettings("MUSIC_REPEAT"));
+            Assert.Equal("NO", Utility.GetAppSettings("ONLINE_STATUS"));
+            Assert.Equal("NO", Utility.GetAppSettings("FRAME_LOCK"));
+        }
+        finally
+        {
+            if (saved == null) File.Delete(file);
+            else File.WriteAllText(file, saved);
+        }
+    }
+
+    [Fact]
+    public void More_than_five_old_logs_are_deleted_and_no_other_file()
+    {
+        string[] logs = Enumerable.Range(0, 6).Select(i => BaseForm.WzdFtpPath + "log_" + i + "platformtests.txt").ToArray();
+        string other = BaseForm.WzdFtpPath + "platformtests" + Guid.NewGuid().ToString("N") + ".txt";
+        Directory.CreateDirectory(BaseForm.WzdFtpPath);
+        foreach (string file in logs.Append(other)) File.WriteAllText(file, "");
+        try
+        {
+            typeof(Utility).GetMethod("CleanOldLogFiles", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            Assert.DoesNotContain(logs, File.Exists);
+            Assert.True(File.Exists(other));
+        }
+        finally
+        {
+            foreach (string file in logs.Append(other)) File.Delete(file);
+        }
     }
 }
