@@ -1202,7 +1202,7 @@ namespace FenvaNix
             // Each pass uses the next resolved address, with at most three passes. The loop stops
             // as soon as a pass leaves blnRetry false, which only happens after a reply has been
             // read.
-            for (int i = 0; ((i < Math.Min(3, addressList.Length - 1)) && (blnRetry != false)); i++)
+            for (int i = 0; ((i < Math.Min(3, addressList.Length)) && (blnRetry != false)); i++)
             {
                 //Release socket and allocate for next attempt
                 if (ntp_Socket != null)
@@ -1265,9 +1265,8 @@ namespace FenvaNix
                     byte[] intPart = new byte[4];
                     // Bytes 32 to 35 hold the whole seconds of the server's transmit timestamp,
                     // most significant byte first. They are copied in reverse because BitConverter
-                    // reads little-endian here. The top bit is masked off, so the value always
-                    // fits below 2^31 seconds.
-                    intPart[0] = (byte)(ntpDataTemp[35] & 0x7f);
+                    // reads little-endian here. The unsigned value takes all 32 bits.
+                    intPart[0] = ntpDataTemp[35];
                     intPart[1] = ntpDataTemp[34];
                     intPart[2] = ntpDataTemp[33];
                     intPart[3] = ntpDataTemp[32];
