@@ -453,8 +453,12 @@ namespace FenvaNix
         SizeF sf = g.MeasureString(strWaiting, f);
         rectScreen.Width = sf.Width;
         rectScreen.Height = sf.Height;
-        g.FillRectangle(new SolidBrush(Color.White), new Rectangle((int)rectScreen.X, (int)rectScreen.Y, (int)rectScreen.Width, (int)rectScreen.Height));
-        g.DrawString(strWaiting, f, new SolidBrush(Color.Black), rectScreen);
+        SolidBrush brushWhite = new SolidBrush(Color.White);
+        SolidBrush brushBlack = new SolidBrush(Color.Black);
+        g.FillRectangle(brushWhite, new Rectangle((int)rectScreen.X, (int)rectScreen.Y, (int)rectScreen.Width, (int)rectScreen.Height));
+        g.DrawString(strWaiting, f, brushBlack, rectScreen);
+        brushWhite.Dispose();
+        brushBlack.Dispose();
         f.Dispose();
     }
     public static void TurnOnBackLight(Boolean YesNo)
