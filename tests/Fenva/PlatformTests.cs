@@ -222,4 +222,29 @@ public class PlatformTests : IDisposable
             foreach (string file in logs.Append(other)) File.Delete(file);
         }
     }
+
+    [Fact]
+    public void The_clock_is_set_from_the_one_address_of_the_time_server()
+    {
+        // pool.ntp.org is this machine (stubs/device/setup); the seconds sent have the top bit of their lowest byte set.
+        DateTime era = new DateTime(1900, 1, 1);
+        uint seconds = (uint)(DateTime.UtcNow - era).TotalSeconds | 0x80;
+        using (System.Net.Sockets.UdpClient server = new System.Net.Sockets.UdpClient(new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 123)))
+        {
+            Thread answer = new Thread(() =>
+            {
+                System.Net.IPEndPoint client = null;
+                server.Receive(ref client);
+                byte[] reply = new byte[48];
+                BitConverter.GetBytes(seconds).Reverse().ToArray().CopyTo(reply, 32);
+                server.Send(reply, reply.Length, client);
+            });
+            answer.Start();
+            DateTime dt = DateTime.MinValue;
+            Assert.True(Utility.SyncServerTime(ref dt));
+            DateTime local = (DateTime)typeof(Utility).GetMethod("FromUniversalTime", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { era.AddSeconds(seconds) });
+            Assert.InRange((dt - local).TotalSeconds, -1, 1);
+            answer.Join();
+        }
+    }
 }
