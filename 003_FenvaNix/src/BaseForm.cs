@@ -395,16 +395,15 @@ namespace FenvaNix
 
 
         /// <summary>
-        /// Copies the XML settings file to Settings.org in WzdActivePath. File.Copy without
-        /// overwrite throws when the source is missing or Settings.org already exists, and both
-        /// cases return false.
+        /// Copies the XML settings file to Settings.org in WzdActivePath, over the backup that an
+        /// earlier reset left there. A missing source makes File.Copy throw, which returns false.
         /// </summary>
         public static bool BackUpSettingsFile()
         {
             string bkSettingsFile = WzdActivePath + "Settings.org";
             try
             {
-                System.IO.File.Copy(SettingsFile, WzdActivePath + "Settings.org");
+                System.IO.File.Copy(SettingsFile, WzdActivePath + "Settings.org", true);
                 return true;
             }
             catch (Exception ex)
@@ -413,15 +412,15 @@ namespace FenvaNix
             }
         }
         /// <summary>
-        /// Copies Settings.org back over the settings file and then deletes the backup. Any
-        /// exception, including a target file that File.Copy won't overwrite, gives false.
+        /// Copies Settings.org back over the settings file, which may still exist, and then deletes
+        /// the backup. Any exception gives false.
         /// </summary>
         private static bool RestoreSettinsFile()
         {
             string bkSettingsFile = WzdActivePath + "Settings.org";
             try
             {
-                System.IO.File.Copy(bkSettingsFile, SettingsFile);
+                System.IO.File.Copy(bkSettingsFile, SettingsFile, true);
                 System.IO.File.Delete(bkSettingsFile);
                 return true;
             }
@@ -1867,7 +1866,7 @@ namespace FenvaNix
         }
         /// <summary>
         /// The getter reads the XML settings with the same create-if-missing step, and null or
-        /// empty maps to YES. The setter writes through SetAppSettings into the text file.
+        /// empty maps to YES. The setter writes the same XML setting.
         /// </summary>
         public static string MusicRepeat
         {
@@ -1890,7 +1889,7 @@ namespace FenvaNix
             }
             set
             {
-                SetAppSettings(WzdAppSettings_MusicRepeat, value);
+                XmlSSettings.updateSetting(WzdAppSettings, WzdAppSettings_MusicRepeat, value);
             }
         }
         /// <summary>

@@ -312,6 +312,23 @@ public class SettingsTests : IDisposable
         }
     }
 
+    [Fact]
+    public void Music_repeat_set_is_read_back_and_each_reset_puts_it_back()
+    {
+        const string Backup = "\\NAND_Disk\\Bin\\Active\\Settings.org";
+        File.Delete(Backup);
+        WriteSettings("");
+        XmlSSettings.initSettings();
+        for (int i = 0; i < 2; i++)
+        {
+            BaseForm.MusicRepeat = BaseForm.NO;
+            Assert.Equal(BaseForm.NO, BaseForm.MusicRepeat);
+            Assert.True(BaseForm.ResetSettingsFile());
+            Assert.Equal(BaseForm.YES, BaseForm.MusicRepeat);
+        }
+        File.Delete(Backup);
+    }
+
     [Theory]
     [InlineData("192.168.1.50", true)]
     [InlineData("0.0.0.0", true)]
