@@ -1895,8 +1895,10 @@ namespace FenvaNix
         /// <summary>
         /// Shared by GetAppSettings and SetAppSettings. Each one waits in one-second sleeps while
         /// the flag is set, sets it for its own file access, and clears it on every exit path.
+        /// The wait and the set are made under m_SettingsLock, so only one caller takes the flag.
         /// </summary>
         private static bool m_SettingsBusy = false;
+        private static readonly object m_SettingsLock = new object();
         /// <summary>
         /// Looks up sKey in the key=value text file Settings.txt under WzdActivePath. Each line is
         /// split at its first '=' and both sides are trimmed; the key must match exactly, including
@@ -1906,11 +1908,14 @@ namespace FenvaNix
         /// </summary>
         public static string GetAppSettings(string sKey)
         {
-            while (m_SettingsBusy == true)
+            lock (m_SettingsLock)
             {
-                Thread.Sleep(1000);
+                while (m_SettingsBusy == true)
+                {
+                    Thread.Sleep(1000);
+                }
+                m_SettingsBusy = true;
             }
-            m_SettingsBusy = true;
             string[] sValue = new string[2];
             string sData = string.Empty;
             try
@@ -1921,10 +1926,12 @@ namespace FenvaNix
 
                     while ((sLine = myFile.ReadLine()) != null)
                     {
-                        // A line with no '=' makes IndexOf return -1 and Substring throw, which
-                        // ends the read and returns the cached value instead of the one in the
-                        // file.
+                        // A line with no '=' holds no setting and is skipped.
                         int sSetIndex = sLine.IndexOf('=');
+                        if (sSetIndex == -1)
+                        {
+                            continue;
+                        }
                         sValue[0] = sLine.Substring(0, sSetIndex);
                         sValue[1] = sLine.Substring(sSetIndex + 1);
                         if (sKey == sValue[0].Trim())
@@ -1942,10 +1949,11 @@ namespace FenvaNix
             }
             catch
             {
-                m_SettingsBusy = false;
                 // When the file is missing or unreadable, the last cached value for the key is
                 // returned, or an empty string if none was ever cached.
-                return GetCachedSettings(sKey);
+                sData = GetCachedSettings(sKey);
+                m_SettingsBusy = false;
+                return sData;
             }
             return sData;
         }
@@ -1954,15 +1962,19 @@ namespace FenvaNix
         /// key=value; every line for sKey is dropped, and the new pair is appended last. Example: a
         /// file with "A=1" and "B=2" becomes "B=2" then "A=3" after SetAppSettings("A","3"). The
         /// value is written exactly as given, without trimming, and a missing file is simply
-        /// created with one line.
+        /// created with one line. Lines without '=' are written back as they are. It returns false,
+        /// and leaves the cache as it was, when the file can't be read or written.
         /// </summary>
-        public static void SetAppSettings(string sKey, string sValue)
+        public static bool SetAppSettings(string sKey, string sValue)
         {
-            while (m_SettingsBusy == true)
+            lock (m_SettingsLock)
             {
-                Thread.Sleep(1000);
+                while (m_SettingsBusy == true)
+                {
+                    Thread.Sleep(1000);
+                }
+                m_SettingsBusy = true;
             }
-            m_SettingsBusy = true;
             try
             {
                 string[] sValues = new string[2];
@@ -1972,11 +1984,14 @@ namespace FenvaNix
                     using (StreamReader myFile = new StreamReader(WzdActivePath + WzdSettingsFile))
                     {
                         string sLine;
-                        // Reading stops at the first empty line, so lines after a blank line are
-                        // not carried into the new file.
-                        while ((sLine = myFile.ReadLine()) != null && (sLine.Length > 0))
+                        while ((sLine = myFile.ReadLine()) != null)
                         {
                             int sSetIndex = sLine.IndexOf('=');
+                            if (sSetIndex == -1)
+                            {
+                                myNewSettingValues.Add(sLine);
+                                continue;
+                            }
                             sValues[0] = sLine.Substring(0, sSetIndex);
                             sValues[1] = sLine.Substring(sSetIndex + 1);
                             if (sKey != sValues[0].Trim())
@@ -1996,15 +2011,16 @@ namespace FenvaNix
                     sw.WriteLine(sKey + "=" + sValue);
                     sw.Close();
                 }
+                // The cache takes the new value once the file holds it.
+                CacheSettings(sKey, sValue);
+                return true;
             }
             catch
             {
+                return false;
             }
             finally
             {
-                // The cache takes the new value even when the write failed, so a later
-                // GetAppSettings that can't read the file still returns it.
-                CacheSettings(sKey, sValue);
                 m_SettingsBusy = false;
             }
         }

@@ -329,6 +329,17 @@ public class SettingsTests : IDisposable
         File.Delete(Backup);
     }
 
+    [Fact]
+    public void A_text_setting_is_stored_and_read_beside_lines_that_hold_none()
+    {
+        const string Text = "\\NAND_Disk\\Bin\\Active\\Settings.txt";
+        File.WriteAllLines(Text, new[] { "A=1", "note", "", "B=2" });
+        BaseForm.SetAppSettings("A", "3");
+        Assert.Equal("3", BaseForm.GetAppSettings("A"));
+        Assert.Equal("2", BaseForm.GetAppSettings("B"));
+        File.Delete(Text);
+    }
+
     [Theory]
     [InlineData("192.168.1.50", true)]
     [InlineData("0.0.0.0", true)]
