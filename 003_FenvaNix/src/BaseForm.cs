@@ -1034,9 +1034,9 @@ namespace FenvaNix
                 ImageInfo iin;
                 pIImage.GetImageInfo(out iin);
                 if ((iin.PixelFormat != System.Drawing.Imaging.PixelFormat.Format16bppRgb555)
-                    || (iin.PixelFormat != System.Drawing.Imaging.PixelFormat.Format16bppRgb565)
-                    || (iin.PixelFormat != System.Drawing.Imaging.PixelFormat.Format24bppRgb)
-                    || (iin.PixelFormat != System.Drawing.Imaging.PixelFormat.Format32bppRgb))
+                    && (iin.PixelFormat != System.Drawing.Imaging.PixelFormat.Format16bppRgb565)
+                    && (iin.PixelFormat != System.Drawing.Imaging.PixelFormat.Format24bppRgb)
+                    && (iin.PixelFormat != System.Drawing.Imaging.PixelFormat.Format32bppRgb))
                 {
                     iin.PixelFormat = System.Drawing.Imaging.PixelFormat.Format24bppRgb;
                 }
@@ -1138,6 +1138,7 @@ namespace FenvaNix
                     using (MemoryStream memStream = new MemoryStream(buffer.Length))
                     {
                         memStream.Write(buffer, 0, buffer.Length);
+                        memStream.Position = 0;
 
                         //Build image from file
                         using (System.Drawing.Bitmap Image = new Bitmap(memStream))
@@ -1230,6 +1231,7 @@ namespace FenvaNix
 
                         objGraphics = System.Drawing.Graphics.FromImage((Image)internalClonedThumbnail);
                         objGraphics.DrawRectangle(redPen, thumbnailBorder);
+                        redPen.Dispose();
                     }
                     return internalClonedThumbnail;
                 }
@@ -1258,6 +1260,7 @@ namespace FenvaNix
 
                             objGraphics = System.Drawing.Graphics.FromImage((Image)internalClonedThumbnail);
                             objGraphics.DrawRectangle(redPen, thumbnailBorder);
+                            redPen.Dispose();
                         }
                         return internalClonedThumbnail;
                     }
