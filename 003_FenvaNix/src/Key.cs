@@ -74,11 +74,11 @@ namespace FenvaNix
 				
 			//on third row
 			else if (m_Index > Keyboard_old.Row1 && m_Index <= Keyboard_old.Row2)
-				return(m_Index - (Keyboard_old.Row2 - Keyboard_old.Row1 + 1));
+				return(m_Index - (Keyboard_old.Row1 - Keyboard_old.Row0));
 				
 			//on fourth row
 			else if (m_Index > Keyboard_old.Row2 && m_Index <= Keyboard_old.Row3)
-				return(m_Index - (Keyboard_old.Row3 - Keyboard_old.Row2 + 1));
+				return(m_Index - (Keyboard_old.Row2 - Keyboard_old.Row1));
 				
 			//on fifth row
 			else if (m_Index > Keyboard_old.Row3 && m_Index <= Keyboard_old.Row4)
