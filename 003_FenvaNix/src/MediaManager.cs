@@ -686,18 +686,18 @@ namespace FenvaNix
 			offsetItemX = pBox0.Left + 2 * gapItemX;
 			stepItemX = pBox0.Width + gapItemX;
 			offsetItemY = pBox0.Top + 3 * gapItemY;
-			// The row step is thumbnail, mark and 3 pixels: 122 + 25 + 3 = 150. This matches the
-			// designer layout, where the rows are at 202 and 352.
-			itemLocY = pBox0.Height + pBoxM0.Height + 3 + gapItemY;
-			heightItem = itemHeight;
-			widthItem = itemWidth;
+			// The row step is the one the redesign gave: thumbnail, mark and 3 pixels (122 + 25 +
+			// 3 = 150) in the full layout, thumbnail and mark alone in the compact one.
+			itemLocY = pBox6.Top - pBox0.Top + gapItemY;
+			heightItem = thumbHeight;
+			widthItem = thumbWidth;
 			offsetPBoxX = pBoxM0.Left + 2 * gapPBoxX;
 			offsetPBoxY = pBoxM0.Top + 3 * gapPBoxY;
 			heightPBox = pBoxM0.Height;
 			widthPBox = pBoxM0.Width;
 
 			// Runs after RedesignMediaManagerForm and repositions the grid from pBox0 and pBoxM0,
-			// resetting the thumbnails to 102 by 122. Calling it before the redesign would use
+			// at the thumbnail size the redesign chose. Calling it before the redesign would use
 			// designer positions.
 			for(int i = 0; i < numAlbumsRow; i++)
 			{
@@ -1453,6 +1453,8 @@ namespace FenvaNix
 			if(pBoxCDSel.Image != null)		pBoxCDSel.Image.Dispose();
 			if(pBoxEdit.Image != null)		pBoxEdit.Image.Dispose();
 			if(pBoxStopMusic.Image != null)	pBoxStopMusic.Image.Dispose();
+			if(pBoxPrev.Image != null)		pBoxPrev.Image.Dispose();
+			if(pBoxNext.Image != null)		pBoxNext.Image.Dispose();
 			for(int i = 0; i < numAlbumsRow * numRowsPage; i++)
 			{
 				if(pBox[i].Image != null)		pBox[i].Image.Dispose();
@@ -1521,7 +1523,25 @@ namespace FenvaNix
 			}
 			else
 			{
+				// The top row, disposed above, gets its icons back; Edit stays blank in file view.
+				AssignIcon2Image(ref pBoxLoc, IconLoc);
+				AssignIcon2Image(ref pBoxPlayAll, IconPlayAllNormal);
+				AssignIcon2Image(ref pBoxPlaySel, IconPlaySelNormal);
+				if((int)curStorage == (int)StorageType.INTERNAL_STORAGE)
+				{
+					AssignIcon2Image(ref pBoxCDAll, IconDelAllNormal);
+					AssignIcon2Image(ref pBoxCDSel, IconDelSelNormal);
+				}
+				else
+				{
+					AssignIcon2Image(ref pBoxCDAll, IconCopyAllNormal);
+					AssignIcon2Image(ref pBoxCDSel, IconCopySelNormal);
+				}
 				AssignIcon2Image(ref pBoxEdit, IconBlack);
+				if(myHome.m_PlayList.m_bRunning)
+					AssignIcon2Image(ref pBoxStopMusic, IconStopMusicNormal);
+				else
+					AssignIcon2Image(ref pBoxStopMusic, IconBlack);
 
 				for(int j = page * (numAlbumsRow * numRowsPage); j < page * (numAlbumsRow * numRowsPage)  + curNumAlbums; j++)
 				{
@@ -1685,6 +1705,7 @@ namespace FenvaNix
 					myHome.m_AudioObjectCollection = arrAudio;
 					myHome.play_music = true;
 					myHome.playmusic = new Audio(myHome);
+					if(pBoxStopMusic.Image != null)	pBoxStopMusic.Image.Dispose();
 					AssignIcon2Image(ref pBoxStopMusic, IconStopMusicNormal);
 				}
 				if(arrGraphic.Count > 0)
@@ -1708,6 +1729,7 @@ namespace FenvaNix
 				}
 				else
 				{
+					if(pBoxStopMusic.Image != null)	pBoxStopMusic.Image.Dispose();
 					AssignIcon2Image(ref pBoxStopMusic, IconBlack);
 					if(isAlbumMediaManager)
 						pBoxEdit.Focus();
@@ -1834,6 +1856,7 @@ namespace FenvaNix
 					myHome.m_AudioObjectCollection = arrAudio;
                     myHome.play_music = true;
 					myHome.playmusic = new Audio(myHome);
+					if(pBoxStopMusic.Image != null)	pBoxStopMusic.Image.Dispose();
 					AssignIcon2Image(ref pBoxStopMusic, IconStopMusicNormal);
 				}
 				if(arrGraphic.Count > 0)
@@ -2057,12 +2080,13 @@ namespace FenvaNix
 				if(myHome.GetDispStatusForm() != null)
 					myHome.GetDispStatusForm().CloseForm();
 				// After deleting all files, the view returns to the folder list. After deleting
-				// some, the file list is rebuilt and file view is kept.
+				// some, the marks are dropped, the file list is rebuilt and file view is kept.
 				if(isAll)
 					GoBackToAlbumMediaManager();
 				else
 				{
 					isAlbumMediaManager = false;
+					colSelMediaList.Clear();
 					MakeMedia();
 					pBoxPlayAll.Focus();
 				}
@@ -2137,7 +2161,14 @@ namespace FenvaNix
 						string filename = System.IO.Path.GetFileName(media.Path) + " (" + numFile + " of " + total + ") to Internal Memory...";
 						lblAlbum.Text = "Copying " + filename.ToLower();
 						lblAlbum.Update();
-						System.IO.File.Copy(media.Path, oldfile, true);
+						try
+						{
+							System.IO.File.Copy(media.Path, oldfile, true);
+						}
+						catch
+						{
+							Utility.Log("Error: " + lblAlbum.Text);
+						}
 					}
 					else
 					{
@@ -2233,6 +2264,7 @@ namespace FenvaNix
 						pBoxStopMusic.Focus();
 					else
 					{
+						if(pBoxStopMusic.Image != null)	pBoxStopMusic.Image.Dispose();
 						AssignIcon2Image(ref pBoxStopMusic, IconBlack);
 						pBoxPlayAll.Focus();
 					}
@@ -2306,6 +2338,7 @@ namespace FenvaNix
 					pBoxStopMusic.Focus();
 				else
 				{
+					if(pBoxStopMusic.Image != null)	pBoxStopMusic.Image.Dispose();
 					AssignIcon2Image(ref pBoxStopMusic, IconBlack);
 					pBoxPlayAll.Focus();
 				}
@@ -2374,6 +2407,7 @@ namespace FenvaNix
 					// there is nothing left to stop.
 					myHome.StopMusic();
 					pBoxPlayAll.Focus();
+					if(pBoxStopMusic.Image != null)	pBoxStopMusic.Image.Dispose();
 					AssignIcon2Image(ref pBoxStopMusic, IconBlack);
 				}
 				break;

@@ -93,6 +93,9 @@ public class MediaTests : IClassFixture<MediaTests.Frame>, IDisposable
         Screens.Press(mm, Keys.Select);
         Image[] shown = Enumerable.Range(0, 12).Select(i => ((PictureBox2)Find(mm, "pBox" + i)).Image).ToArray();
         Assert.Contains(shown.Take(4), im => im != null && Reddish(((Bitmap)im).GetPixel(im.Width / 2, im.Height / 2)));
+        // The top row keeps icons that can still be drawn
+        foreach (string box in new[] { "pBoxLoc", "pBoxPlaySel", "pBoxCDAll", "pBoxCDSel", "pBoxStopMusic" })
+            Assert.True(((PictureBox2)Find(mm, box)).Image.Width > 0, box);
     }
 
     [Fact]
@@ -114,6 +117,28 @@ public class MediaTests : IClassFixture<MediaTests.Frame>, IDisposable
         Assert.True(File.Exists(keep + "k.jpg"));
         Assert.True(Directory.Exists(userDisk));
         Assert.False(File.Exists(userDisk + "top.png"));
+    }
+
+    [Fact]
+    public void Delete_Selected_in_file_view_leaves_no_mark_on_the_deleted_files()
+    {
+        string album = Album(userDisk, "Pics", "red.png", "green.png");
+        MediaManager mm = OpenMediaManager(StorageType.INTERNAL_STORAGE);
+        Find(mm, "pBoxEdit").Focus();
+        Screens.Press(mm, Keys.Select);
+
+        FocusAlbum(mm, "red.png");
+        Screens.Press(mm, Keys.Select);
+        Find(mm, "pBoxCDSel").Focus();
+        Screens.Press(mm, Keys.Select);
+        Assert.False(File.Exists(album + "red.png"));
+
+        // Play Selected then plays the newly marked file alone
+        FocusAlbum(mm, "green.png");
+        Screens.Press(mm, Keys.Select);
+        Find(mm, "pBoxPlaySel").Focus();
+        Screens.Press(mm, Keys.Select);
+        Assert.Equal("green.png~5~~", Path.GetFileName(File.ReadAllLines(@"\NAND_Disk\Bin\Active\playlistIntMem.txt").Single()));
     }
 
     [Fact]
