@@ -46,6 +46,7 @@ namespace FenvaNix
         /// </summary>
         public bool m_AudioStop;
         private AudioRandomEx m_rand = new AudioRandomEx();
+        private Thread m_PlayThread;	// the last PlayAudio thread; Stop waits for it to end
         private int m_PlayBackCount;
 
         /*to know the skip direction to get appropitate file*/
@@ -102,6 +103,8 @@ namespace FenvaNix
             	m_bRunning = false;
                 m_AudioStop = false;
                 Constants.Stop();
+                if (m_PlayThread != null)
+                    m_PlayThread.Join();
                 return;
             }
             // On the external player path, Stop does nothing until PlayAudio has created
@@ -113,6 +116,7 @@ namespace FenvaNix
                 m_AudioStop = false;
                 m_AudioPlaying = false;
                 m_bRunning = false;
+                m_PlayThread.Join();
             }
         }
 
@@ -156,7 +160,7 @@ namespace FenvaNix
         ********************************************************************/
         public void Play()
         {
-            if (m_AudioStop)
+            if (m_AudioStop || m_PlayList.Count == 0)
             {
                 return;
             }
@@ -166,10 +170,11 @@ namespace FenvaNix
             m_AudioPlaying = true;
             if (m_PlayList.Count > 0)
             {
-                // The shuffle is sized to the highest valid index, Count - 1. An empty list starts
-                // no thread, but the running flags above are still set.
+                // The shuffle is sized to the highest valid index, Count - 1. An empty list has
+                // returned above, so it starts no thread and sets no running flag.
                 m_rand.Reset(m_PlayList.Count - 1);
                 Thread pl = new Thread(this.PlayAudio);
+                m_PlayThread = pl;
                 pl.Name = "PlayAudio";
                 pl.Priority = ThreadPriority.AboveNormal;
                 pl.Start();
@@ -226,9 +231,9 @@ namespace FenvaNix
                         }
 
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
-                        
+                        Utility.Log("Audio player failed: " + ex.Message);
                         // When a start fails, m_AudioStop is cleared so the loop condition ends
                         // the loop after this pass.
                         m_AudioStop = false;
@@ -338,6 +343,7 @@ namespace FenvaNix
                 // The native player state is polled every two seconds.
                 Thread.Sleep(2000);
             }
+            m_AudioStop = false;
         }
 
         /********************************************************************

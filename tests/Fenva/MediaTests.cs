@@ -296,6 +296,14 @@ public class MediaTests : IClassFixture<MediaTests.Frame>, IDisposable
         FrameSettings.Write("MUSIC_REPEAT", "YES");
         Assert.Equal(new[] { "one.wav", "two.wav", "one.wav" }, Played(songs, 3));
         home.StopMusic();
+
+        // An empty list starts nothing, and items added later play
+        home.m_PlayList.InitializePlayList(false);
+        home.m_PlayList.Play();
+        Assert.False(home.m_PlayList.m_bRunning);
+        home.m_PlayList.AddMediaToPlayList(album + "one.wav");
+        home.m_PlayList.Play();
+        Assert.Equal(PlayList.PlaybackStatus.PLAY_RUNNING, Screens.WaitFor(() => home.IsMusicPlaying, s => s == PlayList.PlaybackStatus.PLAY_RUNNING, 5000));
     }
 
     // ---- the frame ----
