@@ -125,6 +125,10 @@ namespace FenvaNix
                 // on the next tick.
                 this.m_ExitCount = 0;
             }
+            if (this.pictureBox1.Image != null)
+            {
+                this.pictureBox1.Image.Dispose();
+            }
             if (this.myparent.m_VolIndex > 0)
             {
                 this.pictureBox1.Image = new Bitmap(@"\NAND_Disk\Bin\Icons\soundOn.png");
