@@ -735,14 +735,14 @@ namespace FenvaNix
 			{
 				//---- this adds the new setting
 				XmlSSettings.updateSetting(WzdAppSettings, WzdAppSettings_SlideIndex, "");
-				// The setting was just written as an empty string, and int.Parse below throws on
-				// that.
+				// The setting was just written as an empty string, which starts at the first
+				// slide.
 				last_index_string = XmlSSettings.readSetting(WzdAppSettings, WzdAppSettings_SlideIndex).Trim();
 				
 			}
 
 			int lastIndex = 0;
-			if (last_index_string != null)
+			if (!string.IsNullOrEmpty(last_index_string))
 			{
 				lastIndex = int.Parse(last_index_string);
 			}

@@ -53,6 +53,8 @@ public class FeedTests : IClassFixture<HomeFrame>, IDisposable
     public void Generic_RSS_shows_the_two_pictures_of_the_feed_in_turn()
     {
         SetRssUrl("http://rssfeed.example/sample1.xml");
+        // settings of a frame that has saved no slide index yet
+        XmlSSettings.deleteSetting("AppSettings", "SlideIndex");
         ChooseInPlay("Generic RSS");
 
         Assert.True(home.objBlankSignChan.Visible);
