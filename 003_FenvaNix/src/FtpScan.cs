@@ -585,7 +585,8 @@ namespace FenvaNix
 
         private void CleanUp()
         {
-            // Stop our timer and kill it
+            // Stop our timer and kill it, and the blinking, which draws on this form
+            StopBlinking();
             m_timer.Enabled = false;
             // After dispose, the timer cannot be restarted, so the form must be closed afterwards.
             m_timer.Dispose();
@@ -956,18 +957,16 @@ namespace FenvaNix
         {
             try
             {
-                // Disposing e.Graphics is done here inside the paint handler, and any exception is
+                // e.Graphics belongs to the framework, which disposes it; any exception is
                 // swallowed.
-                using (Graphics graphics = e.Graphics)
+                Graphics graphics = e.Graphics;
+                //after all file conversion we should have got a good
+                //bitmap to display if not, we should be displaying an
+                //empty frame.
+                if (m_Bitmap != null)
                 {
-                    //after all file conversion we should have got a good
-                    //bitmap to display if not, we should be displaying an
-                    //empty frame.
-                    if (m_Bitmap != null)
-                    {
-                        //draw the image.
-                        graphics.DrawImage(m_Bitmap, 0, 0);
-                    }
+                    //draw the image.
+                    graphics.DrawImage(m_Bitmap, 0, 0);
                 }
             }
             catch (System.Exception)
@@ -1063,6 +1062,8 @@ namespace FenvaNix
         /// </summary>
         void LaunchBlink()
         {
+            // if already blinking, leave it
+            if (m_Blinking) { return; }
             //initialize the handle 
             m_Blinking = true;
             m_bkgdG = this.CreateGraphics();
@@ -1196,8 +1197,18 @@ namespace FenvaNix
                 // Because Current advances, the retained image is the slide that would have been
                 // shown next.
                 Blink oItem = m_Blink.Current;
-                m_DisplayImage = (Bitmap)oItem.oBitmap.Clone();
-
+                // A slide that cannot be loaded leaves no image kept.
+                if (oItem.oBitmap != null)
+                    m_DisplayImage = (Bitmap)oItem.oBitmap.Clone();
+            }
+            //if error
+            catch (System.Exception ex)
+            {
+                //show it to developer to debug.
+                Utility.Log(ex.ToString());
+            }
+            finally
+            {
                 // close the event handle
                 NativeMethods.CloseHandle(m_BlinkHandle);
                 // Resetting the handle to -1 tells StopBlinking there is nothing left to signal.
@@ -1208,15 +1219,12 @@ namespace FenvaNix
                 graphics = null;
                 flashI.Dispose();
                 flashI = null;
+                m_bkgdG.Dispose();
                 m_Blink.Dispose();
-                // Clearing m_Blink last is what ends StopBlinking's wait loop.
+                // Clearing m_Blink is what ends StopBlinking's wait loop; a loop that failed
+                // ends the blinking too, so the timer shows uploads again.
                 m_Blink = null;
-            }
-            //if error
-            catch (System.Exception ex)
-            {
-                //show it to developer to debug.
-                Utility.Log(ex.ToString());
+                m_Blinking = false;
             }
         }
         #endregion
@@ -1242,6 +1250,9 @@ namespace FenvaNix
         [DllImport("coredll.dll")]
         static extern IntPtr GetDC(IntPtr hwnd);
 
+        [DllImport("coredll.dll")]
+        static extern int ReleaseDC(IntPtr hwnd, IntPtr hdc);
+
         /// <summary>
         /// Take a screenshot of the given area and save it as a BMP file.
         /// </summary>
@@ -1255,11 +1266,17 @@ namespace FenvaNix
             using (Graphics gImg = Graphics.FromImage(bmp))
             {
                 //bitblt into img
-                capturer.BitBlt(gImg.GetHdc(), 0, 0, rectangle.Width, rectangle.Height, g.GetHdc(), rectangle.Left, rectangle.Top, SRCCOPY);
+                IntPtr hdcImg = gImg.GetHdc();
+                IntPtr hdcScreen = g.GetHdc();
+                capturer.BitBlt(hdcImg, 0, 0, rectangle.Width, rectangle.Height, hdcScreen, rectangle.Left, rectangle.Top, SRCCOPY);
+                // the bitmap cannot be saved while its HDC is held
+                gImg.ReleaseHdc(hdcImg);
+                g.ReleaseHdc(hdcScreen);
                 //save as BMP
                 bmp.Save(fileName, System.Drawing.Imaging.ImageFormat.Bmp);
 
             }
+            capturer.ReleaseDC(IntPtr.Zero, hdc);
         }
     }
 }

@@ -75,6 +75,10 @@ public class FtpScanTests : IClassFixture<HomeFrame>, IDisposable
         Assert.Equal("green", Screens.WaitForColour(c => c == "green", 2000));
         Assert.Equal("red", Screens.WaitForColour(c => c == "red", 2000));
         Assert.False(File.Exists(ftp + "start.txt"));
+        // a second start.txt while it blinks leaves the one blinking
+        File.WriteAllText(ftp + "start.txt", "");
+        Assert.False(Screens.WaitFor(() => File.Exists(ftp + "start.txt"), e => !e, 5000));
+        Assert.Equal(1, BlinkThreads());
 
         File.WriteAllText(ftp + "stop.txt", "");
         Assert.Equal("blue", Screens.WaitForColour(c => c == "blue", 5000));
@@ -83,6 +87,39 @@ public class FtpScanTests : IClassFixture<HomeFrame>, IDisposable
         Assert.Equal("yellow", Screens.WaitForColour(c => c == "yellow", 5000));
         Screens.Pump(1200);
         Assert.Equal("yellow", Screens.Colour());
+        Assert.Equal(0, BlinkThreads());
+    }
+
+    [Fact]
+    public void Back_while_blinking_ends_the_blinking()
+    {
+        Upload("Slide1.jpg", "red");
+        Upload("Slide2.jpg", "green");
+        FtpScan scan = new FtpScan(home);
+        scan.Show();
+        File.WriteAllText(ftp + "start.txt", "");
+        Assert.Equal("red", Screens.WaitForColour(c => c == "red", 5000));
+
+        Screens.Press(scan, Keys.F13);
+        Assert.True(scan.IsDisposed);
+        Assert.Equal(0, BlinkThreads());
+    }
+
+    [Fact]
+    public void stop_txt_without_the_slides_shows_uploads_again_at_once()
+    {
+        Upload("photo.png", "blue");
+        FtpScan scan = new FtpScan(home);
+        scan.Show();
+        Assert.Equal("blue", Screens.WaitForColour(c => c == "blue", 5000));
+        File.WriteAllText(ftp + "start.txt", "");
+        Assert.False(Screens.WaitFor(() => File.Exists(ftp + "start.txt"), e => !e, 5000));
+        Screens.Pump(1000);
+
+        File.WriteAllText(ftp + "stop.txt", "");
+        Upload("after.png", "yellow");
+        Assert.Equal("yellow", Screens.WaitForColour(c => c == "yellow", 5000));
+        Assert.Equal(0, BlinkThreads());
     }
 
     // ---- rules ----
@@ -100,6 +137,13 @@ public class FtpScanTests : IClassFixture<HomeFrame>, IDisposable
         Assert.Equal("green", Screens.WaitForColour(c => c == "green", 5000));
         string[] left = Directory.GetFiles(ftp).Select(Path.GetFileName).OrderBy(n => n).ToArray();
         Assert.Equal(new[] { "new.png", "notes.txt" }.Concat(Enumerable.Range(2, 9).Select(i => "old" + i + ".jpg")).OrderBy(n => n), left);
+    }
+
+    // The blink threads of this process, by the name that FtpScan gives them
+    static int BlinkThreads()
+    {
+        Screens.Pump(300);
+        return Directory.GetDirectories("/proc/self/task").Count(t => File.ReadAllText(t + "/comm").Trim() == "BlinkingThread");
     }
 
     // A screen-sized picture of one of the feeds' colours, uploaded now: after every earlier one
