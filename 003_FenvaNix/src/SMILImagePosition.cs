@@ -79,9 +79,10 @@ namespace FenvaNix
 						iImage = null;
 					}
 					// The picture box is removed from the controls before disposal; pbximage.Image
-					// may be null if loading failed, and the catch below swallows that.
+					// is null when the file was missing or loading failed.
 					this.Controls.Remove(pbximage);
-					pbximage.Image.Dispose();
+					if (pbximage.Image != null)
+						pbximage.Image.Dispose();
 					pbximage.Dispose();
 					pbximage = null;
 					

@@ -881,10 +881,9 @@ namespace FenvaNix
                 this.Duration = 1;
             }
             base.RenderMedia();
-            videoPlayer.Show();
-            // If starting the player throws, the base tick runs at once and raises the back or
-            // elapsed event, ending the region.
-            try { if (filePath != null) { videoPlayer.StartPlayer(filePath); } }
+            // If showing or starting the player throws (no player when the file is missing), the
+            // base tick runs at once and raises the back or elapsed event, ending the region.
+            try { videoPlayer.Show(); if (filePath != null) { videoPlayer.StartPlayer(filePath); } }
             catch (Exception) { base.timer_Tick(null, null); }
         }
         /// <summary>

@@ -87,8 +87,9 @@ namespace FenvaNix
 
         /// <summary>
         /// Call after ScreenZone and the screen size are set, since nothing recomputes the
-        /// rectangle. On 800x600, VIDEO_LEFT gives (400, 0, 400, 600), VIDEO_TOP (0, 300, 800,
-        /// 300), VIDEO_BOTTOM (0, 0, 800, 300), and VIDEO_RIGHT or VIDEO_NONE the whole screen.
+        /// rectangle. On 800x600, VIDEO_LEFT gives (400, 0, 400, 600), VIDEO_RIGHT (0, 0, 400,
+        /// 600), VIDEO_TOP (0, 300, 800, 300), VIDEO_BOTTOM (0, 0, 800, 300), and VIDEO_NONE the
+        /// whole screen.
         /// </summary>
         public void SetSlideRectangle()
         {
@@ -100,10 +101,10 @@ namespace FenvaNix
                     m_SlideRectangle.Width = m_ScreenWidth / 2;
                     m_SlideRectangle.Height = m_ScreenHeight;
                     break;
-                case SMILBase.ScreenZoneType.VIDEO_RIGHT:
+                case SMILBase.ScreenZoneType.VIDEO_RIGHT: //Slide is on the left
                     m_SlideRectangle.X = 0;
                     m_SlideRectangle.Y = 0;
-                    m_SlideRectangle.Width = m_ScreenWidth;
+                    m_SlideRectangle.Width = m_ScreenWidth / 2;
                     m_SlideRectangle.Height = m_ScreenHeight;
                     break;
                 case SMILBase.ScreenZoneType.VIDEO_TOP: //Slide is on the bottom

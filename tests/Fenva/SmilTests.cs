@@ -164,6 +164,38 @@ public class SmilTests : IDisposable
         Assert.Equal(1, Requests("/media/left1.jpg?format=JPEG,width=1366,height=768"));
     }
 
+    [Fact]
+    public void A_region_media_whose_file_is_gone_ends_its_turn_and_a_right_video_leaves_the_left_half()
+    {
+        PlayFromMenu("signcontrol", 1);
+        Smil smil = m_Layouts[0].Parent;
+        smil.exitcode = 0; // the Back that left the layout, as a new run clears it
+        SMILRegionOptions options = new SMILRegionOptions { uri = BaseForm.WzdDefaultDataPath + "gone.mp4", duration = "0", type = "video", width = 400, height = 600 };
+
+        // a video whose file is gone ends its turn
+        bool ended = false;
+        SMILMedia video = new SMILVideo(smil, options);
+        video.DurationElapsedEvent += delegate { ended = true; };
+        video.RenderMedia();
+        Assert.True(ended);
+        video.Dispose();
+        // a picture whose file is gone gives back its box and timer
+        options.uri = BaseForm.WzdDefaultDataPath + "gone.jpg";
+        SMILMedia picture = new SMILImagePosition(smil, options);
+        picture.Duration = 5;
+        picture.RenderMedia();
+        picture.Dispose();
+        Assert.Null(picture.pbximage);
+        Assert.Null(picture.timer);
+
+        // a video on the right leaves the left half to the slides
+        SMILBase zone = new SMILBase();
+        zone.ScreenZone = SMILBase.ScreenZoneType.VIDEO_RIGHT;
+        zone.SetSlideRectangle();
+        zone.ScreenZone = SMILBase.ScreenZoneType.VIDEO_NONE;
+        Assert.Equal(new Rectangle(0, 0, 400, 600), SMILBase.SlideRectangle);
+    }
+
     // ---- the frame ----
 
     static SignHome Home()
