@@ -392,8 +392,8 @@ namespace FenvaNix
             m_StopVideo = false;
             Parent.m_bVideoPlaying = true;
 
-            // m_StopVideo is set to true at the top of the body and nothing inside sets it back,
-            // so the body runs once unless another thread clears the flag.
+            // m_StopVideo is set to true at the top of the body, so the body runs once unless
+            // PlayVideo replaced the video meanwhile, which runs it again for the new file.
             while (!m_StopVideo)
             {
                 m_StopVideo = true;
@@ -445,12 +445,13 @@ namespace FenvaNix
                     {
                         Retry++;
                     }
-                    // When PlayVideo replaced the video during playback, the flag is cleared and
-                    // the sleep below is skipped.
+                    // When PlayVideo replaced the video during playback, the flag is cleared, the
+                    // sleep below is skipped and the loop goes on with the new file.
                     if (m_bNewVideoPlayList == true)
                     {
                         Retry = 0;
                         m_bNewVideoPlayList = false;
+                        m_StopVideo = false;
                         SMILBase.Log("Set m_bNewVideoPlayList to " + m_bNewVideoPlayList);
                         continue;
                     }
