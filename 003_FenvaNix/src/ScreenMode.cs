@@ -141,7 +141,7 @@ namespace FenvaNix
             // A handle of -1 means the open failed and m_ScreenType keeps its value.
             if (lcdctrl.ToInt32() != -1)
             {
-                NativeMethods.DeviceIoControl(lcdctrl, 10003, OutBuf, 0, null, 0, ref bufLen, IntPtr.Zero);
+                NativeMethods.DeviceIoControl(lcdctrl, 10003, null, 0, OutBuf, OutBuf.Length, ref bufLen, IntPtr.Zero);
                 // Only the first byte is used; codes outside 0 to 3 leave m_ScreenType unchanged.
                 screentype = OutBuf[0];
                 switch (screentype)
