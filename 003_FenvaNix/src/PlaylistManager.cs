@@ -533,23 +533,21 @@ namespace FenvaNix
 		// ok, you have your playlist
 		// write the playlist to temp files in the new and the old format
 		// then copy these files over the current ones
-		StreamWriter plist = new StreamWriter(m_updatePlaylistPath, false);
+		using(StreamWriter plist = new StreamWriter(m_updatePlaylistPath, false))
 		foreach (PlayListItem thisPlayListItem in newPlayList)
 		{
 		  plist.WriteLine(thisPlayListItem.Url + DELIMITER + thisPlayListItem.Duration
 		     + DELIMITER + thisPlayListItem.FileNumber + DELIMITER + thisPlayListItem.Ext);
 		}
-		plist.Close();
 
 		// just in parallel write the old format
-		plist = new StreamWriter(m_updatePlaylistPath_old, false);
+		using(StreamWriter plist = new StreamWriter(m_updatePlaylistPath_old, false))
 		foreach (PlayListItem thisPlayListItem in newPlayList)
 		{
 		  // The old format keeps only url and duration; file numbers and extensions exist only in
 		  // the new format.
 		  plist.WriteLine(thisPlayListItem.Url + "<DURATION>" + thisPlayListItem.Duration);
 		}
-		plist.Close();
 
 		// move the file over the current one at last
 		File.Copy(m_updatePlaylistPath_old, m_currentPlaylistPath_old, true);
@@ -575,9 +573,11 @@ namespace FenvaNix
             return false;
         }
 
-		// The result of the inner update is ignored; this returns true whenever the feed loaded,
-		// even if writing the playlist failed.
-		UpdatePlayListFile(gfMediaItems);
+		// False when writing or copying the playlist files failed.
+		if(!UpdatePlayListFile(gfMediaItems))
+		{
+		    return false;
+		}
 
       }catch(Exception){
 	     return false;
