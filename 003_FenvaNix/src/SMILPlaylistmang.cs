@@ -40,7 +40,7 @@ namespace FenvaNix {
 		protected Graphics m_bkgdG = null;
 		private char[] seps = new char[] { DELIMITER[0] };
 		private object locker = new object();
-		private bool m_exiting = true;
+		private bool m_exiting = false;
 		const int sec = 1000;
 		const int min = 1000 * 60;
 		private bool m_InterruptDownload = false;
@@ -305,8 +305,6 @@ namespace FenvaNix {
 					ReceiveStream.Close();
 				if (response != null)
 					response.Close();
-				// m_exiting starts true and is not changed in this class, so this status reset
-				// depends on code elsewhere.
 				if (!m_exiting)
 					Parent.SetStatusMessage(string.Empty);
 			}
