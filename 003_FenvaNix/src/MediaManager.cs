@@ -1476,33 +1476,33 @@ namespace FenvaNix
 			// first clear previous db to save free memory
 			ClearMediaManager();
 			
+			// Assign icons to picture boxes, in folder and in file view; Edit is blank in file view.
+			AssignIcon2Image(ref pBoxLoc, IconLoc);
+			AssignIcon2Image(ref pBoxPlayAll, IconPlayAllNormal);
+			AssignIcon2Image(ref pBoxPlaySel, IconPlaySelNormal);
+			// Internal storage shows delete buttons, while USB and SD show copy buttons in the
+			// same slots.
+			if((int)curStorage == (int)StorageType.INTERNAL_STORAGE)
+			{
+				AssignIcon2Image(ref pBoxCDAll, IconDelAllNormal);
+				AssignIcon2Image(ref pBoxCDSel, IconDelSelNormal);
+			}
+			else
+			{
+				AssignIcon2Image(ref pBoxCDAll, IconCopyAllNormal);
+				AssignIcon2Image(ref pBoxCDSel, IconCopySelNormal);
+			}
+	
+			AssignIcon2Image(ref pBoxEdit, isAlbumMediaManager ? IconEditNormal : IconBlack);
+
+			if(myHome.m_PlayList.m_bRunning)
+				AssignIcon2Image(ref pBoxStopMusic, IconStopMusicNormal);
+			else
+				AssignIcon2Image(ref pBoxStopMusic, IconBlack);
+
 			// Insert Thumbnails
 			if(isAlbumMediaManager)
 			{
-				// Assign icons to picture boxes
-				AssignIcon2Image(ref pBoxLoc, IconLoc);
-				AssignIcon2Image(ref pBoxPlayAll, IconPlayAllNormal);
-				AssignIcon2Image(ref pBoxPlaySel, IconPlaySelNormal);
-				// Internal storage shows delete buttons, while USB and SD show copy buttons in the
-				// same slots.
-				if((int)curStorage == (int)StorageType.INTERNAL_STORAGE)
-				{
-					AssignIcon2Image(ref pBoxCDAll, IconDelAllNormal);
-					AssignIcon2Image(ref pBoxCDSel, IconDelSelNormal);
-				}
-				else
-				{
-					AssignIcon2Image(ref pBoxCDAll, IconCopyAllNormal);
-					AssignIcon2Image(ref pBoxCDSel, IconCopySelNormal);
-				}
-		
-				AssignIcon2Image(ref pBoxEdit, IconEditNormal);
-
-				if(myHome.m_PlayList.m_bRunning)
-					AssignIcon2Image(ref pBoxStopMusic, IconStopMusicNormal);
-				else
-					AssignIcon2Image(ref pBoxStopMusic, IconBlack);
-
 				// Item j on the page goes into box j - page*12. With 14 folders, page 1 fills
 				// boxes 0 and 1 from items 12 and 13.
 				for(int j = page * (numAlbumsRow * numRowsPage); j < page * (numAlbumsRow * numRowsPage)  + curNumAlbums; j++)
@@ -1523,26 +1523,6 @@ namespace FenvaNix
 			}
 			else
 			{
-				// The top row, disposed above, gets its icons back; Edit stays blank in file view.
-				AssignIcon2Image(ref pBoxLoc, IconLoc);
-				AssignIcon2Image(ref pBoxPlayAll, IconPlayAllNormal);
-				AssignIcon2Image(ref pBoxPlaySel, IconPlaySelNormal);
-				if((int)curStorage == (int)StorageType.INTERNAL_STORAGE)
-				{
-					AssignIcon2Image(ref pBoxCDAll, IconDelAllNormal);
-					AssignIcon2Image(ref pBoxCDSel, IconDelSelNormal);
-				}
-				else
-				{
-					AssignIcon2Image(ref pBoxCDAll, IconCopyAllNormal);
-					AssignIcon2Image(ref pBoxCDSel, IconCopySelNormal);
-				}
-				AssignIcon2Image(ref pBoxEdit, IconBlack);
-				if(myHome.m_PlayList.m_bRunning)
-					AssignIcon2Image(ref pBoxStopMusic, IconStopMusicNormal);
-				else
-					AssignIcon2Image(ref pBoxStopMusic, IconBlack);
-
 				for(int j = page * (numAlbumsRow * numRowsPage); j < page * (numAlbumsRow * numRowsPage)  + curNumAlbums; j++)
 				{
 					MediaInfo info = (MediaInfo) colMediaList[j];
