@@ -305,9 +305,9 @@ namespace ValdeVelMonitor
             {
                 // The message ID travels in WParam; every message, forwarded or not, still reaches
                 // base.WndProc.
-                if (((IntPtr)m.WParam).ToInt32() >= parent.ID_VALDEVEL_RUNNING && ((IntPtr)m.WParam).ToInt32() <= parent.ID_VALDEVEL_MONITOR_LAST)
+                if (m.WParam.ToInt32() >= parent.ID_VALDEVEL_RUNNING && m.WParam.ToInt32() <= parent.ID_VALDEVEL_MONITOR_LAST)
                 {
-                    parent.ProcessMessageFromValdeVel(((IntPtr)m.WParam).ToInt32());
+                    parent.ProcessMessageFromValdeVel(m.WParam.ToInt32());
                 }
                 base.WndProc(ref m);
             }
