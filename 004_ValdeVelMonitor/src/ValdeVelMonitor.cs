@@ -126,7 +126,7 @@ namespace ValdeVelMonitor
         {
             // A manual launch raises the displayed count but calls no SaveRestartCount.
             m_RestartCount++;
-            string strPath = strBinPath + "FenvaNix.exe";
+            string strPath = strBinPath + WzdMainApp;
 
             // Starts the application with the root folder as its second argument, the same as the
             // automatic relaunch.
@@ -144,7 +144,7 @@ namespace ValdeVelMonitor
                     textBoxRestartCount.Text = m_RestartCount.ToString();
                     // The count is raised before logging, so the first automatic restart writes 1.
                     SaveRestartCount();
-                    string strPath = strBinPath + "FenvaNix.exe";
+                    string strPath = strBinPath + WzdMainApp;
                     ValdeVelProcess.AsyncCall(strPath, @"\");
                 }
                 else
