@@ -162,7 +162,7 @@ namespace ValdeVelMonitor
             }
         }
 
-        private void SignPackMonitor_Load(object sender, System.EventArgs e)
+        private void ValdeVelMonitor_Load(object sender, System.EventArgs e)
         {
             if (m_messageWindow != null)
             {
@@ -284,7 +284,7 @@ namespace ValdeVelMonitor
             this.MinimizeBox = false;
             this.Name = "ValdeVelMonitor";
             this.Text = "ValdeVelMonitor";
-            this.Load += new System.EventHandler(this.SignPackMonitor_Load);
+            this.Load += new System.EventHandler(this.ValdeVelMonitor_Load);
             this.Closing += new System.ComponentModel.CancelEventHandler(this.ValdeVelMonitor_Closing);
             this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.ValdeVelMonitor_KeyDown);
             this.ResumeLayout(false);
