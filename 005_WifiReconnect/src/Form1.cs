@@ -87,7 +87,7 @@ namespace WifiReconnect
 		/// Ticks left to search; with the 1000 ms timer interval this allows about 30 seconds
 		/// before the form closes.
 		/// </summary>
-		private int m_TryCount = 30;
+		private int m_TryCount = TRYCOUNT;
 
 		private ConnectState m_ConnectState = ConnectState.SearchingAP; 
 		/// <summary>
@@ -129,7 +129,7 @@ namespace WifiReconnect
 			try
 			{
 				
-				using (StreamReader sr = new StreamReader("\\NAND_Disk\\Active\\" + WzdSettingsFile))
+				using (StreamReader sr = new StreamReader(WzdActivePath + WzdSettingsFile))
 				{
 					string sLine;
 					while ((sLine = sr.ReadLine()) != null)
@@ -1091,7 +1091,7 @@ namespace WifiReconnect
                         m_Log.Add(sLog);
                         if (m_Log.Count > 40)
                         {
-                            using (StreamWriter sw = new StreamWriter(WzdSDFlashPath + "wifilog.txt", true))
+                            using (StreamWriter sw = new StreamWriter(WzdSDFlashPath + WzdLogFile, true))
                             {
                                 foreach (string s in m_Log)
                                 {
@@ -1103,7 +1103,7 @@ namespace WifiReconnect
                     }
                     else
                     {
-                        using (StreamWriter sw = new StreamWriter(WzdSDFlashPath + "wifilog.txt", true))
+                        using (StreamWriter sw = new StreamWriter(WzdSDFlashPath + WzdLogFile, true))
                         {
                             sw.WriteLine(sLog);
                         }
@@ -1116,7 +1116,7 @@ namespace WifiReconnect
 						m_Log.Add(sLog);
 						if (m_Log.Count > 40)
 						{
-							using (StreamWriter sw = new StreamWriter(WzdUserPath + "wifilog.txt", true))
+							using (StreamWriter sw = new StreamWriter(WzdUserPath + WzdLogFile, true))
 							{
 								foreach (string s in m_Log)
 								{
@@ -1128,7 +1128,7 @@ namespace WifiReconnect
 					}
 					else
 					{
-						using (StreamWriter sw = new StreamWriter(WzdUserPath + "wifilog.txt", true))
+						using (StreamWriter sw = new StreamWriter(WzdUserPath + WzdLogFile, true))
 						{
 							sw.WriteLine(sLog);
 						}
