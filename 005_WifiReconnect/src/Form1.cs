@@ -622,13 +622,13 @@ namespace WifiReconnect
 		{
 			byte[] buf = new byte[4];
 			int num = 0;
-			byte[] dfs = System.Text.Encoding.ASCII.GetBytes(passPhrase);
-			foreach (byte b in dfs)
+			byte[] abPassPhrase = System.Text.Encoding.ASCII.GetBytes(passPhrase);
+			foreach (byte b in abPassPhrase)
 			{
 				buf[num] = (Byte)(((uint)buf[num]) ^ (uint)b);
 				num = (num + 1) & 3;
 			}
-			int num2 = BitConverter.ToInt32(buf, 0);
+			int seed = BitConverter.ToInt32(buf, 0);
 			List<byte[]> list = new List<byte[]>();
 			for (num = 0; num < 4; num++)
 			{
@@ -637,9 +637,9 @@ namespace WifiReconnect
 				{
 					// The int product may wrap or go negative; the mask with 16777215 still leaves
 					// a value in 0..16777215, so the shift by 16 yields that state's top byte.
-					num2 = ((214013 * num2) + 2531011) & 16777215;
-					byte num4 = (byte)(num2 >> 0x10);
-					item[i] = num4;
+					seed = ((214013 * seed) + 2531011) & 16777215;
+					byte bKey = (byte)(seed >> 0x10);
+					item[i] = bKey;
 				}
 				list.Add(item);
 			}
@@ -677,8 +677,8 @@ namespace WifiReconnect
 			str = str.Substring(0, 64);
 
 			byte[] buf = System.Text.Encoding.ASCII.GetBytes(str);
-			MD5 mD5 = new MD5CryptoServiceProvider();
-			return mD5.ComputeHash(buf);
+			MD5 md5 = new MD5CryptoServiceProvider();
+			return md5.ComputeHash(buf);
 		}
 
 		/// <summary>
@@ -795,11 +795,11 @@ namespace WifiReconnect
 		protected bool IsHexKey(string WepKey)
 		{
 			bool bRet = true;
-			char[] acharArray1 = WepKey.ToCharArray();
-			for (int index = 0; index < acharArray1.Length; index++)
+			char[] acharKey = WepKey.ToCharArray();
+			for (int index = 0; index < acharKey.Length; index++)
 			{
-				char ch1 = acharArray1[index];
-                if (!System.Uri.IsHexDigit(ch1))
+				char ch = acharKey[index];
+                if (!System.Uri.IsHexDigit(ch))
 				{
 					bRet = false;
 					break;
