@@ -625,7 +625,7 @@ namespace WifiReconnect
 			byte[] abPassPhrase = System.Text.Encoding.ASCII.GetBytes(passPhrase);
 			foreach (byte b in abPassPhrase)
 			{
-				buf[num] = (Byte)(((uint)buf[num]) ^ (uint)b);
+				buf[num] = (byte)(buf[num] ^ b);
 				num = (num + 1) & 3;
 			}
 			int seed = BitConverter.ToInt32(buf, 0);
@@ -638,8 +638,7 @@ namespace WifiReconnect
 					// The int product may wrap or go negative; the mask with 16777215 still leaves
 					// a value in 0..16777215, so the shift by 16 yields that state's top byte.
 					seed = ((214013 * seed) + 2531011) & 16777215;
-					byte bKey = (byte)(seed >> 0x10);
-					item[i] = bKey;
+					item[i] = (byte)(seed >> 0x10);
 				}
 				list.Add(item);
 			}
@@ -842,8 +841,7 @@ namespace WifiReconnect
 				{
 					byte[] abKey = new byte[WepKey.Length];
 					System.Text.UnicodeEncoding dUniEncoding = new System.Text.UnicodeEncoding();
-					byte[] abSrc = new byte[WepKey.Length];
-					abSrc = dUniEncoding.GetBytes(WepKey);
+					byte[] abSrc = dUniEncoding.GetBytes(WepKey);
 					for (int n = 0; n < WepKey.Length; n++)
 					{
 						abKey[n] = abSrc[n * 2];
@@ -917,8 +915,7 @@ namespace WifiReconnect
 				{
 					byte[] abKey = new byte[WepKey.Length];
 					System.Text.UnicodeEncoding dUniEncoding = new System.Text.UnicodeEncoding();
-					byte[] abSrc = new byte[WepKey.Length];
-					abSrc = dUniEncoding.GetBytes(WepKey);
+					byte[] abSrc = dUniEncoding.GetBytes(WepKey);
 					for (int n = 0; n < WepKey.Length; n++)
 					{
 						abKey[n] = abSrc[n * 2];
