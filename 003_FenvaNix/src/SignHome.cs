@@ -390,10 +390,10 @@ namespace FenvaNix
                 {
                     case "SignHome":
                         {
-                            // 1 is raised by MsgWnd when the thumb-drive path appears and 3 when
-                            // the SD path appears. Either one opens the Play form, but only while
-                            // the main menu is the current state.
-                            if ((e.DeviceAttached == 1) || (e.DeviceAttached == 3))//For SDRR USB Thumb drives
+                            // USB_INSERTED is raised by MsgWnd when the thumb-drive path appears
+                            // and SD_INSERTED when the SD path appears. Either one opens the Play
+                            // form, but only while the main menu is the current state.
+                            if ((e.DeviceAttached == BaseForm.USB_INSERTED) || (e.DeviceAttached == BaseForm.SD_INSERTED))//For SDRR USB Thumb drives
                             {
                                 // The Play form is created once and reused. Later inserts and menu
                                 // selections only show it again.
@@ -1533,7 +1533,7 @@ namespace FenvaNix
                             if (Directory.Exists(BaseForm.WzdThumbDrivePath) && !bUsbEnable)
                             {
                                 if (parent.DeviceNotification != null)
-                                    parent.DeviceNotification(parent, new MyDeviceNotificationArgs(new Guid(), 1, "usb"));
+                                    parent.DeviceNotification(parent, new MyDeviceNotificationArgs(new Guid(), BaseForm.USB_INSERTED, "usb"));
                                 bUsbEnable = true;
                                 Utility.Log(" .....USBCard inserted ...");
                             } 
@@ -1544,7 +1544,7 @@ namespace FenvaNix
                                 // branch sets it after.
                                 bSDEnable = true;
                                 if(parent.DeviceNotification != null)
-                                    parent.DeviceNotification(parent, new MyDeviceNotificationArgs(new Guid(), 3, "usb"));
+                                    parent.DeviceNotification(parent, new MyDeviceNotificationArgs(new Guid(), BaseForm.SD_INSERTED, "usb"));
                                 Utility.Log(" .....SDCard inserted ...");
                             }
 
@@ -1565,7 +1565,7 @@ namespace FenvaNix
                                 bUsbEnable = false;
 
                                 if (parent.DeviceNotification != null)
-                                    parent.DeviceNotification(parent, new MyDeviceNotificationArgs(new Guid(), 0, "usb"));
+                                    parent.DeviceNotification(parent, new MyDeviceNotificationArgs(new Guid(), BaseForm.USB_REMOVED, "usb"));
                                 Utility.Log(" .....USBCard removed ...");
                            }
 
@@ -1573,7 +1573,7 @@ namespace FenvaNix
                            {
                                bSDEnable = false;
                                if (parent.DeviceNotification != null)
-                                   parent.DeviceNotification(parent, new MyDeviceNotificationArgs(new Guid(), 2, "usb"));
+                                   parent.DeviceNotification(parent, new MyDeviceNotificationArgs(new Guid(), BaseForm.SD_REMOVED, "usb"));
                                Utility.Log(" .....SDCard removed ...");
                            }
 
