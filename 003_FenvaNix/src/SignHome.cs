@@ -868,7 +868,7 @@ namespace FenvaNix
                     return false;
 
                 // A short pause after success, before the caller continues.
-                System.Threading.Thread.Sleep(1000);
+                System.Threading.Thread.Sleep(sec);
 
             }
             catch (Exception)
@@ -997,7 +997,7 @@ namespace FenvaNix
             }
             // This gives the status thread time to close its dialog before the channel form is
             // brought to front.
-            System.Threading.Thread.Sleep(1000);
+            System.Threading.Thread.Sleep(sec);
             m_Logging.logPrintf("Auto slideshow launch");
             BlankSignChan.Show();
             BlankSignChan.BringToFront();
@@ -1908,7 +1908,7 @@ namespace FenvaNix
                 // When the monitor is not running, it is started and told to hide. When it is
                 // already running, it is asked to resume auto launch.
                 Process.AsyncCall( BaseForm.WzdBinPath + "ValdeVelMonitor.exe", "\\");
-                Thread.Sleep(1000);
+                Thread.Sleep(sec);
                 Utility.SendMessageToValdeVelMonitor(Utility.ID_VALDEVEL_MONITOR_HIDE);
             }
             else
