@@ -1907,7 +1907,7 @@ namespace FenvaNix
             {
                 // When the monitor is not running, it is started and told to hide. When it is
                 // already running, it is asked to resume auto launch.
-                Process.AsyncCall( BaseForm.WzdBinPath + "ValdeVelMonitor.exe", "\\");
+                Process.AsyncCall( BaseForm.WzdBinPath + BaseForm.WzdMainAppMonitor, "\\");
                 Thread.Sleep(sec);
                 Utility.SendMessageToValdeVelMonitor(Utility.ID_VALDEVEL_MONITOR_HIDE);
             }
