@@ -1865,7 +1865,7 @@ namespace FenvaNix
                     String strBrightness = XmlSSettings.readSetting("AppSettings", "BRIGHTNESS_CONTROL");
                     if (string.IsNullOrEmpty(strBrightness))
                     {
-                        brightness_index = 10;
+                        brightness_index = brightness_steps;
                     }
                     else
                     {
