@@ -1767,7 +1767,6 @@ namespace FenvaNix
         private string SoftwareVersion()
         {
             Assembly assembly;
-            string AppVersion = string.Empty;
             // Gets the current assembly
             assembly = Assembly.GetExecutingAssembly();
 
@@ -1775,9 +1774,7 @@ namespace FenvaNix
             AssemblyName name = assembly.GetName();
 
             // Builds info strings
-            AppVersion = name.Version.ToString();
-
-            return AppVersion;
+            return name.Version.ToString();
         }
         private string FirmwareVersion()
         {
@@ -1796,8 +1793,7 @@ namespace FenvaNix
                 this.labelPartner.Text = "SignChannel Integrated";
             }
 
-            string version = "Firmware: " + FirmwareVersion() + " Software: " + SoftwareVersion();
-            this.labelVersion.Text = version;
+            this.labelVersion.Text = "Firmware: " + FirmwareVersion() + " Software: " + SoftwareVersion();
         }
 		#endregion
 
@@ -1849,8 +1845,7 @@ namespace FenvaNix
                 // VOLUME_INDEX must be 0 to 5 to index m_VolStep. A larger value throws an
                 // IndexOutOfRangeException and aborts the rest of Load.
                 m_VolIndex = int.Parse(t3);
-                int vol = int.Parse(m_VolStep[m_VolIndex]);
-                OpenNETCF.Media.SystemSound.SetVolume(vol);
+                OpenNETCF.Media.SystemSound.SetVolume(int.Parse(m_VolStep[m_VolIndex]));
             }
 
 
