@@ -1839,12 +1839,12 @@ namespace FenvaNix
                 XmlSSettings.updateSetting("AppSettings", "DSISIGNCONTROLSURL", dsiurls.surl);
             }
             // pak vol_sett
-            string t3 = XmlSSettings.readSetting("AppSettings", "VOLUME_INDEX");
-            if (t3 !=null  && t3.Length >0)
+            string strVolIndex = XmlSSettings.readSetting("AppSettings", "VOLUME_INDEX");
+            if (strVolIndex !=null  && strVolIndex.Length >0)
             {
                 // VOLUME_INDEX must be 0 to 5 to index m_VolStep. A larger value throws an
                 // IndexOutOfRangeException and aborts the rest of Load.
-                m_VolIndex = int.Parse(t3);
+                m_VolIndex = int.Parse(strVolIndex);
                 OpenNETCF.Media.SystemSound.SetVolume(int.Parse(m_VolStep[m_VolIndex]));
             }
 
