@@ -197,8 +197,7 @@ namespace FenvaNix
             if (this.myparent.m_VolIndex != 0)
             {
                 this.myparent.m_VolIndex--;
-                int val = int.Parse(this.m_VolStep[this.myparent.m_VolIndex]);
-                SystemSound.SetVolume(val);
+                SystemSound.SetVolume(int.Parse(this.m_VolStep[this.myparent.m_VolIndex]));
             }
             return this.myparent.m_VolIndex;
         }
@@ -210,9 +209,7 @@ namespace FenvaNix
             if (this.myparent.m_VolIndex != (this.m_VolStep.GetLength(0) - 1))
             {
                 this.myparent.m_VolIndex++;
-                int val = int.Parse(this.m_VolStep[this.myparent.m_VolIndex]);
-
-                SystemSound.SetVolume(val);
+                SystemSound.SetVolume(int.Parse(this.m_VolStep[this.myparent.m_VolIndex]));
             }
             return this.myparent.m_VolIndex;
         }
