@@ -161,8 +161,7 @@ namespace FenvaNix
         {
             // Mutes only when the device volume is not already zero; otherwise it re-applies the
             // step for m_VolIndex and returns false.
-            bool ok = SystemSound.GetVolume() == 0;
-            ok = !ok;
+            bool ok = SystemSound.GetVolume() != 0;
             if (ok)
             {
                 SystemSound.SetVolume(0);
