@@ -143,9 +143,9 @@ namespace FenvaNix
         {
             // Anchors the pop-up near the bottom-right of the parent's screen, offset from the bar
             // size; e.g. width 320 with bar width 129 gives x = 111.
-            int screenWidth = this.myparent.m_ScreenWidth - (80 + this.progressBar21.Width);
-            int screenHeight = this.myparent.m_ScreenHeight - (0x69 + this.progressBar21.Height);
-            base.Location = new Point(screenWidth, screenHeight);
+            int x = this.myparent.m_ScreenWidth - (80 + this.progressBar21.Width);
+            int y = this.myparent.m_ScreenHeight - (0x69 + this.progressBar21.Height);
+            base.Location = new Point(x, y);
         }
 
         protected override void Dispose(bool disposing)
