@@ -208,8 +208,7 @@ namespace FenvaNix
             // Without "Firmware" in the description, the fixed "V1.0" is shown instead.
             if (software.IndexOf("Firmware") != -1)
             {
-                software = software.Replace("DPF Firmware ", "").Trim();
-                return software;
+                return software.Replace("DPF Firmware ", "").Trim();
             }
             return "V1.0";
         }
