@@ -204,11 +204,11 @@ namespace FenvaNix
         private string FirmwareVersion()
         {
             // get value
-            string software = (string)Registry.GetValue(@"HKEY_LOCAL_MACHINE\Ident", "Desc", "");
+            string firmware = (string)Registry.GetValue(@"HKEY_LOCAL_MACHINE\Ident", "Desc", "");
             // Without "Firmware" in the description, the fixed "V1.0" is shown instead.
-            if (software.IndexOf("Firmware") != -1)
+            if (firmware.IndexOf("Firmware") != -1)
             {
-                return software.Replace("DPF Firmware ", "").Trim();
+                return firmware.Replace("DPF Firmware ", "").Trim();
             }
             return "V1.0";
         }
