@@ -1127,7 +1127,7 @@ namespace FenvaNix
     {
         // Flag 1 asks WinInet to force a connection attempt to the URL instead of checking only
         // the local connection state.
-        if (NativeMethods.InternetCheckConnection(TEST_WIFI_URL, 0x00000001, 0))
+        if (NativeMethods.InternetCheckConnection(TEST_WIFI_URL, NativeMethods.FLAG_ICC_FORCE_CONNECTION, 0))
         {
             Log("Utility: TestInternetConnection successful");
             return true;
