@@ -1237,7 +1237,7 @@ namespace FenvaNix
 
                 //Receive the response from the NTP server 
                 System.Net.IPEndPoint RemoteEndPoint = new System.Net.IPEndPoint(System.Net.IPAddress.Any, 0);
-                System.Net.EndPoint Remote = (System.Net.EndPoint)RemoteEndPoint;
+                System.Net.EndPoint Remote = RemoteEndPoint;
 
                 byte[] ntpDataTemp = new byte[64];
 
@@ -1330,20 +1330,20 @@ namespace FenvaNix
             {
                 Microsoft.Win32.Registry.SetValue(
                     "HKEY_LOCAL_MACHINE\\Software\\Microsoft\\Clock",
-                    "HomeDST", (int)1);
+                    "HomeDST", 1);
                 Microsoft.Win32.Registry.SetValue(
                     "HKEY_LOCAL_MACHINE\\Software\\Microsoft\\Clock",
-                    "AutoDST", (int)1);
+                    "AutoDST", 1);
             }
 
             else
             {
                 Microsoft.Win32.Registry.SetValue(
                     "HKEY_LOCAL_MACHINE\\Software\\Microsoft\\Clock",
-                    "HomeDST", (int)0);
+                    "HomeDST", 0);
                 Microsoft.Win32.Registry.SetValue(
                     "HKEY_LOCAL_MACHINE\\Software\\Microsoft\\Clock",
-                    "AutoDST", (int)0);
+                    "AutoDST", 0);
             }
         }
     }
