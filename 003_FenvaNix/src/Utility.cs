@@ -779,8 +779,7 @@ namespace FenvaNix
         {
             Log("Load from local path " + path);
             fs = new FileStream(path, FileMode.Open, FileAccess.Read);
-            Bitmap bm = new Bitmap(fs);
-            return bm;
+            return new Bitmap(fs);
         }
         catch (Exception ex)
         {
@@ -928,10 +927,8 @@ namespace FenvaNix
                 // to the full Width x Height.
                 fact.CreateBitmapFromImage(img, (UInt32)NewSize.Width, (UInt32)NewSize.Height, System.Drawing.Imaging.PixelFormat.Format24bppRgb, OpenNETCF.Drawing.Imaging.InterpolationHint.InterpolationHintDefault, out bmpimage);
 
-                bm1 = CenterPicture(OpenNETCF.Drawing.Imaging.ImageUtils.IBitmapImageToBitmap(bmpimage),
+                return CenterPicture(OpenNETCF.Drawing.Imaging.ImageUtils.IBitmapImageToBitmap(bmpimage),
                     Width, Height);
-
-                return bm1;
             }
             else
             {
@@ -940,10 +937,8 @@ namespace FenvaNix
             Size WindowSize = GetImgSize((int)info.Width, (int)info.Height, Width, Height);
 
             fact.CreateBitmapFromImage(img, (UInt32)WindowSize.Width, (UInt32)WindowSize.Height, System.Drawing.Imaging.PixelFormat.Format24bppRgb, OpenNETCF.Drawing.Imaging.InterpolationHint.InterpolationHintDefault, out bmpimage);
-            bm1 = CenterPicture(OpenNETCF.Drawing.Imaging.ImageUtils.IBitmapImageToBitmap(bmpimage),
+            return CenterPicture(OpenNETCF.Drawing.Imaging.ImageUtils.IBitmapImageToBitmap(bmpimage),
                 Width, Height);
-
-            return bm1;
 
         }
         catch (OutOfMemoryException)
