@@ -231,17 +231,17 @@ namespace FenvaNix
             try
             {
                 
-                XmlNodeList nodelist = setXMLDoc.SelectNodes("Settings".ToString()+ "/" +
-                                                            "WifiSettings".ToString() + "/" +
-                                                            ESSID.ToString());
+                XmlNodeList nodelist = setXMLDoc.SelectNodes("Settings"+ "/" +
+                                                            "WifiSettings" + "/" +
+                                                            ESSID);
                 
                 foreach (XmlNode node in nodelist)
                 {
                     XmlAttributeCollection attributes = node.Attributes;
-                    XmlNode namenode = attributes.GetNamedItem(ESSID_NAME.ToString());
+                    XmlNode namenode = attributes.GetNamedItem(ESSID_NAME);
                     if (namenode != null && namenode.Value.Equals(essidName.ToString()))
                     {
-                        XmlNode passnode = attributes.GetNamedItem(ESSID_PASSWORD.ToString());
+                        XmlNode passnode = attributes.GetNamedItem(ESSID_PASSWORD);
                         if (passnode != null)
                         {
                             return (passnode.Value.ToString());
@@ -268,17 +268,17 @@ namespace FenvaNix
             try
             {
 
-                XmlNodeList nodelist = setXMLDoc.SelectNodes("Settings".ToString() + "/" +
-                                                 "WifiSettings".ToString() + "/" +
-                                                 ESSID.ToString());
+                XmlNodeList nodelist = setXMLDoc.SelectNodes("Settings" + "/" +
+                                                 "WifiSettings" + "/" +
+                                                 ESSID);
                 foreach (XmlNode node in nodelist)
                 {
                     XmlAttributeCollection attributes = node.Attributes;
-                    XmlNode namenode = attributes.GetNamedItem(ESSID_NAME.ToString());
+                    XmlNode namenode = attributes.GetNamedItem(ESSID_NAME);
                     if (namenode != null && namenode.Value.Equals(essidName.ToString()))
                     {
                         XmlElement xmlnode = node as XmlElement;
-                        xmlnode.SetAttribute(ESSID_PASSWORD.ToString(), essidPassword.ToString());
+                        xmlnode.SetAttribute(ESSID_PASSWORD, essidPassword.ToString());
                         entered = true;
                         break;
                     }
@@ -289,12 +289,12 @@ namespace FenvaNix
                     
                     // The default file creates no WifiSettings element; the first name saved
                     // adds it.
-                    XmlElement enode = setXMLDoc.SelectSingleNode("Settings".ToString()+"/"+"WifiSettings".ToString()) as XmlElement;
+                    XmlElement enode = setXMLDoc.SelectSingleNode("Settings"+"/"+"WifiSettings") as XmlElement;
                     if (enode == null)
                         enode = setXMLDoc.SelectSingleNode("Settings").AppendChild(setXMLDoc.CreateElement("WifiSettings")) as XmlElement;
-                    XmlElement cnode = setXMLDoc.CreateElement(ESSID.ToString());
-                    cnode.SetAttribute(ESSID_NAME.ToString(), essidName.ToString());
-                    cnode.SetAttribute(ESSID_PASSWORD.ToString(), essidPassword.ToString());
+                    XmlElement cnode = setXMLDoc.CreateElement(ESSID);
+                    cnode.SetAttribute(ESSID_NAME, essidName.ToString());
+                    cnode.SetAttribute(ESSID_PASSWORD, essidPassword.ToString());
                     enode.AppendChild(cnode);
                 }
 
@@ -319,13 +319,13 @@ namespace FenvaNix
         {
             try
             {
-                XmlNodeList nodelist = setXMLDoc.SelectNodes("Settings".ToString() + "/" +
-                                                  "WifiSettings".ToString() + "/" +
-                                                  ESSID.ToString());
+                XmlNodeList nodelist = setXMLDoc.SelectNodes("Settings" + "/" +
+                                                  "WifiSettings" + "/" +
+                                                  ESSID);
                 foreach (XmlNode node in nodelist)
                 {
                     XmlAttributeCollection attributes = node.Attributes;
-                    XmlNode namenode = attributes.GetNamedItem(ESSID_NAME.ToString());
+                    XmlNode namenode = attributes.GetNamedItem(ESSID_NAME);
                     if (namenode != null && namenode.Value.Equals(essidName.ToString()))
                     {
                         XmlNode parentNode = node.ParentNode;
