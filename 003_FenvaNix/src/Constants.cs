@@ -564,7 +564,7 @@ namespace FenvaNix
             
             TurnOnBackLight(true);
             BaseForm.CurrentPowerSt = BaseForm.PowerState.ForcedPowerOn;
-            XmlSSettings.updateSetting("AppSettings", "LAST_STATE", "SignHome");
+            XmlSSettings.updateSetting(BaseForm.WzdAppSettings, BaseForm.WzdAppSettings_LastState, BaseForm.WzdAppSettings_SignHome);
         }
 
         /// <summary>

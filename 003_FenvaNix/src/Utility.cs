@@ -410,13 +410,13 @@ namespace FenvaNix
     {
         get
         {
-            string val = XmlSSettings.readSetting("AppSettings", WzdAppSettings_FrameLocked);
+            string val = XmlSSettings.readSetting(BaseForm.WzdAppSettings, WzdAppSettings_FrameLocked);
             // A missing setting is written as an empty value, so later reads find it. An empty
             // value reads as not locked.
             if (val == null)
             {
-                XmlSSettings.updateSetting("AppSettings", WzdAppSettings_FrameLocked, "");
-                val = XmlSSettings.readSetting("AppSettings", WzdAppSettings_FrameLocked).Trim();
+                XmlSSettings.updateSetting(BaseForm.WzdAppSettings, WzdAppSettings_FrameLocked, "");
+                val = XmlSSettings.readSetting(BaseForm.WzdAppSettings, WzdAppSettings_FrameLocked).Trim();
             }
             // Only the exact text "YES" counts as locked. The comparison is case-sensitive.
             if (val.Length > 0 && val == YES)
@@ -432,11 +432,11 @@ namespace FenvaNix
         {
             if (value == true)
             {
-                XmlSSettings.updateSetting("AppSettings", WzdAppSettings_FrameLocked, YES);
+                XmlSSettings.updateSetting(BaseForm.WzdAppSettings, WzdAppSettings_FrameLocked, YES);
             }
             else
             {
-                XmlSSettings.updateSetting("AppSettings", WzdAppSettings_FrameLocked, NO);
+                XmlSSettings.updateSetting(BaseForm.WzdAppSettings, WzdAppSettings_FrameLocked, NO);
             }
         }
     }
@@ -477,11 +477,11 @@ namespace FenvaNix
     {
         get
         {
-            return XmlSSettings.readSetting("AppSettings", WzdScreenId); ;
+            return XmlSSettings.readSetting(BaseForm.WzdAppSettings, WzdScreenId); ;
         }
         set
         {
-            XmlSSettings.updateSetting("AppSettings", WzdScreenId, value);
+            XmlSSettings.updateSetting(BaseForm.WzdAppSettings, WzdScreenId, value);
         }
     }
 

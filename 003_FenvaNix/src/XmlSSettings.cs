@@ -39,23 +39,23 @@ namespace FenvaNix
                 // is added as the first child.
                 xdoc.InsertBefore(xdec, xdoc.DocumentElement);
 
-                XmlElement settings = xdoc.CreateElement("Settings");
+                XmlElement settings = xdoc.CreateElement(BaseForm.WzdSettings);
 
-                XmlElement appsettings = xdoc.CreateElement("AppSettings");
+                XmlElement appsettings = xdoc.CreateElement(BaseForm.WzdAppSettings);
 
-                appsettings.SetAttribute("LAST_STATE", "SignHome");
-                appsettings.SetAttribute("LoggingStatus", "true");
-                appsettings.SetAttribute("LoggingFileNumber", "0");
-                appsettings.SetAttribute("PowerStatus", "True");
-                appsettings.SetAttribute("SleepTime", "15:48:13");
-                appsettings.SetAttribute("WakeTime", "15:51:13");
-                appsettings.SetAttribute("SleepAMPM", "AM");
-                appsettings.SetAttribute("WakeAMPM", "AM");
-                appsettings.SetAttribute("SlideIndex", "0");
+                appsettings.SetAttribute(BaseForm.WzdAppSettings_LastState, BaseForm.WzdAppSettings_SignHome);
+                appsettings.SetAttribute(BaseForm.WzdAppSettings_LoggingStatus, "true");
+                appsettings.SetAttribute(BaseForm.WzdAppSettings_LoggingFileNumber, "0");
+                appsettings.SetAttribute(BaseForm.WzdAppSettings_PowerStatus, "True");
+                appsettings.SetAttribute(BaseForm.WzdAppSettings_SleepTime, "15:48:13");
+                appsettings.SetAttribute(BaseForm.WzdAppSettings_WakeTime, "15:51:13");
+                appsettings.SetAttribute(BaseForm.WzdAppSettings_SleepAMPM, "AM");
+                appsettings.SetAttribute(BaseForm.WzdAppSettings_WakeAMPM, "AM");
+                appsettings.SetAttribute(BaseForm.WzdAppSettings_SlideIndex, "0");
                 appsettings.SetAttribute(BaseForm.WzdAppSettings_TimeZone, "");
                 appsettings.SetAttribute(BaseForm.WzdAppSettings_DaylighttimeSaving, "true");
                 appsettings.SetAttribute(BaseForm.WzdAppSettings_AutoUpdationTime, "true");
-                appsettings.SetAttribute("RSSURL", BaseForm.EVRALIXSampleRssURL);
+                appsettings.SetAttribute(BaseForm.WzdAppSettings_RSSURL, BaseForm.EVRALIXSampleRssURL);
                 settings.AppendChild(appsettings);
                 xdoc.AppendChild(settings);
                 // If this file cannot be created, the exception is swallowed. initSettings then
@@ -107,7 +107,7 @@ namespace FenvaNix
 
             try
             {
-                XmlNodeList nodes = setXMLDoc.GetElementsByTagName("Settings");
+                XmlNodeList nodes = setXMLDoc.GetElementsByTagName(BaseForm.WzdSettings);
                 String Value = null;
 
                 foreach (XmlNode node in nodes)
@@ -152,7 +152,7 @@ namespace FenvaNix
                     // Only the first param element under the root is updated. A param holding
                     // XPath syntax would change the query or throw, and that lands in the catch
                     // and gives false.
-                    XmlElement node = setXMLDoc.SelectSingleNode(@"Settings" + "/" +
+                    XmlElement node = setXMLDoc.SelectSingleNode(BaseForm.WzdSettings + "/" +
                                                                               param.ToString()) as XmlElement;
 
                     if (node != null)
@@ -164,7 +164,7 @@ namespace FenvaNix
                     {
                         // A missing param element is created on first write. If there is no
                         // Settings root, snode is null and the call returns false.
-                        XmlElement snode = setXMLDoc.SelectSingleNode(@"Settings") as XmlElement;
+                        XmlElement snode = setXMLDoc.SelectSingleNode(BaseForm.WzdSettings) as XmlElement;
                         XmlElement cnode = setXMLDoc.CreateElement(param);
                         cnode.SetAttribute(attribute, value);
                         snode.AppendChild(cnode);
@@ -195,7 +195,7 @@ namespace FenvaNix
 
             try
             {
-                XmlElement node = setXMLDoc.SelectSingleNode(@"Settings" + "/" +
+                XmlElement node = setXMLDoc.SelectSingleNode(BaseForm.WzdSettings + "/" +
                                                                               param.ToString()) as XmlElement;
 
                 if (node != null)
@@ -231,8 +231,8 @@ namespace FenvaNix
             try
             {
                 
-                XmlNodeList nodelist = setXMLDoc.SelectNodes("Settings"+ "/" +
-                                                            "WifiSettings" + "/" +
+                XmlNodeList nodelist = setXMLDoc.SelectNodes(BaseForm.WzdSettings+ "/" +
+                                                            BaseForm.WzdWifiSettings + "/" +
                                                             ESSID);
                 
                 foreach (XmlNode node in nodelist)
@@ -268,8 +268,8 @@ namespace FenvaNix
             try
             {
 
-                XmlNodeList nodelist = setXMLDoc.SelectNodes("Settings" + "/" +
-                                                 "WifiSettings" + "/" +
+                XmlNodeList nodelist = setXMLDoc.SelectNodes(BaseForm.WzdSettings + "/" +
+                                                 BaseForm.WzdWifiSettings + "/" +
                                                  ESSID);
                 foreach (XmlNode node in nodelist)
                 {
@@ -289,9 +289,9 @@ namespace FenvaNix
                     
                     // The default file creates no WifiSettings element; the first name saved
                     // adds it.
-                    XmlElement enode = setXMLDoc.SelectSingleNode("Settings"+"/"+"WifiSettings") as XmlElement;
+                    XmlElement enode = setXMLDoc.SelectSingleNode(BaseForm.WzdSettings+"/"+BaseForm.WzdWifiSettings) as XmlElement;
                     if (enode == null)
-                        enode = setXMLDoc.SelectSingleNode("Settings").AppendChild(setXMLDoc.CreateElement("WifiSettings")) as XmlElement;
+                        enode = setXMLDoc.SelectSingleNode(BaseForm.WzdSettings).AppendChild(setXMLDoc.CreateElement(BaseForm.WzdWifiSettings)) as XmlElement;
                     XmlElement cnode = setXMLDoc.CreateElement(ESSID);
                     cnode.SetAttribute(ESSID_NAME, essidName.ToString());
                     cnode.SetAttribute(ESSID_PASSWORD, essidPassword.ToString());
@@ -319,8 +319,8 @@ namespace FenvaNix
         {
             try
             {
-                XmlNodeList nodelist = setXMLDoc.SelectNodes("Settings" + "/" +
-                                                  "WifiSettings" + "/" +
+                XmlNodeList nodelist = setXMLDoc.SelectNodes(BaseForm.WzdSettings + "/" +
+                                                  BaseForm.WzdWifiSettings + "/" +
                                                   ESSID);
                 foreach (XmlNode node in nodelist)
                 {
