@@ -415,7 +415,7 @@ namespace FenvaNix
         /// Copies Settings.org back over the settings file, which may still exist, and then deletes
         /// the backup. Any exception gives false.
         /// </summary>
-        private static bool RestoreSettinsFile()
+        private static bool RestoreSettingsFile()
         {
             string bkSettingsFile = WzdActivePath + "Settings.org";
             try
@@ -452,7 +452,7 @@ namespace FenvaNix
             {
                 // On failure the backup is copied back and false is returned, whatever the restore
                 // itself reports.
-                RestoreSettinsFile();
+                RestoreSettingsFile();
                 return false;
             }
             return true;
