@@ -403,7 +403,7 @@ namespace FenvaNix
             string bkSettingsFile = WzdActivePath + "Settings.org";
             try
             {
-                System.IO.File.Copy(SettingsFile, WzdActivePath + "Settings.org", true);
+                System.IO.File.Copy(SettingsFile, bkSettingsFile, true);
                 return true;
             }
             catch (Exception ex)
