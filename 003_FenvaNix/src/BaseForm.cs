@@ -793,7 +793,7 @@ namespace FenvaNix
         {
             Size obj = GetImgSizeEx(Width, Height);
 
-            return new Size(obj.Width - (int)ScreenAdjust, obj.Height - (int)ScreenAdjust);
+            return new Size(obj.Width - ScreenAdjust, obj.Height - ScreenAdjust);
         }
 
         /// <summary>
@@ -802,7 +802,7 @@ namespace FenvaNix
         public static Size GetImgSize(Bitmap bmp)
         {
             Size obj = GetImgSizeEx(bmp.Width, bmp.Height);
-            return new Size(obj.Width - (int)ScreenAdjust, obj.Height - (int)ScreenAdjust);
+            return new Size(obj.Width - ScreenAdjust, obj.Height - ScreenAdjust);
         }
 
         /// <summary>
@@ -1229,7 +1229,7 @@ namespace FenvaNix
                            = new System.Drawing.Rectangle(thumbnailBorderWidth / 2, thumbnailBorderWidth / 2,
                                          width - thumbnailBorderWidth, height - thumbnailBorderWidth);
 
-                        objGraphics = System.Drawing.Graphics.FromImage((Image)internalClonedThumbnail);
+                        objGraphics = System.Drawing.Graphics.FromImage(internalClonedThumbnail);
                         objGraphics.DrawRectangle(redPen, thumbnailBorder);
                         redPen.Dispose();
                     }
@@ -1258,7 +1258,7 @@ namespace FenvaNix
                                = new System.Drawing.Rectangle(thumbnailBorderWidth / 2, thumbnailBorderWidth / 2,
                                              width - thumbnailBorderWidth, height - thumbnailBorderWidth);
 
-                            objGraphics = System.Drawing.Graphics.FromImage((Image)internalClonedThumbnail);
+                            objGraphics = System.Drawing.Graphics.FromImage(internalClonedThumbnail);
                             objGraphics.DrawRectangle(redPen, thumbnailBorder);
                             redPen.Dispose();
                         }
