@@ -697,8 +697,7 @@ namespace FenvaNix
                 // The bitmap is decoded from the response stream before the finally block closes
                 // it. ResizePicture then replaces it with a screen-sized copy, unless it already
                 // matches the screen exactly.
-                System.Drawing.Bitmap obj = ResizePicture(new Bitmap(objStream));
-                return obj;
+                return ResizePicture(new Bitmap(objStream));
                 }
             catch (OutOfMemoryException ex)
             {
