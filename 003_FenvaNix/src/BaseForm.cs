@@ -1222,15 +1222,15 @@ namespace FenvaNix
                         // Draw an Border Around thumbnail
                         //
                         const int thumbnailBorderWidth = 5;
-                        System.Drawing.Pen redPen
+                        System.Drawing.Pen yellowPen
                            = new System.Drawing.Pen(System.Drawing.Color.Yellow, (float)thumbnailBorderWidth);
                         System.Drawing.Rectangle thumbnailBorder
                            = new System.Drawing.Rectangle(thumbnailBorderWidth / 2, thumbnailBorderWidth / 2,
                                          width - thumbnailBorderWidth, height - thumbnailBorderWidth);
 
                         objGraphics = System.Drawing.Graphics.FromImage(internalClonedThumbnail);
-                        objGraphics.DrawRectangle(redPen, thumbnailBorder);
-                        redPen.Dispose();
+                        objGraphics.DrawRectangle(yellowPen, thumbnailBorder);
+                        yellowPen.Dispose();
                     }
                     return internalClonedThumbnail;
                 }
@@ -1251,15 +1251,15 @@ namespace FenvaNix
                             // Draw an Border Around thumbnail
                             //
                             const int thumbnailBorderWidth = 5;
-                            System.Drawing.Pen redPen
+                            System.Drawing.Pen yellowPen
                                = new System.Drawing.Pen(System.Drawing.Color.Yellow, (float)thumbnailBorderWidth);
                             System.Drawing.Rectangle thumbnailBorder
                                = new System.Drawing.Rectangle(thumbnailBorderWidth / 2, thumbnailBorderWidth / 2,
                                              width - thumbnailBorderWidth, height - thumbnailBorderWidth);
 
                             objGraphics = System.Drawing.Graphics.FromImage(internalClonedThumbnail);
-                            objGraphics.DrawRectangle(redPen, thumbnailBorder);
-                            redPen.Dispose();
+                            objGraphics.DrawRectangle(yellowPen, thumbnailBorder);
+                            yellowPen.Dispose();
                         }
                         return internalClonedThumbnail;
                     }
