@@ -1804,12 +1804,12 @@ namespace FenvaNix
                 {
                     if (oInfo is FileInfo)
                     {
-                        int iCopy = GetMediaSupported(oInfo.Name);
-                        if (iCopy != -1)
+                        int iMediaType = GetMediaSupported(oInfo.Name);
+                        if (iMediaType != -1)
                         {
                             MediaInfo obj = new MediaInfo();
                             obj.IsSelected = false;
-                            obj.mType = (MediaType)iCopy;
+                            obj.mType = (MediaType)iMediaType;
                             obj.Path = oInfo.FullName;
                             obj.Name = oInfo.Name;
                             obj.WriteTime = oInfo.LastWriteTime;
