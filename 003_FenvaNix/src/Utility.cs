@@ -108,7 +108,7 @@ namespace FenvaNix
         public static void SendMessageToEVRALIXAudiPlayer(int iMessage)
         {
             int temp = -1;
-            temp = FindWindow("EVRALIXAudioPlayer", null);
+            temp = FindWindow(BaseForm.WzdAudioPlayerClassName, null);
             SendMessage(temp, WM_COMMAND, iMessage, 0);
         }
 
