@@ -1338,8 +1338,8 @@ namespace FenvaNix
 					bmp = BaseForm.LoadPictureThumbnail(path, isActive, thumbWidth, thumbHeight);
 					if(bmp == null)
 					{
-						if(isActive)	bmp = new Bitmap(@"\NAND_Disk\Bin\Icons\4_l_1.png");
-						else			bmp = new Bitmap(@"\NAND_Disk\Bin\Icons\4_l_0.png");
+						if(isActive)	bmp = new Bitmap(IconPictureJPGActive);
+						else			bmp = new Bitmap(IconPictureJPGNormal);
 					}
 					break;
 				case ".png":
@@ -1347,8 +1347,8 @@ namespace FenvaNix
 					else			bmp = new Bitmap(IconPicturePNGNormal);
 					break;
 				default:
-					if(isActive)	bmp = new Bitmap(@"\NAND_Disk\Bin\Icons\4_l_1.png");
-					else			bmp = new Bitmap(@"\NAND_Disk\Bin\Icons\4_l_0.png");
+					if(isActive)	bmp = new Bitmap(IconPictureActive);
+					else			bmp = new Bitmap(IconPictureNormal);
 					break;
 				}
 			}
@@ -1375,16 +1375,16 @@ namespace FenvaNix
 					else			bmp = new Bitmap(IconAudioWAVNormal);
 					break;
 				case ".mp3":
-					if(isActive)	bmp = new Bitmap(@"\NAND_Disk\Bin\Icons\4_m_1.png");
-					else			bmp = new Bitmap(@"\NAND_Disk\Bin\Icons\4_m_0.png");
+					if(isActive)	bmp = new Bitmap(IconAudioMP3Active);
+					else			bmp = new Bitmap(IconAudioMP3Normal);
 					break;
 				case ".wma":
 					if(isActive)	bmp = new Bitmap(IconAudioWMAActive);
 					else			bmp = new Bitmap(IconAudioWMANormal);
 					break;
 				default:
-					if(isActive)	bmp = new Bitmap(@"\NAND_Disk\Bin\Icons\4_m_1.png");
-					else			bmp = new Bitmap(@"\NAND_Disk\Bin\Icons\4_m_0.png");
+					if(isActive)	bmp = new Bitmap(IconAudioActive);
+					else			bmp = new Bitmap(IconAudioNormal);
 					break;
 				}
 			}
@@ -1407,8 +1407,8 @@ namespace FenvaNix
 				switch(ext.ToLower())
 				{
 				case ".avi":
-					if(isActive)	bmp = new Bitmap(@"\NAND_Disk\Bin\Icons\4_n_1.png");
-					else			bmp = new Bitmap(@"\NAND_Disk\Bin\Icons\4_n_0.png");
+					if(isActive)	bmp = new Bitmap(IconVideoAVIActive);
+					else			bmp = new Bitmap(IconVideoAVINormal);
 					break;
 				case ".mp4":
 					if(isActive)	bmp = new Bitmap(IconVideoMP4Active);
@@ -1423,8 +1423,8 @@ namespace FenvaNix
 					else			bmp = new Bitmap(IconVideoWMVNormal);
 					break;
 				default:
-					if(isActive)	bmp = new Bitmap(@"\NAND_Disk\Bin\Icons\4_n_1.png");
-					else			bmp = new Bitmap(@"\NAND_Disk\Bin\Icons\4_n_0.png");
+					if(isActive)	bmp = new Bitmap(IconVideoActive);
+					else			bmp = new Bitmap(IconVideoNormal);
 					break;
 				}
 			}
