@@ -1482,7 +1482,7 @@ namespace FenvaNix
 			AssignIcon2Image(ref pBoxPlaySel, IconPlaySelNormal);
 			// Internal storage shows delete buttons, while USB and SD show copy buttons in the
 			// same slots.
-			if((int)curStorage == (int)StorageType.INTERNAL_STORAGE)
+			if(curStorage == StorageType.INTERNAL_STORAGE)
 			{
 				AssignIcon2Image(ref pBoxCDAll, IconDelAllNormal);
 				AssignIcon2Image(ref pBoxCDSel, IconDelSelNormal);
@@ -1883,7 +1883,7 @@ namespace FenvaNix
 		private void pBoxCDAll_GotFocus(object sender, System.EventArgs e)
 		{
 			if(pBoxCDAll.Image != null)		pBoxCDAll.Image.Dispose();
-			if((int)curStorage == (int)StorageType.INTERNAL_STORAGE)
+			if(curStorage == StorageType.INTERNAL_STORAGE)
 			{
 				AssignIcon2Image(ref pBoxCDAll, IconDelAllActive);
 			}
@@ -1892,7 +1892,7 @@ namespace FenvaNix
 				AssignIcon2Image(ref pBoxCDAll, IconCopyAllActive);
 			}
 
-			if((int)curStorage == (int)StorageType.INTERNAL_STORAGE)
+			if(curStorage == StorageType.INTERNAL_STORAGE)
 			{
 				if(isAlbumMediaManager)
 					lblAlbum.Text = "Delete all folders in the internal memory";
@@ -1911,7 +1911,7 @@ namespace FenvaNix
 		private void pBoxCDAll_LostFocus(object sender, System.EventArgs e)
 		{
 			if(pBoxCDAll.Image != null)		pBoxCDAll.Image.Dispose();
-			if((int)curStorage == (int)StorageType.INTERNAL_STORAGE)
+			if(curStorage == StorageType.INTERNAL_STORAGE)
 			{
 				AssignIcon2Image(ref pBoxCDAll, IconDelAllNormal);
 			}
@@ -1933,7 +1933,7 @@ namespace FenvaNix
 			case System.Windows.Forms.Keys.Select:
 				if(numAlbums == 0)		return ;
 
-				if((int)curStorage == (int)StorageType.INTERNAL_STORAGE)
+				if(curStorage == StorageType.INTERNAL_STORAGE)
 				{
 					DeleteInternalMemory(true);
 				}
@@ -2166,7 +2166,7 @@ namespace FenvaNix
 		private void pBoxCDSel_GotFocus(object sender, System.EventArgs e)
 		{
 			if(pBoxCDSel.Image != null)		pBoxCDSel.Image.Dispose();
-			if((int)curStorage == (int)StorageType.INTERNAL_STORAGE)
+			if(curStorage == StorageType.INTERNAL_STORAGE)
 			{
 				AssignIcon2Image(ref pBoxCDSel, IconDelSelActive);
 			}
@@ -2175,7 +2175,7 @@ namespace FenvaNix
 				AssignIcon2Image(ref pBoxCDSel, IconCopySelActive);
 			}
 				
-			if((int)curStorage == (int)StorageType.INTERNAL_STORAGE)
+			if(curStorage == StorageType.INTERNAL_STORAGE)
 			{
 				if(isAlbumMediaManager)
 					lblAlbum.Text = "Delete selected folders in the internal memory";
@@ -2194,7 +2194,7 @@ namespace FenvaNix
 		private void pBoxCDSel_LostFocus(object sender, System.EventArgs e)
 		{
 			if(pBoxCDSel.Image != null)		pBoxCDSel.Image.Dispose();
-			if((int)curStorage == (int)StorageType.INTERNAL_STORAGE)
+			if(curStorage == StorageType.INTERNAL_STORAGE)
 			{
 				AssignIcon2Image(ref pBoxCDSel, IconDelSelNormal);
 			}
@@ -2221,7 +2221,7 @@ namespace FenvaNix
 				{
 					if(colSelMediaList.Count == 0)	return;
 				}
-				if((int)curStorage == (int)StorageType.INTERNAL_STORAGE)
+				if(curStorage == StorageType.INTERNAL_STORAGE)
 				{
 					DeleteInternalMemory(false);
 				}
