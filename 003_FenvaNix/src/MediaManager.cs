@@ -1248,8 +1248,7 @@ namespace FenvaNix
 			}
 			
 
-			System.Collections.ArrayList factory = new System.Collections.ArrayList();
-			factory = BaseForm.GetAlbumInfo(sType);
+			System.Collections.ArrayList factory = BaseForm.GetAlbumInfo(sType);
 			numAlbums = factory.Count;
 			// The page count is rounded up. 13 folders give 13/12 = 1 with remainder 1, so there
 			// are 2 pages. With 0 folders there are 0 pages and curNumAlbums is 0.
@@ -1286,7 +1285,6 @@ namespace FenvaNix
 			{
 				foreach(AlbumInfo info in colSelAlbumList)
 				{
-					factory = new System.Collections.ArrayList();
 					factory = BaseForm.GetMediaFiles(info.Path);
 					colMediaList.AddRange(factory);
 				}
@@ -1295,7 +1293,6 @@ namespace FenvaNix
 			{
 				foreach(AlbumInfo info in colAlbumList)
 				{
-					factory = new System.Collections.ArrayList();
 					factory = BaseForm.GetMediaFiles(info.Path);
 					colMediaList.AddRange(factory);
 				}
@@ -1636,17 +1633,14 @@ namespace FenvaNix
 					// folder before its videos.
 					foreach(AlbumInfo info in colAlbumList)
 					{
-						System.Collections.ArrayList factory = new System.Collections.ArrayList();
-						factory = BaseForm.GetFiles(info.Path, MediaType.Audio);
+						System.Collections.ArrayList factory = BaseForm.GetFiles(info.Path, MediaType.Audio);
 						if(factory.Count > 0)	arrAudio.AddRange(factory);
 					}
 					foreach(AlbumInfo info in colAlbumList)
 					{
-						System.Collections.ArrayList factory = new System.Collections.ArrayList();
-						factory = BaseForm.GetFiles(info.Path, MediaType.Picture);
+						System.Collections.ArrayList factory = BaseForm.GetFiles(info.Path, MediaType.Picture);
 						if(factory.Count > 0)	arrGraphic.AddRange(factory);
-						System.Collections.ArrayList factoryV = new System.Collections.ArrayList();
-						factoryV = BaseForm.GetFiles(info.Path, MediaType.Video);
+						System.Collections.ArrayList factoryV = BaseForm.GetFiles(info.Path, MediaType.Video);
 						if(factoryV.Count > 0)	arrGraphic.AddRange(factoryV);
 					}
 				}
@@ -1791,17 +1785,14 @@ namespace FenvaNix
 				{
 					foreach(AlbumInfo info in colSelAlbumList)
 					{
-						System.Collections.ArrayList factory = new System.Collections.ArrayList();
-						factory = BaseForm.GetFiles(info.Path, MediaType.Audio);
+						System.Collections.ArrayList factory = BaseForm.GetFiles(info.Path, MediaType.Audio);
 						if(factory.Count > 0)	arrAudio.AddRange(factory);
 					}
 					foreach(AlbumInfo info in colSelAlbumList)
 					{
-						System.Collections.ArrayList factory = new System.Collections.ArrayList();
-						factory = BaseForm.GetFiles(info.Path, MediaType.Picture);
+						System.Collections.ArrayList factory = BaseForm.GetFiles(info.Path, MediaType.Picture);
 						if(factory.Count > 0)	arrGraphic.AddRange(factory);
-						System.Collections.ArrayList factoryV = new System.Collections.ArrayList();
-						factoryV = BaseForm.GetFiles(info.Path, MediaType.Video);
+						System.Collections.ArrayList factoryV = BaseForm.GetFiles(info.Path, MediaType.Video);
 						if(factoryV.Count > 0)	arrGraphic.AddRange(factoryV);
 					}
 				}
@@ -1985,7 +1976,7 @@ namespace FenvaNix
 			{
 				myHome.StartStatusForm("Deleting Media Files and Folders in Internal Memory...");
 				System.Threading.Thread.Sleep(1000);
-				System.Collections.ArrayList info = new System.Collections.ArrayList();
+				System.Collections.ArrayList info;
 				if(isAll)	info = colAlbumList;
 				else		info = colSelAlbumList;
 				foreach(AlbumInfo album in info)
@@ -1995,8 +1986,7 @@ namespace FenvaNix
 						// Don't delete userdisk directory, just delete all contents 
 						if(album.Path == new System.IO.DirectoryInfo(BaseForm.WzdUserDiskPath).FullName)
 						{
-							System.Collections.ArrayList files = new System.Collections.ArrayList();
-							files = BaseForm.GetMediaFiles(album.Path);
+							System.Collections.ArrayList files = BaseForm.GetMediaFiles(album.Path);
 							foreach(MediaInfo media in files)
 							{
 								try
@@ -2039,7 +2029,7 @@ namespace FenvaNix
 				myHome.StartStatusForm("Deleting Media Files in Internal Memory...");
 				System.Threading.Thread.Sleep(1000);
 
-				System.Collections.ArrayList info = new System.Collections.ArrayList();
+				System.Collections.ArrayList info;
 				if(isAll)	info = colMediaList;
 				else		info = colSelMediaList;
 				foreach(MediaInfo media in info)
@@ -2083,7 +2073,7 @@ namespace FenvaNix
 			{
 				myHome.StartStatusForm("Copying Media Files and Folders into Internal Memory...");
 				System.Threading.Thread.Sleep(1000);
-				System.Collections.ArrayList info = new System.Collections.ArrayList();
+				System.Collections.ArrayList info;
 				if(isAll)	info = colAlbumList;
 				else		info = colSelAlbumList;
 				foreach(AlbumInfo album in info)
@@ -2095,8 +2085,7 @@ namespace FenvaNix
 					if(!System.IO.Directory.Exists(newPath))	System.IO.Directory.CreateDirectory(newPath);
 					if(System.IO.Directory.Exists(album.Path))
 					{
-						System.Collections.ArrayList files = new System.Collections.ArrayList();
-						files = BaseForm.GetMediaFiles(album.Path);
+						System.Collections.ArrayList files = BaseForm.GetMediaFiles(album.Path);
 						int total = files.Count;
 						int numFile = 1;
 						foreach(MediaInfo media in files)
@@ -2128,7 +2117,7 @@ namespace FenvaNix
 			{
 				myHome.StartStatusForm("Copying Media Files into Internal Memory...");
 				System.Threading.Thread.Sleep(1000);
-				System.Collections.ArrayList info = new System.Collections.ArrayList();
+				System.Collections.ArrayList info;
 				if(isAll)	info = colMediaList;
 				else		info = colSelMediaList;
 				int total = info.Count;
