@@ -2562,8 +2562,7 @@ namespace FenvaNix
 			}
 			else
 			{
-				int offsetAlbum = 0;
-				offsetAlbum = curPage * (numAlbumsRow * numRowsPage) + i;
+				int offsetAlbum = curPage * (numAlbumsRow * numRowsPage) + i;
 				if(offsetAlbum > numAlbums - 1)	offsetAlbum = 0;
 				
 				MediaInfo info = (MediaInfo) colMediaList[offsetAlbum];
@@ -2669,7 +2668,6 @@ namespace FenvaNix
 			{
 			case System.Windows.Forms.Keys.Select:
 				int offsetAlbum;
-				offsetAlbum = 0;
 				// The item toggled is chosen from curPage and curAlbum, while the mark drawn is
 				// the one in slot index.
 				offsetAlbum = curPage * (numAlbumsRow * numRowsPage) + curAlbum;
