@@ -2081,7 +2081,6 @@ namespace FenvaNix
 					// The target folder name is appended directly to WzdUserDiskPath, so that path
 					// has to end with a separator. The folder is created if missing.
 					string newPath = BaseForm.WzdUserDiskPath + album.Name;
-					bool isExist = System.IO.Directory.Exists(newPath);
 					if(!System.IO.Directory.Exists(newPath))	System.IO.Directory.CreateDirectory(newPath);
 					if(System.IO.Directory.Exists(album.Path))
 					{
