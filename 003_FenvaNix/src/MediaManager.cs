@@ -2089,7 +2089,7 @@ namespace FenvaNix
 						int numFile = 1;
 						foreach(MediaInfo media in files)
 						{
-							string oldfile = System.IO.Path.Combine(newPath, media.Name);
+							string newFile = System.IO.Path.Combine(newPath, media.Name);
 							// The progress text counts from 1, for example "(3 of 10)". Update
 							// forces a repaint while the copy loop blocks the UI thread.
 							string filename = System.IO.Path.GetFileName(media.Path) + " (" + numFile + " of " + total + ") to Internal Memory";
@@ -2097,7 +2097,7 @@ namespace FenvaNix
 							lblAlbum.Update();
 							try
 							{
-								System.IO.File.Copy(media.Path, oldfile, true);
+								System.IO.File.Copy(media.Path, newFile, true);
 							}
 							catch
 							{
@@ -2125,13 +2125,13 @@ namespace FenvaNix
 				{
 					if(System.IO.File.Exists(media.Path))
 					{
-						string oldfile = System.IO.Path.Combine(BaseForm.WzdUserDiskPath, media.Name);
+						string newFile = System.IO.Path.Combine(BaseForm.WzdUserDiskPath, media.Name);
 						string filename = System.IO.Path.GetFileName(media.Path) + " (" + numFile + " of " + total + ") to Internal Memory...";
 						lblAlbum.Text = "Copying " + filename.ToLower();
 						lblAlbum.Update();
 						try
 						{
-							System.IO.File.Copy(media.Path, oldfile, true);
+							System.IO.File.Copy(media.Path, newFile, true);
 						}
 						catch
 						{
