@@ -743,7 +743,7 @@ namespace FenvaNix
 			int rLocX = 0;
 			int rLocY = 0;
 			// check the minimum resolution that media manager can cover
-			rW = 6 * itemWidth + 2 * nextW;	// for thumbnail only interface
+			rW = numAlbumsRow * itemWidth + 2 * nextW;	// for thumbnail only interface
 			if(rW > DefaultWidth)	rW = DefaultWidth;
 			if(width < rW)
 			{
@@ -970,9 +970,9 @@ namespace FenvaNix
 				pBoxM9.Height = markW;
 				pBoxM10.Height = markW;
 				pBoxM11.Height = markW;
-				// The 3-pixel spacing after the marks is used only in the full layout.
-				// AssignPBoxArray uses the same +3 for the row step.
-				pBox6.Top = pBoxM0.Top + pBoxM0.Height + 3;
+				// The 3-pixel gapItemH spacing after the marks is used only in the full layout.
+				// AssignPBoxArray uses the same gap in the row step.
+				pBox6.Top = pBoxM0.Top + pBoxM0.Height + gapItemH;
 			}
 			else 
 			{
@@ -1037,7 +1037,7 @@ namespace FenvaNix
 				pBoxPrev.Width = nextW;
 				// The Next arrow sits after Prev (at rLocX + gapX), plus its 40-pixel width, plus
 				// the grid and two more gaps. This mirrors Prev on the right side.
-				pBoxNext.Left = rLocX + 3 * gapX + nextW + 6 * thumbWidth;
+				pBoxNext.Left = rLocX + 3 * gapX + nextW + numAlbumsRow * thumbWidth;
 				pBoxNext.Width = nextW;
 			}
 			// The arrow height scales by height/556 and is capped at 50. At a height of 480 it is
@@ -1071,7 +1071,7 @@ namespace FenvaNix
 
 			if(thumbHeight == itemHeight)
 			{
-				lblAlbum.Top = pBoxM6.Top + pBoxM6.Height + 3;
+				lblAlbum.Top = pBoxM6.Top + pBoxM6.Height + gapItemH;
 				lblAlbum.Height = albumH;	// Y 40
 			}
 			else
