@@ -36,12 +36,12 @@ namespace FenvaNix
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                ac += value;
+                refreshLayout += value;
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                ac -= value;
+                refreshLayout -= value;
             }
         }
 
@@ -57,7 +57,7 @@ namespace FenvaNix
 
         private int iCurIndex = 1;
         private int iSubmenuIndex = 1;
-        private RefreshLayoutDelegate ac;
+        private RefreshLayoutDelegate refreshLayout;
         private int iNoofIcon = 4;
         private int iNoofItems = 3;
         private int iFtpEnable = 1;
