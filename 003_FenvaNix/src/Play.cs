@@ -411,7 +411,7 @@ namespace FenvaNix
                 {
                     try
                     {
-                        string sss = ((PicboxInfo)pbEnumerator.Current).strText;
+                        string strText = ((PicboxInfo)pbEnumerator.Current).strText;
                     }
                     catch (Exception d)
                     {
