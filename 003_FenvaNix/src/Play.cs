@@ -118,23 +118,23 @@ namespace FenvaNix
             iCurIndex = (iNoofIcon - 1) / 2;
             pbinfos = new PicboxInfo[9];
 
-            pbinfos[0] = new PicboxInfo("\\NAND_Disk\\Bin\\Icons\\1_A_1.png", "\\NAND_Disk\\Bin\\Icons\\1_A_2.png", "Internal Memory", true, 0);
-            pbinfos[1] = new PicboxInfo("\\NAND_Disk\\Bin\\Icons\\1_H_1.png", "\\NAND_Disk\\Bin\\Icons\\1_H_2.png", "SignControl", true, 1);
-            pbinfos[2] = new PicboxInfo("\\NAND_Disk\\Bin\\Icons\\1_B_1.png", "\\NAND_Disk\\Bin\\Icons\\1_B_2.png", "SignChannel", true, 2);
-            pbinfos[3] = new PicboxInfo("\\NAND_Disk\\Bin\\Icons\\1_C_1.png", "\\NAND_Disk\\Bin\\Icons\\1_C_2.png", "Generic RSS", true, 3);
-            pbinfos[4] = new PicboxInfo("\\NAND_Disk\\Bin\\Icons\\1_R_1.png", "\\NAND_Disk\\Bin\\Icons\\1_R_2.png", "ReserveIt", true, 4);
-            pbinfos[5] = new PicboxInfo("\\NAND_Disk\\Bin\\Icons\\1_G_1.png", "\\NAND_Disk\\Bin\\Icons\\1_G_2.png", "FTP Scan", false, 5);
-            pbinfos[6] = new PicboxInfo("\\NAND_Disk\\Bin\\Icons\\1_D_1.png", "\\NAND_Disk\\Bin\\Icons\\1_D_2.png", "USB Disk", false, 6);
-            pbinfos[7] = new PicboxInfo("\\NAND_Disk\\Bin\\Icons\\1_E_1.png", "\\NAND_Disk\\Bin\\Icons\\1_E_2.png", "SD Card", false, 7);
-            pbinfos[8] = new PicboxInfo("\\NAND_Disk\\Bin\\Icons\\1_F_1.png", "\\NAND_Disk\\Bin\\Icons\\1_F_2.png", "Vodality", false, 8);
+            pbinfos[INTERNAL_MEMORY_INDEX] = new PicboxInfo("\\NAND_Disk\\Bin\\Icons\\1_A_1.png", "\\NAND_Disk\\Bin\\Icons\\1_A_2.png", "Internal Memory", true, INTERNAL_MEMORY_INDEX);
+            pbinfos[SMIL_INDEX] = new PicboxInfo("\\NAND_Disk\\Bin\\Icons\\1_H_1.png", "\\NAND_Disk\\Bin\\Icons\\1_H_2.png", "SignControl", true, SMIL_INDEX);
+            pbinfos[SIGNCHANNEL_INDEX] = new PicboxInfo("\\NAND_Disk\\Bin\\Icons\\1_B_1.png", "\\NAND_Disk\\Bin\\Icons\\1_B_2.png", "SignChannel", true, SIGNCHANNEL_INDEX);
+            pbinfos[RSS_INDEX] = new PicboxInfo("\\NAND_Disk\\Bin\\Icons\\1_C_1.png", "\\NAND_Disk\\Bin\\Icons\\1_C_2.png", "Generic RSS", true, RSS_INDEX);
+            pbinfos[RESERVEIT_INDEX] = new PicboxInfo("\\NAND_Disk\\Bin\\Icons\\1_R_1.png", "\\NAND_Disk\\Bin\\Icons\\1_R_2.png", "ReserveIt", true, RESERVEIT_INDEX);
+            pbinfos[FTP_INDEX] = new PicboxInfo("\\NAND_Disk\\Bin\\Icons\\1_G_1.png", "\\NAND_Disk\\Bin\\Icons\\1_G_2.png", "FTP Scan", false, FTP_INDEX);
+            pbinfos[USB_INDEX] = new PicboxInfo("\\NAND_Disk\\Bin\\Icons\\1_D_1.png", "\\NAND_Disk\\Bin\\Icons\\1_D_2.png", "USB Disk", false, USB_INDEX);
+            pbinfos[SD_INDEX] = new PicboxInfo("\\NAND_Disk\\Bin\\Icons\\1_E_1.png", "\\NAND_Disk\\Bin\\Icons\\1_E_2.png", "SD Card", false, SD_INDEX);
+            pbinfos[VOD_INDEX] = new PicboxInfo("\\NAND_Disk\\Bin\\Icons\\1_F_1.png", "\\NAND_Disk\\Bin\\Icons\\1_F_2.png", "Vodality", false, VOD_INDEX);
 
             // Only the entries added here start in the rotating row, so SignChannel, FTP and
             // Vodality are not in it. USB and SD join below only if their paths already exist.
             // Device events can add or remove them later.
-            pbinfolist.Add(pbinfos[0]);
-            pbinfolist.Add(pbinfos[1]);
-            pbinfolist.Add(pbinfos[3]);
-            pbinfolist.Add(pbinfos[4]);
+            pbinfolist.Add(pbinfos[INTERNAL_MEMORY_INDEX]);
+            pbinfolist.Add(pbinfos[SMIL_INDEX]);
+            pbinfolist.Add(pbinfos[RSS_INDEX]);
+            pbinfolist.Add(pbinfos[RESERVEIT_INDEX]);
 
             pbEnumerator = pbinfolist.GetEnumerator();
 
