@@ -44,7 +44,7 @@ namespace FenvaNix
         /// Set to true when playback starts. Play returns early while it is true, so a second call
         /// does not start a second audio thread. It is cleared when playback ends or is stopped.
         /// </summary>
-        public bool m_AudioStop;
+        public bool m_AudioStarted;
         private AudioRandomEx m_rand = new AudioRandomEx();
         private Thread m_PlayThread;	// the last PlayAudio thread; Stop waits for it to end
         private int m_PlayBackCount;
@@ -101,7 +101,7 @@ namespace FenvaNix
             if(SignHome.IsPXA())
             {
             	m_bRunning = false;
-                m_AudioStop = false;
+                m_AudioStarted = false;
                 Constants.Stop();
                 if (m_PlayThread != null)
                     m_PlayThread.Join();
@@ -113,7 +113,7 @@ namespace FenvaNix
             {
                 Utility.SendMessageToEVRALIXAudiPlayer(Utility.ID_AUDIO_PLAYER_STOP);
                 ceProcess.Dispose();
-                m_AudioStop = false;
+                m_AudioStarted = false;
                 m_AudioPlaying = false;
                 m_bRunning = false;
                 m_PlayThread.Join();
@@ -160,13 +160,13 @@ namespace FenvaNix
         ********************************************************************/
         public void Play()
         {
-            if (m_AudioStop || m_PlayList.Count == 0)
+            if (m_AudioStarted || m_PlayList.Count == 0)
             {
                 return;
             }
                 
             m_bRunning = true;
-            m_AudioStop = true;
+            m_AudioStarted = true;
             m_AudioPlaying = true;
             if (m_PlayList.Count > 0)
             {
@@ -213,7 +213,7 @@ namespace FenvaNix
                 // window to appear, then poll every second until the window is gone, and move on
                 // to the next file. This path always plays in list order and ignores the random
                 // mode.
-                while (m_AudioStop && !String.IsNullOrEmpty(m_FileName))
+                while (m_AudioStarted && !String.IsNullOrEmpty(m_FileName))
                 {
                 	m_AudioPlaying = true;
                     try
@@ -234,13 +234,13 @@ namespace FenvaNix
                     catch (Exception ex)
                     {
                         Utility.Log("Audio player failed: " + ex.Message);
-                        // When a start fails, m_AudioStop is cleared so the loop condition ends
+                        // When a start fails, m_AudioStarted is cleared so the loop condition ends
                         // the loop after this pass.
-                        m_AudioStop = false;
+                        m_AudioStarted = false;
                         continue;
                     }
                     // The index is wrapped here before GetNextMusic, so the external player
-                    // repeats the list for as long as m_AudioStop stays true.
+                    // repeats the list for as long as m_AudioStarted stays true.
                     if (m_MusicIndex >= m_PlayList.Count)
                     {
                         m_MusicIndex = 0;
@@ -249,7 +249,7 @@ namespace FenvaNix
 
                 }
                 ceProcess.Dispose();
-                m_AudioStop = false;
+                m_AudioStarted = false;
                 m_bRunning = false;
                 return;
             }
@@ -343,7 +343,7 @@ namespace FenvaNix
                 // The native player state is polled every two seconds.
                 Thread.Sleep(2000);
             }
-            m_AudioStop = false;
+            m_AudioStarted = false;
         }
 
         /********************************************************************
