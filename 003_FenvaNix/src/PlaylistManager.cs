@@ -108,7 +108,7 @@ namespace FenvaNix
  	{
 	   for (int i = 0; i < currentPlayList.Count; i++)
        {
-	     PlayListItem playListItem = (PlayListItem) currentPlayList[i];
+	     PlayListItem playListItem = currentPlayList[i];
 	     if(playListItem.Url.Equals(sUrl))
 	     {
 		    return RalvabexDefaultDataPath + playListItem.FileNumber + playListItem.Ext;
@@ -121,7 +121,7 @@ namespace FenvaNix
 	{
 	  for (int i = 0; i < currentPlayList.Count; i++)
 	  {
-	    PlayListItem playListItem = (PlayListItem) currentPlayList[i];
+	    PlayListItem playListItem = currentPlayList[i];
 	    if(playListItem.Url.Equals(sUrl))
 	    {
 		   return playListItem.FileNumber + playListItem.Ext;
@@ -269,7 +269,7 @@ namespace FenvaNix
 	   int retVal = -1;
 	   for (int i = 0; i < currentPlayList.Count; i++)
        {
-	     PlayListItem playListItem = (PlayListItem) currentPlayList[i];
+	     PlayListItem playListItem = currentPlayList[i];
 	     if(playListItem.Url.Equals(sUrl))
 	     {
 		   return i;
@@ -292,7 +292,7 @@ namespace FenvaNix
     {
 	    if((SlideIndex >= 0)&&(SlideIndex < currentPlayList.Count))
 	    {
-	      PlayListItem playListItem = (PlayListItem) currentPlayList[SlideIndex];
+	      PlayListItem playListItem = currentPlayList[SlideIndex];
 	      playListItem.ValidMedia = bValid;
 	      return true;
 	    }
@@ -302,7 +302,7 @@ namespace FenvaNix
     {
         if((SlideIndex >= 0)&&(SlideIndex < currentPlayList.Count))
         {
-            PlayListItem playListItem = (PlayListItem) currentPlayList[SlideIndex];
+            PlayListItem playListItem = currentPlayList[SlideIndex];
             return playListItem.ValidMedia;
         }
         return false;
@@ -313,7 +313,7 @@ namespace FenvaNix
 	    int countValidMedia = 0;
 	    for (int i = 0; i < currentPlayList.Count; i++)
 	    {
-	      PlayListItem playListItem = (PlayListItem) currentPlayList[i];
+	      PlayListItem playListItem = currentPlayList[i];
 	      if(playListItem.ValidMedia == true)
 	      {
 	        countValidMedia++;
@@ -326,7 +326,7 @@ namespace FenvaNix
 	{
 	    if((SlideIndex >= 0)&&(SlideIndex < currentPlayList.Count))
 	    {
-	     PlayListItem playListItem = (PlayListItem) currentPlayList[SlideIndex];
+	     PlayListItem playListItem = currentPlayList[SlideIndex];
 	     return RalvabexDefaultDataPath + playListItem.FileNumber + playListItem.Ext;
 	    }
 	    return null;
@@ -336,7 +336,7 @@ namespace FenvaNix
     {
         if((SlideIndex >= 0)&&(SlideIndex < currentPlayList.Count))
         {
-            PlayListItem playListItem = (PlayListItem) currentPlayList[SlideIndex];
+            PlayListItem playListItem = currentPlayList[SlideIndex];
             return playListItem.Duration;
         }
         return null;
@@ -347,7 +347,7 @@ namespace FenvaNix
 	{
 	  if((SlideIndex >= 0)&&(SlideIndex < currentPlayList.Count))
 	      {
-	       PlayListItem playListItem = (PlayListItem) currentPlayList[SlideIndex];
+	       PlayListItem playListItem = currentPlayList[SlideIndex];
 	       return playListItem.Url;
 	      }
 	      return null;
