@@ -550,7 +550,7 @@ namespace FenvaNix
 
 				objBlankSignChan.Invoke(new SlideShowForm.InvokeDelegate(objBlankSignChan.Invalidate));
 
-				Thread.Sleep(1000);
+				Thread.Sleep(sec);
 				// check if the server is busy
 				GenericFeed gFeed = new GenericFeed();
 				
@@ -840,7 +840,7 @@ namespace FenvaNix
 					if (m_CurrentAction == SlideShowAction.Pause)
 					{
 						Application.DoEvents();
-						Thread.Sleep(1000);
+						Thread.Sleep(sec);
 						continue;
 					}
 
@@ -850,7 +850,7 @@ namespace FenvaNix
 					if (m_SlideShowMode == SlideShowMode.Video)
 					{
 						Application.DoEvents();
-						Thread.Sleep(1000);
+						Thread.Sleep(sec);
 						continue;
 					}
 
