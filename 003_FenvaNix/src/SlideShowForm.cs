@@ -315,9 +315,7 @@ namespace FenvaNix
 		public int GetTtlStartTime()
         {
 
-			int val;
-			val=SlideShowForm.ttlStartTime;
-			return val;
+			return SlideShowForm.ttlStartTime;
         }
 
 
@@ -394,8 +392,7 @@ namespace FenvaNix
 
 				objBlankSignChan.SlideShowURL = m_SlideShowUrl;
 
-				System.Drawing.Rectangle rectScreeWidth = Screen.PrimaryScreen.Bounds;
-				BaseForm.m_ScreenWidth = rectScreeWidth.Width;
+				BaseForm.m_ScreenWidth = Screen.PrimaryScreen.Bounds.Width;
 				m_ScreenHeight = Screen.PrimaryScreen.Bounds.Height;
 
 				
@@ -873,11 +870,7 @@ namespace FenvaNix
 							{
 								//---------------------------------
 								// Publish time is checked here
-								bool newpub_flag;
-
-								newpub_flag = newpublish();
-
-								if (newpub_flag == false)
+								if (newpublish() == false)
 								{
 									if (m_InternetConnected)
 									{
@@ -1413,8 +1406,7 @@ namespace FenvaNix
         public string ConvertUrlToFilename(string sUrl)
 		{
 
-int index = 0;
-index=objSignHome.GetSlideIndex();
+			int index = objSignHome.GetSlideIndex();
 
 			// The index reset happens only when the index goes above SlideLimit (FILELIMIT, 50).
 			// Index 50 itself is still used, so file names run from 0 to 50.
@@ -1426,23 +1418,19 @@ index=objSignHome.GetSlideIndex();
 
 			if (IsVideo(sUrl))
 			{
-				string video = index + ".mp4";
-				return video;
+				return index + ".mp4";
 			}
 			else if (sUrl.IndexOf('?') == -1)
 			{
-				string img = index + ".jpg";
-				return img;
+				return index + ".jpg";
 			}
 			else if (IsVideo(sUrl))
 			{
-				string video = index + ".mp4";
-				return video;
+				return index + ".mp4";
 			}
 			else
 			{
-				string img = index + ".jpg";
-				return img;
+				return index + ".jpg";
 			}
 		}
 
@@ -1649,8 +1637,7 @@ index=objSignHome.GetSlideIndex();
 
 		private bool IsCePlayerPlaying()
 		{
-			int h = -1;
-			h = FindWindow("MPContainerWindow", null);
+			int h = FindWindow("MPContainerWindow", null);
 			if (h > 0)
 			{
 				return true;
@@ -1661,8 +1648,7 @@ index=objSignHome.GetSlideIndex();
 
 		private bool IsEVRALIXPlayerPlaying()
 		{
-			int h = -1;
-			h = FindWindow(WzdVideoPlayerClassName, null);
+			int h = FindWindow(WzdVideoPlayerClassName, null);
 			if (h > 0)
 			{
 				return true;
