@@ -750,12 +750,12 @@ namespace FenvaNix
 		{
 			// The publish stamp is fetched from the URL in WzdAppSettings_DSISIGNCONTROLLURL and
 			// compared with the one kept under WzdAppSettings_DSISIGNCONTROLURL_LAST_PUBLISH.
-			string check_last_publish_old_string = XmlSSettings.readSetting(WzdAppSettings, WzdAppSettings_DSISIGNCONTROLLURL);
+			string last_publish_url = XmlSSettings.readSetting(WzdAppSettings, WzdAppSettings_DSISIGNCONTROLLURL);
 			try
 			{
 				GenericFeed gFeedLoad = new GenericFeed();
 
-				string check_last_publish_string = gFeedLoad.LoadRssFeed_lastpublished(check_last_publish_old_string);
+				string check_last_publish_string = gFeedLoad.LoadRssFeed_lastpublished(last_publish_url);
 
 				// When the last-published value cannot be fetched, this returns true, so no
 				// refresh is done.
@@ -1333,7 +1333,7 @@ namespace FenvaNix
         {
 			double ratio;
 			int hh ,ww;
-			bool flag;
+			bool bLandscape;
 
 			int sub = 0;
 			// When the image is larger than the screen on either side, the longer side sets the
@@ -1344,8 +1344,8 @@ namespace FenvaNix
 
 				//---------------------------------------------------------------------
 				//the picture is larger than the screen, so we scale it down
-				flag = (Width > Height);
-				if (flag == true)
+				bLandscape = (Width > Height);
+				if (bLandscape == true)
 				{
 					ratio = (double.Parse(Width.ToString() + ".0") / double.Parse(BaseForm.m_ScreenWidth.ToString() + ".0"));
 					double sizeH = double.Parse(Height.ToString() + ".0") / double.Parse(ratio.ToString());
@@ -1369,8 +1369,8 @@ namespace FenvaNix
 			{
 				//---------------------------------------------------------------------
 				//the picture is smaller than the screen, so we scale it up
-				flag = (Width > Height);
-				if (flag == true)
+				bLandscape = (Width > Height);
+				if (bLandscape == true)
 				{
 					ratio = (double.Parse(BaseForm.m_ScreenWidth.ToString() + ".0") / double.Parse(Width.ToString() + ".0"));
 					double sizeH = (double.Parse(Height.ToString() + ".0") * double.Parse(ratio.ToString()));
@@ -1733,10 +1733,10 @@ namespace FenvaNix
 			// This method takes long to do because it has 
 			// to create a new instance of the old video player while its still
 			// playing
-			bool flag = false;
+			bool bDone = false;
 			startInfo = new System.Diagnostics.ProcessStartInfo();
 			startInfo.FileName = WzdBinPath + WzdVideoPlayer;
-			while (!flag)
+			while (!bDone)
 			{
 			try
 			{
@@ -1748,19 +1748,19 @@ namespace FenvaNix
 
 				//Wait for a sec to check if the video opened
 				Thread.Sleep(sec);
-				bool flag2 = true;
-				while (flag2 && !m_exiting)
+				bool bPlaying = true;
+				while (bPlaying && !m_exiting)
 				{
 					Thread.Sleep(sec);
 					// This will check to see if the window is still up
 					// ie: the video is still playing
-					flag2 = IsEVRALIXPlayerPlaying();
+					bPlaying = IsEVRALIXPlayerPlaying();
 					Application.DoEvents();
 				}//while
 
 
 				process.Dispose();
-				flag = true;
+				bDone = true;
 			} //try    
 
 			catch (Exception ex)
