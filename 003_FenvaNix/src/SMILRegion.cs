@@ -2,7 +2,7 @@
  * One region of a SMIL layout: it shows its playlist's media one after the other (pictures for
  * their duration, videos until the player is done). After the last one it keeps that media on
  * screen, marks itself expired and tells SMILMain, which ends the layout once every region is
- * expired. Its designer half is AMILRegion.Designer.cs.
+ * expired. Its designer half is SMILRegion.Designer.cs.
  */
 using System;
 using System.Collections.Generic;
