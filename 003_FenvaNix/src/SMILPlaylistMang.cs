@@ -46,11 +46,11 @@ namespace FenvaNix {
 		private bool m_InterruptDownload = false;
 		public string m_FrameType = string.Empty;
 
-		public SMILPlaylistMang(Smil obj1, Smil.Smilbody obj) {
+		public SMILPlaylistMang(Smil objSmil, Smil.Smilbody obj) {
 
 			body = obj;
-			Parent = obj1;
-			m_InternetConnected = obj1.Myparent.IsInternetConnected;
+			Parent = objSmil;
+			m_InternetConnected = objSmil.Myparent.IsInternetConnected;
 			WzdActivePath = Parent.Apps_Folder;
 			WzdDefaultDataPath = BaseForm.WzdDefaultDataPath;
 			m_currentPlaylistPath = WzdActivePath + SMILPLAYLISTFILENAME;
@@ -88,15 +88,15 @@ namespace FenvaNix {
                                     if (!string.IsNullOrEmpty(Extension))
                                     {
 
-                                        SMILPlayListItem itemm = new SMILPlayListItem();
+                                        SMILPlayListItem item = new SMILPlayListItem();
 
-                                        itemm.Url = simg.url;
-                                        itemm.Duration = simg.duration.ToString();
-                                        itemm.FileNumber = Parent.filecount.ToString();
-                                        itemm.Ext = Extension;
-                                        itemm.type = simg.type;
-                                        NewPlayList.Add(itemm);
-                                        CurrentPlayList.Add(itemm);
+                                        item.Url = simg.url;
+                                        item.Duration = simg.duration.ToString();
+                                        item.FileNumber = Parent.filecount.ToString();
+                                        item.Ext = Extension;
+                                        item.type = simg.type;
+                                        NewPlayList.Add(item);
+                                        CurrentPlayList.Add(item);
                                         Parent.filecount = Parent.filecount + 1;
                                     }
                                 }
@@ -108,15 +108,15 @@ namespace FenvaNix {
                                     if (!string.IsNullOrEmpty(Extension1))
                                     {
 
-                                        SMILPlayListItem itemm = new SMILPlayListItem();
+                                        SMILPlayListItem item = new SMILPlayListItem();
 
-                                        itemm.Url = simg.url;
-                                        itemm.Duration = simg.duration.ToString();
-                                        itemm.FileNumber = Parent.filecount.ToString();
-                                        itemm.Ext = Extension1;
-                                        itemm.type = simg.type;
-                                        NewPlayList.Add(itemm);
-                                        CurrentPlayList.Add(itemm);
+                                        item.Url = simg.url;
+                                        item.Duration = simg.duration.ToString();
+                                        item.FileNumber = Parent.filecount.ToString();
+                                        item.Ext = Extension1;
+                                        item.type = simg.type;
+                                        NewPlayList.Add(item);
+                                        CurrentPlayList.Add(item);
                                         Parent.filecount = Parent.filecount + 1;
                                     }
                                 }
@@ -137,14 +137,14 @@ namespace FenvaNix {
                                     if (!string.IsNullOrEmpty(Extension))
                                     {
 
-                                        SMILPlayListItem itemm = new SMILPlayListItem();
+                                        SMILPlayListItem item = new SMILPlayListItem();
 
-                                        itemm.Url = svid.url;
-                                        itemm.FileNumber = Parent.filecount.ToString();
-                                        itemm.Ext = Extension;
-                                        itemm.type = svid.type;
-                                        NewPlayList.Add(itemm);
-                                        CurrentPlayList.Add(itemm);
+                                        item.Url = svid.url;
+                                        item.FileNumber = Parent.filecount.ToString();
+                                        item.Ext = Extension;
+                                        item.type = svid.type;
+                                        NewPlayList.Add(item);
+                                        CurrentPlayList.Add(item);
                                         Parent.filecount = Parent.filecount + 1;
                                     }
                                 }
@@ -240,34 +240,34 @@ namespace FenvaNix {
 
 			WebResponse response = null;
 			Stream ReceiveStream = null;
-			string url1 = sUrl;
+			string url = sUrl;
 			// Query parameters are appended with "&" when the URL already has a query, otherwise
 			// with "?".
 			string connector = "?";
 			try {
-				if (url1.IndexOf('?') != -1) {
+				if (url.IndexOf('?') != -1) {
 					connector = "&";
 				}
 
 				if (FrameType == "DSMF8104") {
-                    url1 = url1 + connector + "format=JPEG,width=800,height=600";
+                    url = url + connector + "format=JPEG,width=800,height=600";
 				}
 				else if (FrameType == "DSMF8115") {
-                    url1 = url1 + connector + "format=JPEG,width=1024,height=768";
+                    url = url + connector + "format=JPEG,width=1024,height=768";
 				}
 				else if (FrameType == "SP2200") {
-                    url1 = url1 + connector + "format=JPEG,width=1366,height=768";
+                    url = url + connector + "format=JPEG,width=1366,height=768";
 				}
 				else {
-                    url1 = url1 + connector + "format=JPEG,width=800,height=600";
+                    url = url + connector + "format=JPEG,width=800,height=600";
 				}
 
-				Uri uri1 = new Uri(url1);
-				WebRequest request1 = WebRequest.CreateDefault(uri1);
-				request1.ContentType = "text/plain";
+				Uri uri = new Uri(url);
+				WebRequest request = WebRequest.CreateDefault(uri);
+				request.ContentType = "text/plain";
 				// The timeout is one minute, since min is 60 * 1000 ms.
-				request1.Timeout = min;
-				response = request1.GetResponse();
+				request.Timeout = min;
+				response = request.GetResponse();
 				ReceiveStream = response.GetResponseStream();
 				int ContentLength;
 				// A missing or zero Content-Length counts as failure, because the reader needs a
@@ -279,10 +279,10 @@ namespace FenvaNix {
 					par.smilmessage.DownStat.Text = down;
 					par.smilmessage.Refresh();
 					par.smilmessage.Invalidate();
-					string sPathh = DownloadPicture1(ReceiveStream, ContentLength, sUrl, localpath);
+					string sPath = DownloadPicture1(ReceiveStream, ContentLength, sUrl, localpath);
 
 					//if the downloaded resource is empty, then delete it
-					if (string.IsNullOrEmpty(sPathh)) {
+					if (string.IsNullOrEmpty(sPath)) {
 						if (File.Exists(localpath)) {
 							File.Delete(localpath);
 							tLog("Bad picture deleted");
@@ -290,7 +290,7 @@ namespace FenvaNix {
 						return null;
 					}
 					// All is good
-					return sPathh;
+					return sPath;
 				}
 				else {
 					return null;
@@ -325,27 +325,27 @@ namespace FenvaNix {
 				Byte[] ByteArr = new Byte[Math.Min(ContentLength, 512000)];
 				int BytesDownloaded = 0;
 				int BytesLeft = ContentLength;
-				FileStream fileStreamB64 = null;
+				FileStream fileStream = null;
 
 				try {
 					while (BytesLeft > 0) {
-						int xxx = ReceiveStream.Read(ByteArr, 0, Math.Min(ByteArr.Length, BytesLeft));
+						int BytesRead = ReceiveStream.Read(ByteArr, 0, Math.Min(ByteArr.Length, BytesLeft));
 						// A zero read means the stream ended early. The file keeps whatever
 						// arrived, and the path is still returned if that is more than zero bytes.
-						if (xxx == 0) {
+						if (BytesRead == 0) {
 							break;
 						}
-						if (fileStreamB64 == null) {
-							fileStreamB64 = new FileStream(localpath, FileMode.Create);
+						if (fileStream == null) {
+							fileStream = new FileStream(localpath, FileMode.Create);
 						}
-						fileStreamB64.Write(ByteArr, 0, xxx);
-						BytesDownloaded += xxx;
-						BytesLeft -= xxx;
+						fileStream.Write(ByteArr, 0, BytesRead);
+						BytesDownloaded += BytesRead;
+						BytesLeft -= BytesRead;
 					}
 				}
 				finally {
-					if (fileStreamB64 != null) {
-						fileStreamB64.Close();
+					if (fileStream != null) {
+						fileStream.Close();
 					}
 				}
 
@@ -371,33 +371,33 @@ namespace FenvaNix {
 			WebResponse response = null;
 			Stream ReceiveStream = null;
 
-			string url1 = sUrl;
+			string url = sUrl;
 			string connector = "?";
 			long fileSize = 0;
 			try {
 
-				if (url1.IndexOf('?') != -1) {
+				if (url.IndexOf('?') != -1) {
 					connector = "&";
 				}
 
 				if (FrameType == "DSMF8104") {
-                    url1 = url1 + connector + "format=JPEG,width=800,height=600";
+                    url = url + connector + "format=JPEG,width=800,height=600";
 				}
 				else if (FrameType == "DSMF8115") {
-                    url1 = url1 + connector + "format=JPEG,width=1024,height=768";
+                    url = url + connector + "format=JPEG,width=1024,height=768";
 				}
 				else if (FrameType == "SP2200") {
-                    url1 = url1 + connector + "format=JPEG,width=1366,height=768";
+                    url = url + connector + "format=JPEG,width=1366,height=768";
 				}
 				else {
-                    url1 = url1 + connector + "format=JPEG,width=800,height=600";
+                    url = url + connector + "format=JPEG,width=800,height=600";
 				}
 
-				Uri uri1 = new Uri(url1);
-				WebRequest request1 = WebRequest.CreateDefault(uri1);
-				request1.ContentType = "text/plain";
-				request1.Timeout = 10000;
-				response = request1.GetResponse();
+				Uri uri = new Uri(url);
+				WebRequest request = WebRequest.CreateDefault(uri);
+				request.ContentType = "text/plain";
+				request.Timeout = 10000;
+				response = request.GetResponse();
 				ReceiveStream = response.GetResponseStream();
 				fileSize = response.ContentLength;
 			}
@@ -428,14 +428,13 @@ namespace FenvaNix {
 
 		/// <summary>
 		/// Returns true when the local file's length equals the server's Content-Length, which
-		/// means the file is complete, despite the method name. Throws if the file is missing or
-		/// the request fails.
+		/// means the file is complete. Throws if the file is missing or the request fails.
 		/// </summary>
-		public bool ErrorDownload(SMILMain par, string sUrl, string sPath) {
-			long s = Filesize(sUrl);
+		public bool IsDownloadComplete(SMILMain par, string sUrl, string sPath) {
+			long serverSize = Filesize(sUrl);
 			FileInfo oFileInfo = new FileInfo(sPath);
-			long d = oFileInfo.Length;
-			long v = s - d;
+			long localSize = oFileInfo.Length;
+			long v = serverSize - localSize;
 			if (v != 0) {
 				return false;
 			}
