@@ -82,8 +82,6 @@ namespace FenvaNix {
                             {
                                 if (simg.region == region)
                                 {
-                                    Extension = null;
-
                                     Extension = ExtractExtensionFromUrl(simg.url);
                                     if (!string.IsNullOrEmpty(Extension))
                                     {
@@ -102,9 +100,7 @@ namespace FenvaNix {
                                 }
                                 else if (Parent.Apps_Type == "reservit")
                                 {
-                                    string Extension1 = null;
-
-                                    Extension1 = ExtractExtensionFromUrl(simg.url);
+                                    string Extension1 = ExtractExtensionFromUrl(simg.url);
                                     if (!string.IsNullOrEmpty(Extension1))
                                     {
 
@@ -130,10 +126,7 @@ namespace FenvaNix {
                             {
                                 if (svid.region == region)
                                 {
-                                    string Extension;
-                                    Extension = null;
-
-                                    Extension = ExtractExtensionFromUrl(svid.url);
+                                    string Extension = ExtractExtensionFromUrl(svid.url);
                                     if (!string.IsNullOrEmpty(Extension))
                                     {
 
@@ -163,19 +156,15 @@ namespace FenvaNix {
 		/// when nothing matches, and the caller then drops the item.
 		/// </summary>
 		public string ExtractExtensionFromUrl(string sUrl) {
-			string ret;
-
 			foreach (string s in BaseForm.sPicEndings) {
 				if (sUrl.IndexOf(s, StringComparison.Ordinal) >= 0) {
-					ret = s;
-					return ret;
+					return s;
 				}
 			}
 
 			foreach (string s in BaseForm.sVideoEndings) {
 				if (sUrl.IndexOf(s, StringComparison.Ordinal) >= 0) {
-					ret = s;
-					return ret;
+					return s;
 				}
 			}
 			Utility.Log("Failed to find extension for: " + sUrl);
@@ -275,8 +264,7 @@ namespace FenvaNix {
 				if ((response.ContentLength) > 0) {
 
 					ContentLength = (int)response.ContentLength;
-					string down = "Downloading Slides";
-					par.smilmessage.DownStat.Text = down;
+					par.smilmessage.DownStat.Text = "Downloading Slides";
 					par.smilmessage.Refresh();
 					par.smilmessage.Invalidate();
 					string sPath = DownloadPicture1(ReceiveStream, ContentLength, sUrl, localpath);
@@ -434,8 +422,7 @@ namespace FenvaNix {
 			long serverSize = Filesize(sUrl);
 			FileInfo oFileInfo = new FileInfo(sPath);
 			long localSize = oFileInfo.Length;
-			long v = serverSize - localSize;
-			if (v != 0) {
+			if (serverSize - localSize != 0) {
 				return false;
 			}
 			else {
