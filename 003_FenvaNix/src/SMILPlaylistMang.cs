@@ -184,14 +184,14 @@ namespace FenvaNix {
 			get {
 				if (string.IsNullOrEmpty(m_FrameType)) {
 					string path = BaseForm.WzdBinPath;
-					if (File.Exists(path + "MF8104.txt")) {
-						m_FrameType = "DSMF8104";
+					if (File.Exists(path + BaseForm.WzdMF8104File)) {
+						m_FrameType = BaseForm.DSMF8104;
 					}
-					else if (File.Exists(path + "MF8115.txt")) {
-						m_FrameType = "DSMF8115";
+					else if (File.Exists(path + BaseForm.WzdMF8115File)) {
+						m_FrameType = BaseForm.DSMF8115;
 					}
-					else if (File.Exists(path + "SP2200.txt")) {
-						m_FrameType = "SP2200";
+					else if (File.Exists(path + BaseForm.WzdSP2200File)) {
+						m_FrameType = BaseForm.DSSP2200;
 					}
 					else {
 						m_FrameType = "IN5743";
@@ -238,13 +238,13 @@ namespace FenvaNix {
 					connector = "&";
 				}
 
-				if (FrameType == "DSMF8104") {
+				if (FrameType == BaseForm.DSMF8104) {
                     url = url + connector + "format=JPEG,width=800,height=600";
 				}
-				else if (FrameType == "DSMF8115") {
+				else if (FrameType == BaseForm.DSMF8115) {
                     url = url + connector + "format=JPEG,width=1024,height=768";
 				}
-				else if (FrameType == "SP2200") {
+				else if (FrameType == BaseForm.DSSP2200) {
                     url = url + connector + "format=JPEG,width=1366,height=768";
 				}
 				else {
@@ -368,13 +368,13 @@ namespace FenvaNix {
 					connector = "&";
 				}
 
-				if (FrameType == "DSMF8104") {
+				if (FrameType == BaseForm.DSMF8104) {
                     url = url + connector + "format=JPEG,width=800,height=600";
 				}
-				else if (FrameType == "DSMF8115") {
+				else if (FrameType == BaseForm.DSMF8115) {
                     url = url + connector + "format=JPEG,width=1024,height=768";
 				}
-				else if (FrameType == "SP2200") {
+				else if (FrameType == BaseForm.DSSP2200) {
                     url = url + connector + "format=JPEG,width=1366,height=768";
 				}
 				else {
