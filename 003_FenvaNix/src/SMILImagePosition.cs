@@ -25,13 +25,13 @@ namespace FenvaNix
 		public Smil parent;
 		public OpenNETCF.Drawing.Imaging.IImagingFactory iFactory = new OpenNETCF.Drawing.Imaging.ImagingFactoryClass();
 
-		public SMILImagePosition(Smil obj1,SMILRegionOptions options) : base(obj1, options, options.width, options.height, options.top, options.left, options.uri)
+		public SMILImagePosition(Smil objSmil,SMILRegionOptions options) : base(objSmil, options, options.width, options.height, options.top, options.left, options.uri)
 		{
 			
 			filePath = options.uri;
 
 			mediaid = options.mediaid;
-			parent = obj1;
+			parent = objSmil;
 			if(File.Exists(filePath)==false)
 			{
 				return;

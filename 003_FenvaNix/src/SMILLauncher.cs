@@ -267,9 +267,9 @@ namespace FenvaNix
         public System.Threading.Mutex mut1 = new System.Threading.Mutex();
 
 
-        public SMILVideoPlayer(Smil obj1,SMILRegionOptions options)
+        public SMILVideoPlayer(Smil objSmil,SMILRegionOptions options)
         {
-            Parent = obj1;
+            Parent = objSmil;
             smilbase = Parent.smilbase;
             InitializeComponent();
             // Cleared here so FinishedPlaying and SMILVideo's timer treat the video as unfinished
@@ -717,9 +717,9 @@ namespace FenvaNix
         public event SMILMedia.DurationElapsedDelegate DurationElapsedEvent;
         public event SMILMedia.BackButtonDelegate BackButtonElapsedEvent;
 
-        public SMILMedia(Smil obj1, SMILRegionOptions options, int width, int height, int top, int left, string url)
+        public SMILMedia(Smil objSmil, SMILRegionOptions options, int width, int height, int top, int left, string url)
         {
-            Myparent = obj1;
+            Myparent = objSmil;
             // pbximage is created by its field initializer, so it already exists here; it stays
             // hidden until RenderMedia shows it.
             pbximage.Enabled = true;//Display Image
@@ -851,9 +851,9 @@ namespace FenvaNix
         public string message;
         public SMILVideoPlayer videoPlayer;
 
-        public SMILVideo(Smil obj1, SMILRegionOptions options): base(obj1, options, options.width, options.height, options.top, options.left, options.uri)
+        public SMILVideo(Smil objSmil, SMILRegionOptions options): base(objSmil, options, options.width, options.height, options.top, options.left, options.uri)
             {            
-            Parent = obj1;
+            Parent = objSmil;
                 opt = options;
                 filePath = options.uri;
                 // With a missing file the constructor returns before videoPlayer is created,
@@ -863,7 +863,7 @@ namespace FenvaNix
                 // for such a region.
                 duration = Int32.Parse(options.duration);
 
-                videoPlayer = new SMILVideoPlayer(obj1,options);
+                videoPlayer = new SMILVideoPlayer(objSmil,options);
             videoPlayer.Width = options.width;
             videoPlayer.Height = options.height;
             videoPlayer.Location = new System.Drawing.Point(0, 0);

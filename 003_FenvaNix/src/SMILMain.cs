@@ -100,10 +100,10 @@ namespace FenvaNix
 		# endregion
 
 		# region Constructor
-        public SMILMain(SignHome obj1, Smil obj) 
+        public SMILMain(SignHome objSignHome, Smil obj) 
 		{
 			m_SlideIndex = 0;
-			this.Myparent = obj1;
+			this.Myparent = objSignHome;
 			this.Parent = obj;
 			// smilmessage is created before StartsmilEvent, which shows it and writes download
 			// progress into it.

@@ -277,9 +277,9 @@ namespace FenvaNix
 		/// <summary>
 		/// Returns only when the user leaves the layout.
 		/// </summary>
-		public Smil(SignHome obj1, Play obj2, string type)
+		public Smil(SignHome objSignHome, Play objPlay, string type)
 		{
-			Myparent = obj1;
+			Myparent = objSignHome;
 			Apps_Type = type;
 			Apps_Folder = BaseForm.WzdDefaultDataPath + type + "\\";
 			Directory.CreateDirectory(Apps_Folder);
