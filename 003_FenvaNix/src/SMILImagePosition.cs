@@ -123,7 +123,7 @@ namespace FenvaNix
              
 			// The smaller ratio keeps the aspect and fits both sides; e.g. 1600x1200 into 800x800:
 			// ratio 0.5, result 800x600.
-			double Com= (double)Math.Min(Cwratio,Chratio);
+			double Com= Math.Min(Cwratio,Chratio);
              
 			double setHeight = Height*Com;
 			double setWidth = Width*Com;

@@ -925,9 +925,9 @@ namespace FenvaNix
         {
             try
             {
-                this.Controls.Remove((Control)this.pbximage);
+                this.Controls.Remove(this.pbximage);
                 videoPlayer.Hide();
-                this.Controls.Remove((Control)videoPlayer);
+                this.Controls.Remove(videoPlayer);
                 videoPlayer.Close();
                 videoPlayer.Dispose();
                 videoPlayer = null;
