@@ -376,8 +376,7 @@ namespace FenvaNix
             while (tosleep)
             {
 
-                int hwnd = -1;
-                hwnd = SMILNativeMethods.FindWindow("EVRALIXVideoPlayer", null);
+                int hwnd = SMILNativeMethods.FindWindow("EVRALIXVideoPlayer", null);
                 if (hwnd > 0)
                 {
                 }
