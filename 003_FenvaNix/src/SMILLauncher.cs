@@ -376,7 +376,7 @@ namespace FenvaNix
             while (tosleep)
             {
 
-                int hwnd = SMILNativeMethods.FindWindow("EVRALIXVideoPlayer", null);
+                int hwnd = SMILNativeMethods.FindWindow(SMILBase.WzdVideoPlayerClassName, null);
                 if (hwnd > 0)
                 {
                 }
@@ -421,7 +421,7 @@ namespace FenvaNix
 
                         // The executable is looked up under \NAND_Disk\Bin; a nonzero return means
                         // the process was created and pInfo holds its handles.
-                        ret = SMILNativeMethods.CreateProcess("\\NAND_Disk\\Bin\\" + SMILBase.WzdDSIMIPSVideoPlayer, paramstr, IntPtr.Zero, IntPtr.Zero, 0, 0, IntPtr.Zero, IntPtr.Zero, new byte[128], out pInfo);
+                        ret = SMILNativeMethods.CreateProcess(SMILBase.WzdBinPath + SMILBase.WzdDSIMIPSVideoPlayer, paramstr, IntPtr.Zero, IntPtr.Zero, 0, 0, IntPtr.Zero, IntPtr.Zero, new byte[128], out pInfo);
                         if (ret != 0)
                         {
 
@@ -503,7 +503,7 @@ namespace FenvaNix
                     // back handler runs.
                     Parent.finished = true;
                     Parent.exitcode = 3;
-                    SMILNativeMethods.CloseWindow("EVRALIXVideoPlayer", null);
+                    SMILNativeMethods.CloseWindow(SMILBase.WzdVideoPlayerClassName, null);
                     Parent.smilmedia.BeginInvoke(new InvokeDelegate(Parent.smilmedia.temp_BackButtonEvent));
                     break;
                 case 4: //Support Link
@@ -540,14 +540,14 @@ namespace FenvaNix
                     return false;
                 }
                 m_bNewVideoPlayList = true;
-                SMILNativeMethods.CloseWindow("EVRALIXVideoPlayer", null);
+                SMILNativeMethods.CloseWindow(SMILBase.WzdVideoPlayerClassName, null);
                 return true;
             }
             SMILBase.Log("Launching StartMipsPlayer Thread");
             m_StopVideo = true;
             // Closes any leftover player window before launching, so the wait loop at the start of
             // StartMipsPlayer does not find one.
-            SMILNativeMethods.CloseWindow("EVRALIXVideoPlayer", null);
+            SMILNativeMethods.CloseWindow(SMILBase.WzdVideoPlayerClassName, null);
             System.Threading.ThreadStart S;
             System.Threading.Thread T ;
 

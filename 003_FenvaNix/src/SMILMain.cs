@@ -322,7 +322,7 @@ namespace FenvaNix
                     {
                         // Called once per region. It closes every EVRALIXVideoPlayer window, not only
                         // this region's.
-                        SMILNativeMethods.CloseWindow("EVRALIXVideoPlayer", null); // For MIPS kill all EVRALIXVideoPlayer process
+                        SMILNativeMethods.CloseWindow(SMILBase.WzdVideoPlayerClassName, null); // For MIPS kill all EVRALIXVideoPlayer process
 
                         smilregion.media.timer.Enabled = false;
                         smilregion.media.Close();
@@ -494,7 +494,7 @@ namespace FenvaNix
                 {
                     foreach (SMILRegion smilregion in smilregions)
                     {
-                        SMILNativeMethods.CloseWindow("EVRALIXVideoPlayer", null); // For MIPS kill all EVRALIXVideoPlayer process
+                        SMILNativeMethods.CloseWindow(SMILBase.WzdVideoPlayerClassName, null); // For MIPS kill all EVRALIXVideoPlayer process
                         smilregion.layoutExpired = true;
                         smilregion.hasExpired = false;
                         // Only image regions are removed from Controls, but every region is
