@@ -489,24 +489,24 @@ namespace FenvaNix
             Utility.Log("Video Exit Code = " + ExitCode);
             switch (ExitCode)
             {
-                case 0: // SUCCESS
+                case SMILBase.VIDEO_SUCCESS: // SUCCESS
                     break;
-                case -1: //INCORRECT_FORMAT
+                case SMILBase.VIDEO_ERROR: //INCORRECT_FORMAT
                     Parent.SetStatusMessage("Failed to play Video");
                     break;
-                case 1: //HOME event
+                case SMILBase.MENU_BUTTON: //HOME event
                     Parent.BeginInvoke(new InvokeDelegate(Parent.MenuButton));
                     break;
-                case 3: //Back button pressed
+                case SMILBase.BACK_BUTTON: //Back button pressed
                     // finished and exitcode are set directly so SMILVideo.timer_Tick and
                     // SMILMedia.timer_Tick treat the region as ended by back before the queued
                     // back handler runs.
                     Parent.finished = true;
-                    Parent.exitcode = 3;
+                    Parent.exitcode = SMILBase.BACK_BUTTON;
                     SMILNativeMethods.CloseWindow(SMILBase.WzdVideoPlayerClassName, null);
                     Parent.smilmedia.BeginInvoke(new InvokeDelegate(Parent.smilmedia.temp_BackButtonEvent));
                     break;
-                case 4: //Support Link
+                case SMILBase.POWER_BUTTON: //Support Link
                     Parent.BeginInvoke(new InvokeDelegate(Parent.PowerButton));
                     break;
                 case 2: //UNSUPPORTRED FORMAT
@@ -622,7 +622,7 @@ namespace FenvaNix
                  case Keys.Menu:
                  case Keys.Escape:
                  case Keys.F13: //Back
-                     Parent.exitcode = 3;
+                     Parent.exitcode = SMILBase.BACK_BUTTON;
                     break;
                 default:
                        break;
@@ -640,7 +640,7 @@ namespace FenvaNix
                 case Keys.Menu:
                 case Keys.Escape:
                 case Keys.F13: //Back
-                    Parent.exitcode = 3;
+                    Parent.exitcode = SMILBase.BACK_BUTTON;
                     break;
                 default:
                     break;
@@ -770,7 +770,7 @@ namespace FenvaNix
         /// </summary>
         protected virtual void timer_Tick(Object sender, EventArgs e)
         {
-            if(Myparent.exitcode ==3)
+            if(Myparent.exitcode ==SMILBase.BACK_BUTTON)
             {
                 BackButtonElapsedEvent.Invoke ();
                 return ;
@@ -802,7 +802,7 @@ namespace FenvaNix
         {
             if ((e.KeyCode == Keys.Back) || (e.KeyCode == Keys.F13))
             {
-                Myparent.exitcode = 3;
+                Myparent.exitcode = SMILBase.BACK_BUTTON;
             }
         }
 
@@ -902,7 +902,7 @@ namespace FenvaNix
                 }
                 else
                 {
-                    if (Parent.exitcode == 3)
+                    if (Parent.exitcode == SMILBase.BACK_BUTTON)
                     {
                         base.timer_Tick(sender, e);
                         return;
