@@ -164,9 +164,9 @@ namespace FenvaNix
             foreach (FenvaNix.Smil.Smilregion r in this.layout.smilregion){
                 smilmessage.Header.Text = "Downloading Contents for " + r.id;
                 
-				SMILPlaylistMang playlist_1 = new SMILPlaylistMang(this.Parent,this.Parent.smilparserdata.smilbody);
-				playlist_1.CreatePlaylist(r.id);
-				r.playlist.Add(playlist_1);
+				SMILPlaylistMang playlist = new SMILPlaylistMang(this.Parent,this.Parent.smilparserdata.smilbody);
+				playlist.CreatePlaylist(r.id);
+				r.playlist.Add(playlist);
 
 				// Download content
 				Download_content(r.playlist[0]);
@@ -281,7 +281,7 @@ namespace FenvaNix
         #region startup functions
         private void temp_RefreshPlaylistEvent()
         {
-            // mit2 also guards list.Local in Download_content, so playlist swaps and downloads do
+            // mit2 also guards item.Local in Download_content, so playlist swaps and downloads do
             // not interleave.
             mit2.WaitOne();
             SMILRegionOptions regionoptions;
@@ -373,7 +373,7 @@ namespace FenvaNix
 			string MediaAddress = null;
 			string filepath = null;
 			playlist.index = 0;
-            foreach (SMILPlayListItem list  in playlist.NewPlayList)
+            foreach (SMILPlayListItem item  in playlist.NewPlayList)
 			{
 				filepath = playlist.GetFileNameAndPathfromIndex(playlist.index, playlist.NewPlayList);
 				// A cached file is reused only when status is true and the file exists. Otherwise
@@ -381,19 +381,19 @@ namespace FenvaNix
 				if (status && File.Exists(filepath))
 				{
 					mit2.WaitOne();
-					list.Local = filepath;
+					item.Local = filepath;
 					mit2.ReleaseMutex();
 				}
 				else
 				{
-	            	MediaAddress = DownloadFile(playlist, list, filepath);
+	            	MediaAddress = DownloadFile(playlist, item, filepath);
 					if (MediaAddress == null)
 					{
 						// A failed download leaves Local as null and shows Parent's status text.
 						smilmessage.DownStat.Text = Parent.m_Status.ToString();
 					}
 					mit2.WaitOne();
-					list.Local = MediaAddress;
+					item.Local = MediaAddress;
 					mit2.ReleaseMutex();
 				}
                 
@@ -406,19 +406,19 @@ namespace FenvaNix
             }
         }
 
-        private string DownloadFile(SMILPlaylistMang playlist, SMILPlayListItem list, string filepath)
+        private string DownloadFile(SMILPlaylistMang playlist, SMILPlayListItem item, string filepath)
         {
 			string MediaAddress = null;
-        	if (IsVideo(list.Url))
+        	if (IsVideo(item.Url))
         	{
-				if ((MediaAddress = playlist.DownloadVideo(this, list.Url, filepath)) == null)
+				if ((MediaAddress = playlist.DownloadVideo(this, item.Url, filepath)) == null)
 				{
 					return null;
 				}
 			}
 			else
 			{
-            	if ((MediaAddress = playlist.DownloadPicture1(this, list.Url, filepath)) == null)
+            	if ((MediaAddress = playlist.DownloadPicture1(this, item.Url, filepath)) == null)
             	{
 					return null;
 				}
