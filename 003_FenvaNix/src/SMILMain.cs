@@ -128,9 +128,7 @@ namespace FenvaNix
 			if (SetPlaylist() == 0) {
                 Myparent.StartStatusForm("No Content To Play");
 				Thread.Sleep(3000);
-                KeyEventArgs temp = new KeyEventArgs(Keys.Back);
-                object obj1 = new object();
-				SMILMedia_KeyDown(obj1, temp);
+				SMILMedia_KeyDown(new object(), new KeyEventArgs(Keys.Back));
 				return;				
 			}
 			SetRegions();
@@ -296,9 +294,7 @@ namespace FenvaNix
 
         public void temp_BackButtonEvent()
         {
-            KeyEventArgs temp = new KeyEventArgs(Keys.Back);
-            object obj1 = new object();
-			SMILMedia_KeyDown(obj1, temp);
+			SMILMedia_KeyDown(new object(), new KeyEventArgs(Keys.Back));
         }
 		private void temp_DurationElapsedEvent()
 		{
@@ -334,11 +330,9 @@ namespace FenvaNix
                     }
                     
                 }
-                KeyEventArgs temp = new KeyEventArgs(Keys.Back);
-                Object obj1 = new object();
 				// The Back key goes to Parent here, because this form's own handler is not used on
 				// expiry.
-				Parent.Smil_KeyDown(obj1, temp);
+				Parent.Smil_KeyDown(new object(), new KeyEventArgs(Keys.Back));
             }
 
             System.Windows.Forms.Application.DoEvents();
