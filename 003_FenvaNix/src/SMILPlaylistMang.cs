@@ -494,10 +494,10 @@ namespace FenvaNix {
 					}
 					double p = ((double)TotalBytesDownloaded / (double)ContentLength) * 100;
 					Parent.m_downpercent = p;
-					string s1 = "Downloading video " + par.filedowncount.ToString() + "of" + par.Parent.filecount.ToString() + "(" + Math.Min(100, (int)(p)) + "%)";
-					tLog(s1);
+					string sProgress = "Downloading video " + par.filedowncount.ToString() + "of" + par.Parent.filecount.ToString() + "(" + Math.Min(100, (int)(p)) + "%)";
+					tLog(sProgress);
                         
-					par.smilmessage.DownStat.Text = s1;
+					par.smilmessage.DownStat.Text = sProgress;
 					par.smilmessage.Refresh();
 					par.smilmessage.Invalidate();
 					// Pumps UI messages so the progress text repaints during the blocking loop.
