@@ -97,7 +97,7 @@ namespace FenvaNix
 
 			// Centres the borderless form on the primary screen. For example a 592x498 form on a
 			// 640x480 screen is placed at (24, -9).
-			this.Location = new Point((int)(iScreenWidth/2) - (int)(this.Width/2), (int)(iScreenHeight/2) - (int)(this.Height/2));
+			this.Location = new Point((iScreenWidth/2) - (this.Width/2), (iScreenHeight/2) - (this.Height/2));
 		}
 
         private void Init() 
@@ -700,7 +700,7 @@ namespace FenvaNix
             }
 
             // Check each substring checking that the int value is in 0..255 and that its length is 1 to 3 chars
-            Temp1 = (string)IpArray[0].Trim();
+            Temp1 = IpArray[0].Trim();
             if (Temp1.Length == 0 || Temp1.Length > 3)
             {
                 return false;
@@ -712,7 +712,7 @@ namespace FenvaNix
                 return false;
             }
 
-            Temp1 = (string)IpArray[1].Trim();
+            Temp1 = IpArray[1].Trim();
             if (Temp1.Length == 0 || Temp1.Length > 3)
             {
                 return false;
@@ -722,7 +722,7 @@ namespace FenvaNix
                 return false;
             }
 
-            Temp1 = (string)IpArray[2].Trim();
+            Temp1 = IpArray[2].Trim();
             if (Temp1.Length == 0 || Temp1.Length > 3)
             {
                 return false;
@@ -732,7 +732,7 @@ namespace FenvaNix
                 return false;
             }
 
-            Temp1 = (string)IpArray[3].Trim();
+            Temp1 = IpArray[3].Trim();
             if (Temp1.Length == 0 || Temp1.Length > 3)
             {
                 return false;
