@@ -826,17 +826,17 @@ namespace FenvaNix
             try
             {
                 adapter = null;
-                OpenNETCF.Net.AdapterCollection win32NetworkAdapterConfigurationCollection = OpenNETCF.Net.Networking.GetAdapters();
-                foreach (Adapter win32NetworkAdapterConfiguration in win32NetworkAdapterConfigurationCollection)
+                OpenNETCF.Net.AdapterCollection adapters = OpenNETCF.Net.Networking.GetAdapters();
+                foreach (Adapter adapt in adapters)
                 {
-                    if (win32NetworkAdapterConfiguration.Name == this.ADAPTER_NAME)
+                    if (adapt.Name == this.ADAPTER_NAME)
                     {
-                        adapter = win32NetworkAdapterConfiguration;
+                        adapter = adapt;
                         break;
                     }
-                    else if (win32NetworkAdapterConfiguration.Name == WIRED_ADAPTER_NAME)
+                    else if (adapt.Name == WIRED_ADAPTER_NAME)
                     {
-                        adapter = win32NetworkAdapterConfiguration;
+                        adapter = adapt;
                         break;
                     }
                 }
