@@ -841,9 +841,8 @@ namespace FenvaNix
                     }
                 }
             }
-            catch (OpenNETCF.Net.AdapterException ae)
+            catch (OpenNETCF.Net.AdapterException)
             {
-                string s = ae.Message;
                 return null;
             }
 
