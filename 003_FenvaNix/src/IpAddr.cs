@@ -689,7 +689,7 @@ namespace FenvaNix
                 return false;
             }
             string[] IpArray;
-            string Temp1;
+            string sOctet;
             short octet;
 
             // Split string by ".", check that array length is 4
@@ -700,44 +700,44 @@ namespace FenvaNix
             }
 
             // Check each substring checking that the int value is in 0..255 and that its length is 1 to 3 chars
-            Temp1 = IpArray[0].Trim();
-            if (Temp1.Length == 0 || Temp1.Length > 3)
+            sOctet = IpArray[0].Trim();
+            if (sOctet.Length == 0 || sOctet.Length > 3)
             {
                 return false;
             }
             // Int16.TryParse accepts a sign, so "-1" parses and is then rejected by the range
             // test; the length limit of 3 keeps values small enough for Int16.
-            if (!Int16.TryParse(Temp1, out octet) || octet < 0 || octet > 255)
+            if (!Int16.TryParse(sOctet, out octet) || octet < 0 || octet > 255)
             {
                 return false;
             }
 
-            Temp1 = IpArray[1].Trim();
-            if (Temp1.Length == 0 || Temp1.Length > 3)
+            sOctet = IpArray[1].Trim();
+            if (sOctet.Length == 0 || sOctet.Length > 3)
             {
                 return false;
             }
-            if (!Int16.TryParse(Temp1, out octet) || octet < 0 || octet > 255)
-            {
-                return false;
-            }
-
-            Temp1 = IpArray[2].Trim();
-            if (Temp1.Length == 0 || Temp1.Length > 3)
-            {
-                return false;
-            }
-            if (!Int16.TryParse(Temp1, out octet) || octet < 0 || octet > 255)
+            if (!Int16.TryParse(sOctet, out octet) || octet < 0 || octet > 255)
             {
                 return false;
             }
 
-            Temp1 = IpArray[3].Trim();
-            if (Temp1.Length == 0 || Temp1.Length > 3)
+            sOctet = IpArray[2].Trim();
+            if (sOctet.Length == 0 || sOctet.Length > 3)
             {
                 return false;
             }
-            if (!Int16.TryParse(Temp1, out octet) || octet < 0 || octet > 255)
+            if (!Int16.TryParse(sOctet, out octet) || octet < 0 || octet > 255)
+            {
+                return false;
+            }
+
+            sOctet = IpArray[3].Trim();
+            if (sOctet.Length == 0 || sOctet.Length > 3)
+            {
+                return false;
+            }
+            if (!Int16.TryParse(sOctet, out octet) || octet < 0 || octet > 255)
             {
                 return false;
             }
