@@ -575,7 +575,7 @@ namespace FenvaNix
         {
             string sContent = "http://www.status-check.example";
 
-            bool blConnected = NativeMethods.InternetCheckConnection(sContent, 1, 0);
+            bool blConnected = NativeMethods.InternetCheckConnection(sContent, NativeMethods.FLAG_ICC_FORCE_CONNECTION, 0);
 
             if (blConnected)
             {
