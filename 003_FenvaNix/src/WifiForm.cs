@@ -212,13 +212,13 @@ namespace FenvaNix
             if (g.MeasureString(strInput, font).Width > width)
             {
                 string str = string.Empty;
-                char[] array = strInput.ToCharArray();
+                char[] chars = strInput.ToCharArray();
                 bool useOldValue = false;
 
                 // A chunk is closed as soon as adding a character makes it wider than the limit,
                 // so every closed chunk contains the character that overflowed. At most 3 chunks
                 // are returned, and any remaining characters are dropped.
-                foreach (char ch in array)
+                foreach (char ch in chars)
                 {
                     if (strArray.Count >= 3)
                         break;
@@ -285,48 +285,48 @@ namespace FenvaNix
             // Room for the widest strength label plus 5 pixels is kept free, so the name is split
             // against the width left over.
             SizeF size2 = m_Graphics.MeasureString(VERYGOOD, lstRouter.Font);
-            float num = size2.Width + 5;
-            int width = lstRouter.Width - (int)num;
+            float reservedWidth = size2.Width + 5;
+            int width = lstRouter.Width - (int)reservedWidth;
             string strInput = ap.Name + " ";
             List<string> list = SplitString(width, strInput, m_Graphics, lstRouter.Font);
 
             //Strength to text for small device
-            string str2 = string.Empty;
+            string strStrength = string.Empty;
             switch (ap.SignalStrength.Strength)
             {
                 case StrengthType.Excellent:
-                    str2 = EXCELLENT;
+                    strStrength = EXCELLENT;
                     break;
                 case StrengthType.VeryGood:
-                    str2 = VERYGOOD;
+                    strStrength = VERYGOOD;
                     break;
                 case StrengthType.Good:
-                    str2 = GOOD;
+                    strStrength = GOOD;
                     break;
                 case StrengthType.Low:
-                    str2 = LOW;
+                    strStrength = LOW;
                     break;
                 case StrengthType.VeryLow:
-                    str2 = VERYLOW;
+                    strStrength = VERYLOW;
                     break;
                 default:
-                    str2 = NOSIGNAL;
+                    strStrength = NOSIGNAL;
                     break;
             }
-            string str3 = GetAuthenticationString(ap);
-            string str4 = string.Empty;
+            string strSecurity = GetAuthenticationString(ap);
+            string strPadding = string.Empty;
             // Padding brings name plus security text plus 4 up to 30 characters. For example,
             // "HomeNet" (7) with "WPA2" (4) gives 15, so 15 spaces are added. When the total
             // already reaches 30, no padding is added.
-            int num2 = (str3.Length + ap.Name.Length) + 4;
-            for (int i = 0; i < (30 - num2); i++)
+            int textLength = (strSecurity.Length + ap.Name.Length) + 4;
+            for (int i = 0; i < (30 - textLength); i++)
             {
-                str4 = str4 + " ";
+                strPadding = strPadding + " ";
             }
             // Only the first line from SplitString is used, so a name wider than the list is cut
             // at the first wrap point. The strength label always ends the string, which is what
             // DoSelectKeyDown strips off again.
-            string str = list[0] + " " + str4 + str3 + " " + str2;
+            string str = list[0] + " " + strPadding + strSecurity + " " + strStrength;
             return str;
         }
         private void InitializeAPList(AccessPointCollection oList)
@@ -406,17 +406,17 @@ namespace FenvaNix
             {
                 // The success dialog blocks for its 3000 ms timeout while timer1 may still be
                 // enabled.
-                StatusForm status1 = new StatusForm("Success in connect to " + m_Router, 3000);
-                status1.ShowDialog();
-                status1.Dispose();
+                StatusForm statusForm = new StatusForm("Success in connect to " + m_Router, 3000);
+                statusForm.ShowDialog();
+                statusForm.Dispose();
                 if (status == ConnectStatus.FAIL_INTERNET) 
                     return;
             }
             else
             {
-                StatusForm status2 = new StatusForm("Failed connecting to " + m_Router, 5000);
-                status2.ShowDialog();
-                status2.Dispose();
+                StatusForm statusForm = new StatusForm("Failed connecting to " + m_Router, 5000);
+                statusForm.ShowDialog();
+                statusForm.Dispose();
             }
         }
         private void timer1_tick(object sender, EventArgs e)
