@@ -284,8 +284,7 @@ namespace FenvaNix
         {
             // Room for the widest strength label plus 5 pixels is kept free, so the name is split
             // against the width left over.
-            SizeF size2 = m_Graphics.MeasureString(VERYGOOD, lstRouter.Font);
-            float reservedWidth = size2.Width + 5;
+            float reservedWidth = m_Graphics.MeasureString(VERYGOOD, lstRouter.Font).Width + 5;
             int width = lstRouter.Width - (int)reservedWidth;
             string strInput = ap.Name + " ";
             List<string> list = SplitString(width, strInput, m_Graphics, lstRouter.Font);
@@ -326,8 +325,7 @@ namespace FenvaNix
             // Only the first line from SplitString is used, so a name wider than the list is cut
             // at the first wrap point. The strength label always ends the string, which is what
             // DoSelectKeyDown strips off again.
-            string str = list[0] + " " + strPadding + strSecurity + " " + strStrength;
-            return str;
+            return list[0] + " " + strPadding + strSecurity + " " + strStrength;
         }
         private void InitializeAPList(AccessPointCollection oList)
         {
@@ -1117,9 +1115,7 @@ namespace FenvaNix
             }
             // SelectedIndices[0] assumes an item is selected. PaintListView selects the first item
             // on every fill.
-            m_Router = listViewAP.SelectedIndices[0].ToString();
-            int tempRouterId = listViewAP.SelectedIndices[0];
-            m_Router = listViewAP.Items[tempRouterId].Text;
+            m_Router = listViewAP.Items[listViewAP.SelectedIndices[0]].Text;
             selected_router = m_Router;
             Utility.Log("Trying to connect to " + m_Router);
             // For a network that is not keyed, the connect starts at once with an empty key and no
