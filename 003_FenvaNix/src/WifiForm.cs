@@ -388,7 +388,7 @@ namespace FenvaNix
             // lblWifiConnected afterwards.
             Utility.AppState = Utility.APP_STATE.BOOT;
             lbl_con_stat.Text = "Connected to " + m_Router;
-            XmlSSettings.updateSetting("WifiSettings", "default", m_Router.ToString());
+            XmlSSettings.updateSetting(BaseForm.WzdWifiSettings, "default", m_Router.ToString());
             XmlSSettings.setEssid(m_Router.ToString(), m_AutoConnect.m_Key.ToString());
             new NetworkInfo(this);
             //update network info
@@ -603,7 +603,7 @@ namespace FenvaNix
 
                 Keyboard_old keyboard = new Keyboard_old(this, string.Empty);
                 keyboard.lblTitle.Text = "Enter Security Key for "+m_Router;
-                BaseForm.set_frame_currentstate("WifiKeyBoard");
+                BaseForm.set_frame_currentstate(BaseForm.WzdAppSettings_WifiKeyBoard);
                 keyboard.ShowDialog();
                 // ExitValue 0 closes the whole form, 1 goes back to browsing, and any other value
                 // continues with the entered key.
@@ -622,7 +622,7 @@ namespace FenvaNix
                     return true;
                 }
                 wifiKeyboard = null;
-                BaseForm.set_frame_currentstate("Wifi");
+                BaseForm.set_frame_currentstate(BaseForm.WzdAppSettings_Wifi);
 
                 // pwrdown_frm2 is read only after the keyboard returns, so a power key pressed
                 // while the keyboard was open takes effect here and closes this form instead of
@@ -631,7 +631,7 @@ namespace FenvaNix
                 {
                     objParent.SignHome_PowerOnOff();
                     objParent.Show();
-                    BaseForm.set_frame_currentstate("SignHome");
+                    BaseForm.set_frame_currentstate(BaseForm.WzdAppSettings_SignHome);
                     Close();
                     return true;
                 }
@@ -657,7 +657,7 @@ namespace FenvaNix
                 UpdateGui(true);
                 Keyboard_old keyboard = new Keyboard_old(this, oldpass);
                 keyboard.lblTitle.Text = "Enter Security Key for "+m_Router;
-                BaseForm.set_frame_currentstate("WifiKeyBoard");
+                BaseForm.set_frame_currentstate(BaseForm.WzdAppSettings_WifiKeyBoard);
                 keyboard.ShowDialog();
                 int retV = keyboard.ExitValue;
                 keyboard.Dispose();
@@ -682,13 +682,13 @@ namespace FenvaNix
                     return true;
                 }
                 wifiKeyboard = null;
-                BaseForm.set_frame_currentstate("Wifi");
+                BaseForm.set_frame_currentstate(BaseForm.WzdAppSettings_Wifi);
 
                 if (pwrdown_frm2 == true)
                 {
                     objParent.SignHome_PowerOnOff();
                     objParent.Show();
-                    BaseForm.set_frame_currentstate("SignHome");
+                    BaseForm.set_frame_currentstate(BaseForm.WzdAppSettings_SignHome);
                     Close();
                     return true;
                 }
@@ -704,7 +704,7 @@ namespace FenvaNix
                 UpdateGui(true);
 
                 Keyboard_old keyboard = new Keyboard_old(this, string.Empty);
-                BaseForm.set_frame_currentstate("WifiKeyBoard");
+                BaseForm.set_frame_currentstate(BaseForm.WzdAppSettings_WifiKeyBoard);
                 // m_Step is set before the dialog opens, so timer ticks during the dialog are
                 // handled as connect ticks.
                 m_Step = 1;
@@ -736,13 +736,13 @@ namespace FenvaNix
                     }                    
                 }
                 wifiKeyboard = null;
-                BaseForm.set_frame_currentstate("Wifi");
+                BaseForm.set_frame_currentstate(BaseForm.WzdAppSettings_Wifi);
 
                 if (pwrdown_frm2 == true)
                 {
                     objParent.SignHome_PowerOnOff();
                     objParent.Show();
-                    BaseForm.set_frame_currentstate("SignHome");
+                    BaseForm.set_frame_currentstate(BaseForm.WzdAppSettings_SignHome);
                     Close();
                     return true;
                 }
@@ -784,7 +784,7 @@ namespace FenvaNix
             {
                 objParent.SignHome_PowerOnOff();
                 objParent.Show();
-                BaseForm.set_frame_currentstate("SignHome");
+                BaseForm.set_frame_currentstate(BaseForm.WzdAppSettings_SignHome);
                 Close();
             };
             // F11, F15 and F16 open the volume dialog modally, then focus returns here.
@@ -804,7 +804,7 @@ namespace FenvaNix
                 )
             {
                 Utility.AppState = Utility.APP_STATE.MAIN;
-                BaseForm.set_frame_currentstate("SignHome");
+                BaseForm.set_frame_currentstate(BaseForm.WzdAppSettings_SignHome);
                 Close();
                 return;
             }
@@ -855,7 +855,7 @@ namespace FenvaNix
                 if (lstRouter.Items.Count > 0)
                 {
                     Keyboard keyboard = new Keyboard(this, m_Router, oldpass);
-                    BaseForm.set_frame_currentstate("WifiKeyBoard");
+                    BaseForm.set_frame_currentstate(BaseForm.WzdAppSettings_WifiKeyBoard);
                     m_Step = 1;
                     // This form is hidden while the keyboard is open and shown again once the
                     // dialog returns.
@@ -865,13 +865,13 @@ namespace FenvaNix
                     int retV = keyboard.ExitValue;
                     keyboard.Dispose();
                     wifiKeyboard = null;
-                    BaseForm.set_frame_currentstate("Wifi");
+                    BaseForm.set_frame_currentstate(BaseForm.WzdAppSettings_Wifi);
 
                     if (pwrdown_frm2 == true)
                     {
                         objParent.SignHome_PowerOnOff();
                         objParent.Show();
-                        BaseForm.set_frame_currentstate("SignHome");
+                        BaseForm.set_frame_currentstate(BaseForm.WzdAppSettings_SignHome);
                         Close();
                         return;
                     }
@@ -1146,7 +1146,7 @@ namespace FenvaNix
 
                 Keyboard_old keyboard = new Keyboard_old(this, oldpass);
                 keyboard.lblTitle.Text = "Enter Security Key for "+m_Router;
-                BaseForm.set_frame_currentstate("WifiKeyBoard");
+                BaseForm.set_frame_currentstate(BaseForm.WzdAppSettings_WifiKeyBoard);
                 keyboard.ShowDialog();
                 int retV = keyboard.ExitValue;
                 keyboard.Dispose();
@@ -1168,13 +1168,13 @@ namespace FenvaNix
                     return true;
                 }
                 wifiKeyboard = null;
-                BaseForm.set_frame_currentstate("Wifi");
+                BaseForm.set_frame_currentstate(BaseForm.WzdAppSettings_Wifi);
 
                 if (pwrdown_frm2 == true)
                 {
                     objParent.SignHome_PowerOnOff();
                     objParent.Show();
-                    BaseForm.set_frame_currentstate("SignHome");
+                    BaseForm.set_frame_currentstate(BaseForm.WzdAppSettings_SignHome);
                     Close();
                     return true;
                 }
@@ -1188,7 +1188,7 @@ namespace FenvaNix
             {
                 UpdateGui(true);
                 Keyboard_old keyboard = new Keyboard_old(this, string.Empty);
-                BaseForm.set_frame_currentstate("WifiKeyBoard");
+                BaseForm.set_frame_currentstate(BaseForm.WzdAppSettings_WifiKeyBoard);
                 m_Step = 1;
 
                 keyboard.lblTitle.Text = "Enter Security Key for "+m_Router;
@@ -1215,13 +1215,13 @@ namespace FenvaNix
                     return true;
                 }
                 wifiKeyboard = null;
-                BaseForm.set_frame_currentstate("Wifi");
+                BaseForm.set_frame_currentstate(BaseForm.WzdAppSettings_Wifi);
 
                 if (pwrdown_frm2 == true)
                 {
                     objParent.SignHome_PowerOnOff();
                     objParent.Show();
-                    BaseForm.set_frame_currentstate("SignHome");
+                    BaseForm.set_frame_currentstate(BaseForm.WzdAppSettings_SignHome);
                     Close();
                     return true;
                 }
@@ -1263,7 +1263,7 @@ namespace FenvaNix
             {
                 objParent.SignHome_PowerOnOff();
                 objParent.Show();
-                BaseForm.set_frame_currentstate("SignHome");
+                BaseForm.set_frame_currentstate(BaseForm.WzdAppSettings_SignHome);
                 Close();
                 return true;
             };
@@ -1285,7 +1285,7 @@ namespace FenvaNix
                 )
             {
                 Utility.AppState = Utility.APP_STATE.MAIN;
-                BaseForm.set_frame_currentstate("SignHome");
+                BaseForm.set_frame_currentstate(BaseForm.WzdAppSettings_SignHome);
                 Close();
                 return true;
             }
