@@ -40,7 +40,7 @@ namespace FenvaNix
         public static KeyBoardType m_KeyBoardType;
         private bool signageurl = false;
         private string signagemode;
-        public string type1;
+        public string loginField;
         public SignControlLogin sctrl;
         public string reserveiturl = null;
 
@@ -156,7 +156,7 @@ namespace FenvaNix
             oSignHome = obj;
             sctrl = ctrl;
             signagemode = mode;
-            type1 = type;
+            loginField = type;
             InitializeComponent();
             labelTitle.Text = "Enter " + type;
             // A mode other than these three leaves m_KeyBoardType at its previous value.
@@ -172,8 +172,8 @@ namespace FenvaNix
                 m_KeyBoardType = KeyBoardType.NameEntry;
 
             }
-            // This makes Init skip the RSS setting and prefill from the sctrl field named by type1
-            // instead.
+            // This makes Init skip the RSS setting and prefill from the sctrl field named by
+            // loginField instead.
             signageurl = true;
             Init();
 
@@ -288,11 +288,11 @@ namespace FenvaNix
                     else if (!signageurl && mode)
                     {
                     	url = XmlSSettings.readSetting("AppSettings", "RSSURL");
-                    } else if (type1 == "Username"){
+                    } else if (loginField == "Username"){
                         url = sctrl.Username.Text;
-                    }else if (type1 == "Signname"){
+                    }else if (loginField == "Signname"){
                         url = sctrl.DisplayName.Text;
-                    }else if (type1 == "Password"){
+                    }else if (loginField == "Password"){
                         url = sctrl.Password.Text;
                     }
                     // Prefilled text is split into one list entry per character, so Del removes it
@@ -824,10 +824,10 @@ namespace FenvaNix
                                     break;
                                 case ENTER:
 
-                                    // name becomes true only when the RSS URL write returns
+                                    // rssSaved becomes true only when the RSS URL write returns
                                     // true. Then the home screen's RSSFeedUrl also takes the
                                     // entered text.
-                                    bool name = false;
+                                    bool rssSaved = false;
                                     if (textBoxKey.Text.Length != 0)
                                     {
                                         // ReserveIt takes priority over the Wi-Fi and RSS targets.
@@ -841,7 +841,7 @@ namespace FenvaNix
                                         }
                                         else if (!(oSettingsSelectForm == null) || !(oPlayForm==null))
                                         {
-                                            name = XmlSSettings.updateSetting("AppSettings", "RSSURL", (textBoxKey.Text));
+                                            rssSaved = XmlSSettings.updateSetting("AppSettings", "RSSURL", (textBoxKey.Text));
                                         }
                                         
                                         if (oWifiForm != null)
@@ -858,7 +858,7 @@ namespace FenvaNix
                                         }
                                         // ExitValue 2 tells the caller that text was accepted.
                                         m_ExitValue = 2;
-                                        if (name)
+                                        if (rssSaved)
                                         {
                                             oSignHome.RSSFeedUrl = (textBoxKey.Text);
                                         }
