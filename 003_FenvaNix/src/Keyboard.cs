@@ -283,11 +283,11 @@ namespace FenvaNix
                 {
                     if (reserveiturl != null)
                     {
-                        url = XmlSSettings.readSetting("AppSettings", "RESERVEITURL");
+                        url = XmlSSettings.readSetting(BaseForm.WzdAppSettings, BaseForm.WzdAppSettings_RESERVEITURL);
                     }
                     else if (!signageurl && mode)
                     {
-                    	url = XmlSSettings.readSetting("AppSettings", "RSSURL");
+                    	url = XmlSSettings.readSetting(BaseForm.WzdAppSettings, BaseForm.WzdAppSettings_RSSURL);
                     } else if (loginField == "Username"){
                         url = sctrl.Username.Text;
                     }else if (loginField == "Signname"){
@@ -554,7 +554,7 @@ namespace FenvaNix
 
                 // This adds the height of the URL row. In URL mode the panel is 178+38 = 216 high;
                 // otherwise it is 178.
-                y += 38;
+                y += buttonHeight;
             }
 
             // Now resize the panel
@@ -833,7 +833,7 @@ namespace FenvaNix
                                         // ReserveIt takes priority over the Wi-Fi and RSS targets.
                                         if (reserveiturl != null)
                                         {
-                                            XmlSSettings.updateSetting("AppSettings", "RESERVEITURL", (textBoxKey.Text));
+                                            XmlSSettings.updateSetting(BaseForm.WzdAppSettings, BaseForm.WzdAppSettings_RESERVEITURL, (textBoxKey.Text));
                                             
                                         }else if (oWifiForm != null)
                                         {
@@ -841,7 +841,7 @@ namespace FenvaNix
                                         }
                                         else if (!(oSettingsSelectForm == null) || !(oPlayForm==null))
                                         {
-                                            rssSaved = XmlSSettings.updateSetting("AppSettings", "RSSURL", (textBoxKey.Text));
+                                            rssSaved = XmlSSettings.updateSetting(BaseForm.WzdAppSettings, BaseForm.WzdAppSettings_RSSURL, (textBoxKey.Text));
                                         }
                                         
                                         if (oWifiForm != null)
