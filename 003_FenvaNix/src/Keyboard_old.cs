@@ -217,19 +217,18 @@ namespace FenvaNix
       
 
         /// <summary>
-        /// formX holds the screen height and formY the width, so the x coordinate uses formY. For
-        /// example, on an 800x480 screen with the 557x275 form, the location is (400 - 278, 240 -
-        /// 137) = (122, 103).
+        /// Centres the form on the screen. For example, on an 800x480 screen with the 557x275
+        /// form, the location is (400 - 278, 240 - 137) = (122, 103).
         /// </summary>
         private void CenterForm()
         {
             
-            int formX;
+            int screenHeight;
             Rectangle r = System.Windows.Forms.Screen.PrimaryScreen.Bounds;
-            formX = r.Height;           
-            int formY = System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width;
+            screenHeight = r.Height;           
+            int screenWidth = System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width;
             
-            this.Location = new Point(formY / 2 - this.Width / 2, formX / 2 - this.Height / 2);
+            this.Location = new Point(screenWidth / 2 - this.Width / 2, screenHeight / 2 - this.Height / 2);
 
          
         }
