@@ -177,7 +177,7 @@ namespace FenvaNix
 
                  // Loads the saved feed URL for editing. An empty or missing setting leaves the
                  // text blank.
-                 string url = XmlSSettings.readSetting("AppSettings", "RSSURL");
+                 string url = XmlSSettings.readSetting(BaseForm.WzdAppSettings, BaseForm.WzdAppSettings_RSSURL);
                  if (!string.IsNullOrEmpty(url))
                  {
                      foreach (char c in url)
@@ -384,7 +384,7 @@ namespace FenvaNix
                         }
                         else if (oSettingsSelectForm != null || oPlayForm != null)
                         {
-                           XmlSSettings.updateSetting("AppSettings", "RSSURL",lblKey.Text);
+                           XmlSSettings.updateSetting(BaseForm.WzdAppSettings, BaseForm.WzdAppSettings_RSSURL,lblKey.Text);
                         }
                     
                         // The highlight is cleared before closing, so a reused key does not stay
