@@ -49,7 +49,7 @@ namespace FenvaNix
             // Each call without internet access uses one retry, and FAIL is returned once the
             // budget reaches zero.
             if (m_TryCount <= 0) return ConnectStatus.FAIL;
-            if (NativeMethods.InternetCheckConnection("http://www.yahoo.com", 1, 0))
+            if (NativeMethods.InternetCheckConnection(Utility.TEST_WIFI_URL, 1, 0))
                 return ConnectStatus.SUCCESS;
             m_TryCount--;
             return ConnectStatus.IN_PROGRESS;
@@ -689,7 +689,7 @@ namespace FenvaNix
                         return ConnectStatus.FAIL_DHCP;
                     }
                     Utility.Log("PingDhcpServer success");
-                    if (!NativeMethods.InternetCheckConnection("http://www.yahoo.com", 1, 0))
+                    if (!NativeMethods.InternetCheckConnection(Utility.TEST_WIFI_URL, 1, 0))
                     {
                         Utility.Log("Unable to connect to internet");
                         return ConnectStatus.FAIL_INTERNET;
@@ -697,9 +697,9 @@ namespace FenvaNix
                     Utility.Log("Connected to Internet");
                     // The key is stored as entered, together with the SSID and the mode chosen in
                     // the Connecting state.
-                    XmlSSettings.updateSetting("AppSettings", "SSID", m_currentAP.Name);
-                    XmlSSettings.updateSetting("AppSettings", "SECURITY_KEY", m_Key);
-                    XmlSSettings.updateSetting("AppSettings", "SECURITY_MODE", m_SecurityMode);
+                    XmlSSettings.updateSetting(BaseForm.WzdAppSettings, Constants.WzdAppSettings_SSID, m_currentAP.Name);
+                    XmlSSettings.updateSetting(BaseForm.WzdAppSettings, Constants.WzdAppSettings_SecurityKey, m_Key);
+                    XmlSSettings.updateSetting(BaseForm.WzdAppSettings, Constants.WzdAppSettings_SecurityMode, m_SecurityMode);
                     return ConnectStatus.SUCCESS;
                 }
             }
@@ -743,31 +743,31 @@ namespace FenvaNix
                         // digits.
                         if (m_Key.Length != 5 && m_Key.Length != 13 && !IsHexKey(m_Key)) return ConnectStatus.INVALID_KEY;
                         Utility.Log("Connecting...using WEP");
-                        m_SecurityMode = "WEP";
+                        m_SecurityMode = Constants.WEP;
                         bOK = SetWirelessKey(m_Key, m_currentAP, m_currentAdapter);
                     }
                     else if (m_AuthMode == AuthMode.WPA)
                     {
                         Utility.Log("Connecting...using WPA");
-                        m_SecurityMode = "WPA";
+                        m_SecurityMode = Constants.WPA;
                         bOK = SetWirelessKeyWPA(m_Key, m_currentAP, m_currentAdapter, AuthenticationMode.Ndis802_11AuthModeWPA);
                     }
                     else if (m_AuthMode == AuthMode.WPA2)
                     {
                         Utility.Log("Connecting...using WPA2");
-                        m_SecurityMode = "WPA2";
+                        m_SecurityMode = Constants.WPA2;
                         bOK = SetWirelessKeyWPA2(m_Key, m_currentAP, m_currentAdapter, AuthenticationMode.Ndis802_11AuthModeWPA2PSK);
                     }
                     else if (m_AuthMode == AuthMode.WPA_PSKAES)
                     {
                         Utility.Log("Connecting...using WPAPSKAES");
-                        m_SecurityMode = "WPAPSKAES";
+                        m_SecurityMode = Constants.WPAPSKAES;
                         bOK = SetWirelessKeyWPAPSKAES(m_Key, m_currentAP, m_currentAdapter, AuthenticationMode.Ndis802_11AuthModeWPAPSK);
                     }
                     else
                     {
                         Utility.Log("Connecting...using WPAPSK");
-                        m_SecurityMode = "WPAPSK";
+                        m_SecurityMode = Constants.WPAPSK;
                         bOK = SetWirelessKeyWPA(m_Key, m_currentAP, m_currentAdapter, AuthenticationMode.Ndis802_11AuthModeWPAPSK);
                     }
                 }
@@ -776,7 +776,7 @@ namespace FenvaNix
                     Utility.Log("Connecting...unsecure");
                     // An empty key forces open mode whatever the access point advertised.
                     m_AuthMode = AuthMode.UNSECURE;
-                    m_SecurityMode = "UNSECURE";
+                    m_SecurityMode = Constants.UNSECURE;
                     bOK = SetWirelessWithNoKey(m_currentAP, m_currentAdapter);
                 }
                 if (bOK)
