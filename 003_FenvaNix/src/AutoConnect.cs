@@ -49,7 +49,7 @@ namespace FenvaNix
             // Each call without internet access uses one retry, and FAIL is returned once the
             // budget reaches zero.
             if (m_TryCount <= 0) return ConnectStatus.FAIL;
-            if (NativeMethods.InternetCheckConnection(Utility.TEST_WIFI_URL, 1, 0))
+            if (NativeMethods.InternetCheckConnection(Utility.TEST_WIFI_URL, NativeMethods.FLAG_ICC_FORCE_CONNECTION, 0))
                 return ConnectStatus.SUCCESS;
             m_TryCount--;
             return ConnectStatus.IN_PROGRESS;
@@ -689,7 +689,7 @@ namespace FenvaNix
                         return ConnectStatus.FAIL_DHCP;
                     }
                     Utility.Log("PingDhcpServer success");
-                    if (!NativeMethods.InternetCheckConnection(Utility.TEST_WIFI_URL, 1, 0))
+                    if (!NativeMethods.InternetCheckConnection(Utility.TEST_WIFI_URL, NativeMethods.FLAG_ICC_FORCE_CONNECTION, 0))
                     {
                         Utility.Log("Unable to connect to internet");
                         return ConnectStatus.FAIL_INTERNET;
