@@ -527,24 +527,24 @@ namespace FenvaNix
             myConstants.TurnOnBackLight( YesNo );
         }
         /// <summary>
-        /// Returns wether the power is on or
+        /// Returns wether the frame is switched off or
         /// not.
         /// </summary>
-        public static bool IsPowerOn()
+        public static bool IsPowerOff()
         {
             MyConstants myConstants = new MyConstants();
-            return myConstants.IsPowerOn();
+            return myConstants.IsPowerOff();
         }
         /// <summary>
-        /// Set the mPowerOn
+        /// Marks the frame as switched off (true) or on (false).
         /// </summary>
         /// <param name="value"></param>
-        public static void SetmPowerOn(bool value)
+        public static void SetPowerOff(bool value)
         {
             // Passes the value to a new MyConstants instance; it persists only if MyConstants
             // keeps it in shared state.
             MyConstants myConstants = new MyConstants();
-            myConstants.SetmPowerOn(value);
+            myConstants.SetPowerOff(value);
         }
         /// <summary>
         /// Power On Off using voltage

@@ -95,10 +95,10 @@ namespace FenvaNix
         private static extern int FindProcessByName(string strProcessName);
         [DllImport(PlatformDll)]
         private static extern int SetBackLight(bool bOn);
-        [DllImport(PlatformDll)]
-        private static extern bool IsPowerOff();
-        [DllImport(PlatformDll)]
-        private static extern int SetPowerOff(bool bOff);
+        [DllImport(PlatformDll, EntryPoint = "IsPowerOff")]
+        private static extern bool PowerIsOff();
+        [DllImport(PlatformDll, EntryPoint = "SetPowerOff")]
+        private static extern int SwitchPowerOff(bool bOff);
         [DllImport(PlatformDll, EntryPoint = "PowerOnOff")]
         private static extern int SwitchPower();
         #endregion
@@ -195,19 +195,19 @@ namespace FenvaNix
         }
 
         /// <summary>
-        /// True while the frame is switched off (the name says the opposite).
+        /// True while the frame is switched off.
         /// </summary>
-        public bool IsPowerOn()
+        public bool IsPowerOff()
         {
-            return IsPowerOff();
+            return PowerIsOff();
         }
 
         /// <summary>
         /// Marks the frame as switched off (true) or on (false).
         /// </summary>
-        public void SetmPowerOn(bool value)
+        public void SetPowerOff(bool value)
         {
-            SetPowerOff(value);
+            SwitchPowerOff(value);
         }
 
         /// <summary>

@@ -737,7 +737,7 @@ namespace FenvaNix
             
             // While the frame is off, the icons take no key: the form-level handler acts on the
             // power keys only.
-            if (Constants.IsPowerOn())
+            if (Constants.IsPowerOff())
             {
                 SignHome_KeyDown(sender, e);
                 return;
@@ -1082,7 +1082,7 @@ namespace FenvaNix
                         BaseForm.TurnOnBackLight(false);
                         
                         //power on off
-                        Constants.SetmPowerOn(true);
+                        Constants.SetPowerOff(true);
 
                         ///to stop music if this playing when power off happens
                         if (m_PlayList.ceProcess != null)
@@ -1143,7 +1143,7 @@ namespace FenvaNix
                     BaseForm.TurnOnBackLight(true);
                     
                     // Power on True
-                    Constants.SetmPowerOn(false);
+                    Constants.SetPowerOff(false);
                     CurrentPowerState = PowerState.WakeScheduler;
                     XmlSSettings.updateSetting("AppSettings", "CurrentPowerState", CurrentPowerState.ToString());
                 }
@@ -2178,7 +2178,7 @@ namespace FenvaNix
             }
 
             Constants.PowerOnOff();
-            Constants.IsPowerOn();
+            Constants.IsPowerOff();
             /// to stop music if this plying when power off happens
             if (m_PlayList.ceProcess != null)
                 m_PlayList.Stop();
@@ -2200,7 +2200,7 @@ namespace FenvaNix
 
             // While powered off, only F23 or F24 (power) is acted on; every other key is swallowed
             // silently.
-            if (Constants.IsPowerOn())
+            if (Constants.IsPowerOff())
             {
                 if (e.KeyCode == Keys.F24 || e.KeyCode == Keys.F23)
                 {

@@ -85,8 +85,8 @@ public class HomeTests : IDisposable
             }));
         if (m_Ui != null)
             m_Ui.Join(60000);
-        if (Constants.IsPowerOn())
-            Constants.SetmPowerOn(false);
+        if (Constants.IsPowerOff())
+            Constants.SetPowerOff(false);
         if (m_UsbLink != null)
             File.Delete(m_UsbLink);
         if (m_Saved == null) File.Delete(Settings); else File.WriteAllText(Settings, m_Saved);
@@ -279,11 +279,11 @@ public class HomeTests : IDisposable
         Control icon = Icon();
         Press(icon, Keys.F23);
         Assert.True(WaitFor(() => Setting("CurrentPowerState") == "SleepPowerbutton", 10000));
-        Assert.True(Constants.IsPowerOn(), "IsPowerOn is true while the frame is off");
+        Assert.True(Constants.IsPowerOff(), "the frame is off");
         foreach (Keys k in new[] { Keys.Right, Keys.F15, Keys.Select, Keys.F24 })
             Press(icon, k);
         Assert.True(WaitFor(() => Setting("CurrentPowerState") == "Wakeboot", 10000));
-        Assert.False(Constants.IsPowerOn());
+        Assert.False(Constants.IsPowerOff());
         Assert.True(OnUi(() => m_Home.Visible && m_Home.GetPlayForm() == null && !Application.OpenForms.OfType<Volume>().Any()));
         Assert.Equal("Play", OnUi(() => m_Home.Controls["lblHome"].Text));
     }
@@ -399,13 +399,13 @@ public class HomeTests : IDisposable
         Assert.True(PowerTimerOn());
         PowerTick();
         Assert.Equal(SignHome.PowerState.SleepScheduler, OnUi(() => m_Home.CurrentPowerState));
-        Assert.True(Constants.IsPowerOn(), "IsPowerOn is true while the frame is off");
+        Assert.True(Constants.IsPowerOff(), "the frame is off");
 
         OnUi(() => XmlSSettings.updateSetting("AppSettings", "WakeTime", Time(now - TimeSpan.FromMinutes(5))));
         OnUi(() => { m_Home.ReadFromSettingsValdeVel(); return 0; });
         PowerTick();
         Assert.Equal(SignHome.PowerState.WakeScheduler, OnUi(() => m_Home.CurrentPowerState));
-        Assert.False(Constants.IsPowerOn());
+        Assert.False(Constants.IsPowerOff());
         Assert.True(OnUi(() => m_Home.Visible));
 
         // An evening sleep and a morning wake: the window spans midnight.
