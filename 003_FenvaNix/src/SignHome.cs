@@ -11,7 +11,7 @@ using System.Runtime.InteropServices;
 using OpenNETCF.WindowsCE;
 using System.Xml.Serialization;
 using System.Threading;
-using opennetcf.win32;
+using OpenNETCF.Win32;
 using OpenNETCF.Threading;
 using OpenNETCF.IO;
 using OpenNETCF.Net;
