@@ -283,13 +283,18 @@ public static class Screens
     public static string Colour()
     {
         Rectangle s = Screen.PrimaryScreen.Bounds;
+        Color c = Pixel(new Point(s.Width / 10, s.Height / 2));
+        KeyValuePair<string, Color> near = Colours.OrderBy(k => Distance(k.Value, c)).First();
+        return Distance(near.Value, c) < 60 ? near.Key : "other";
+    }
+
+    public static Color Pixel(Point p)
+    {
         using (Bitmap b = new Bitmap(1, 1))
         {
             using (Graphics g = Graphics.FromImage(b))
-                g.CopyFromScreen(s.Width / 10, s.Height / 2, 0, 0, new Size(1, 1));
-            Color c = b.GetPixel(0, 0);
-            KeyValuePair<string, Color> near = Colours.OrderBy(k => Distance(k.Value, c)).First();
-            return Distance(near.Value, c) < 60 ? near.Key : "other";
+                g.CopyFromScreen(p, Point.Empty, new Size(1, 1));
+            return b.GetPixel(0, 0);
         }
     }
 

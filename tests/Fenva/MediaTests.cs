@@ -91,8 +91,8 @@ public class MediaTests : IClassFixture<MediaTests.Frame>, IDisposable
         Screens.Press(mm, Keys.Select);
         Find(mm, "pBoxEdit").Focus();
         Screens.Press(mm, Keys.Select);
-        Image[] shown = Enumerable.Range(0, 12).Select(i => ((PictureBox2)Find(mm, "pBox" + i)).Image).ToArray();
-        Assert.Contains(shown.Take(4), im => im != null && Reddish(((Bitmap)im).GetPixel(im.Width / 2, im.Height / 2)));
+        PictureBox2[] shown = Enumerable.Range(0, 4).Select(i => (PictureBox2)Find(mm, "pBox" + i)).ToArray();
+        Assert.True(Screens.WaitFor(() => shown.Any(b => Reddish(Screens.Pixel(b.PointToScreen(new Point(b.Width / 2, b.Height / 2))))), any => any, 2000));
         // The top row keeps icons that can still be drawn
         foreach (string box in new[] { "pBoxLoc", "pBoxPlaySel", "pBoxCDAll", "pBoxCDSel", "pBoxStopMusic" })
             Assert.True(((PictureBox2)Find(mm, box)).Image.Width > 0, box);
@@ -427,12 +427,7 @@ public class MediaTests : IClassFixture<MediaTests.Frame>, IDisposable
     static int ScreenPoint()
     {
         Rectangle s = Screen.PrimaryScreen.Bounds;
-        using (Bitmap b = new Bitmap(1, 1))
-        {
-            using (Graphics g = Graphics.FromImage(b))
-                g.CopyFromScreen(s.Width / 8, s.Height / 4, 0, 0, new Size(1, 1));
-            return b.GetPixel(0, 0).ToArgb();
-        }
+        return Screens.Pixel(new Point(s.Width / 8, s.Height / 4)).ToArgb();
     }
 
     static int WaitForScreen(Func<int, bool> ok, int ms)

@@ -34,11 +34,12 @@ namespace OpenNETCF.Drawing.Imaging
             return 0;
         }
 
-        /// <summary>Draws the whole picture scaled to width x height into a new bitmap of the given format.</summary>
+        /// <summary>Draws the whole picture scaled to width x height into a new 32 bpp bitmap, whatever
+        /// format is asked: Mono's PictureBox draws nothing of a 24 bpp one.</summary>
         public int CreateBitmapFromImage(IImage image, uint width, uint height, System.Drawing.Imaging.PixelFormat pixelFormat, InterpolationHint hints, out IBitmapImage bitmap)
         {
             MemoryStream stream;
-            Bitmap scaled = new Bitmap((int)width, (int)height, pixelFormat);
+            Bitmap scaled = new Bitmap((int)width, (int)height, System.Drawing.Imaging.PixelFormat.Format32bppRgb);
             using (Bitmap source = ((ImageOnBytes)image).Decode(out stream))
             using (stream)
             using (Graphics g = Graphics.FromImage(scaled))
