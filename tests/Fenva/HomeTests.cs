@@ -258,14 +258,18 @@ public class HomeTests : IDisposable
     }
 
     [Fact]
-    public void A_volume_step_is_set_and_saved_as_the_pop_up_closes()
+    public void Volume_steps_are_shown_and_the_last_is_saved_as_the_pop_up_closes()
     {
-        Start("LAST_STATE=\"SignHome\" VOLUME_INDEX=\"2\"");
+        Start("LAST_STATE=\"SignHome\" VOLUME_INDEX=\"4\"");
         Press(Icon(), Keys.F15);
         Form volume = null;
         Assert.True(WaitFor(() => (volume = OnUi(() => Application.OpenForms.OfType<Volume>().FirstOrDefault())) != null, 10000));
         Control bar = OnUi(() => volume.Controls["progressBar21"]);
-        Press(bar, Keys.F15);
+        // The bar seven tenths along, clear of the figure: filled at 4 of 5, empty after a step down to 3
+        Func<int> seventh = () => OnUi(() => Screens.Pixel(bar.PointToScreen(new Point(bar.Width * 7 / 10, bar.Height / 4))).ToArgb());
+        Assert.True(WaitFor(() => seventh() == SystemColors.Highlight.ToArgb(), 3000));
+        Press(bar, Keys.F16);
+        Assert.True(WaitFor(() => seventh() != SystemColors.Highlight.ToArgb(), 3000));
         // Any other key closes it at the next second.
         Press(bar, Keys.Return);
         Assert.True(WaitFor(() => Setting("VOLUME_INDEX") == "3", 10000));

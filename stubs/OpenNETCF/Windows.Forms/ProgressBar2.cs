@@ -1,6 +1,6 @@
-// Stand-in for OpenNETCF.Windows.Forms.ProgressBar2: a drawn progress bar (bar colour, border,
-// value written on it) that can take the focus and gets the arrow keys in KeyDown, as the volume
-// pop-up does.
+// Stand-in for OpenNETCF.Windows.Forms.ProgressBar2: a drawn progress bar (background, bar colour,
+// border, value written on it) that can take the focus and gets the arrow keys in KeyDown, as the
+// volume pop-up does. It paints its whole area each time.
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -58,6 +58,14 @@ namespace OpenNETCF.Windows.Forms
         protected override bool IsInputKey(Keys keyData)
         {
             return RemoteKeys.IsArrow(keyData) || base.IsInputKey(keyData);
+        }
+
+        /// <summary>Clears the whole bar before each paint: to its BackColor, or when that is transparent
+        /// to what its parent paints there over the screen's black (the volume pop-up paints nothing).</summary>
+        protected override void OnPaintBackground(PaintEventArgs e)
+        {
+            e.Graphics.Clear(Color.Black);
+            base.OnPaintBackground(e);
         }
 
         protected override void OnPaint(PaintEventArgs e)
